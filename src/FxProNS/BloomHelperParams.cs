@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+
+namespace FxProNS
+{
+	[Serializable]
+	public class BloomHelperParams
+	{
+		public Color		BloomTint		= Color.white;
+		public EffectsQuality	Quality;
+		/// <summary>
+		/// Range only limits the inspector slider; values set from code are not clamped.
+		/// </summary>
+		[Range(0,0.99f)]
+		public float			BloomThreshold	= 0.8f;
+		[Range(0,3)]
+		public float			BloomIntensity	= 1.5f;
+		[Range(0.01f,3)]
+		public float			BloomSoftness	= 0.5f;
+	}
+}

@@ -1,0 +1,55 @@
+using UnityEngine;
+using UI.StageSelect;
+using EscapeSystem;
+
+namespace UI.StageSelect
+{
+	public class UIStageSelectKey : MonoBehaviour
+	{
+		[SerializeField]
+		private string		sttag;
+		[SerializeField]
+		private GameObject	cleared;
+
+		/// <summary>
+		/// coll2d is only assigned in Init, so this must not be used before Init runs.
+		/// </summary>
+		public bool IsColl
+		{
+			get
+			{
+				return coll2d.enabled;
+			}
+			set
+			{
+				coll2d.enabled	= value;
+			}
+		}
+		public string GetStTag
+		{
+			get
+			{
+				return sttag;
+			}
+		}
+
+		private UIBasicSprite	key;
+		private Collider2D		coll2d;
+
+		public void Init()
+		{
+			var	temp_key	= PublicMethod.StringBuild(sttag, "_解放");
+
+			key	= this.gameObject.GetComponent<UIBasicSprite>();
+
+			key.SetActive(SaveDataUtility.GetBool("Stage", temp_key, false));
+
+			var	temp_clear	= PublicMethod.StringBuild(sttag, "_クリア");
+
+			cleared.SetActive(SaveDataUtility.GetBool("Stage", temp_clear, false));
+
+			// key is on this same GameObject, so the collider comes from this object too.
+			coll2d	= key.gameObject.GetComponent<Collider2D>();
+		}
+	}
+}
