@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// One run of the player on a fresh save folder, driven by the player's own commands; what it
+    /// prints is kept.
+    /// </summary>
+    public sealed class Play : IDisposable
+    {
+        private readonly StringWriter output = new StringWriter();
+        private readonly TextWriter console = Console.Out;
+        public readonly string SaveDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+        public Player.Game Game { get; private set; }
+
+        public Play(string scene = "Home", Action<Play> beforeStart = null)
+        {
+            Directory.CreateDirectory(SaveDir);
+            Environment.SetEnvironmentVariable("GAME_SAVE_DIR", SaveDir);
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
+            Console.SetOut(output);
+            beforeStart?.Invoke(this);
+            Game = new Player.Game(scene);
+        }
+
+        /// <summary>
+        /// Runs the commands, one a line, and returns what they printed.
+        /// </summary>
+        public string Do(params string[] commands)
+        {
+            var start = output.GetStringBuilder().Length;
+            foreach (var command in commands) Game.Execute(command);
+            return output.ToString().Substring(start);
+        }
+
+        public string Printed { get { return output.ToString(); } }
+
+        public void Dispose()
+        {
+            Console.SetOut(console);
+            try { Directory.Delete(SaveDir, true); } catch (IOException) { }
+        }
+    }
+}
