@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using UnityEngine;
 
 /// <summary>
 /// Small helpers shared by every scene.
@@ -25,5 +26,13 @@ public static class PublicMethod
     public static string MyEscapeURL(string s)
     {
         return Uri.EscapeDataString(s);
+    }
+
+    /// <summary>
+    /// The device's tilt, as the accelerometer gives it.
+    /// </summary>
+    public static Vector3 Acceleration()
+    {
+        return Input.acceleration;
     }
 }

@@ -45,6 +45,91 @@ namespace EscapeSystem
         }
 
         /// <summary>
+        /// The section of the single-key forms: the active stage's ("StageNN").
+        /// </summary>
+        private static string ActiveSection
+        {
+            get { return SceneMerge.GetActiveSceneName(); }
+        }
+
+        private static string Get(string section, string key)
+        {
+            Dictionary<string, string> values;
+            string value;
+            return data.TryGetValue(section, out values) && values.TryGetValue(key, out value) ? value : null;
+        }
+
+        private static void Set(string section, string key, string value)
+        {
+            Dictionary<string, string> values;
+            if (!data.TryGetValue(section, out values))
+            {
+                values = new Dictionary<string, string>();
+                data[section] = values;
+            }
+            values[key] = value;
+        }
+
+        public static bool HasKey(string section, string key)
+        {
+            return Get(section, key) != null;
+        }
+
+        public static bool GetBool(string key, bool def = false)
+        {
+            return GetBool(ActiveSection, key, def);
+        }
+
+        public static bool GetBool(string section, string key, bool def = false)
+        {
+            bool value;
+            return bool.TryParse(Get(section, key), out value) ? value : def;
+        }
+
+        public static void SetBool(string key, bool value = true)
+        {
+            SetBool(ActiveSection, key, value);
+        }
+
+        public static void SetBool(string section, string key, bool value)
+        {
+            Set(section, key, value.ToString());
+        }
+
+        public static int GetInt(string key, int def)
+        {
+            int value;
+            return int.TryParse(Get(ActiveSection, key), out value) ? value : def;
+        }
+
+        public static void SetInt(string key, int value)
+        {
+            Set(ActiveSection, key, value.ToString());
+        }
+
+        public static string GetString(string key, string def)
+        {
+            return Get(ActiveSection, key) ?? def;
+        }
+
+        public static void SetString(string key, string value)
+        {
+            Set(ActiveSection, key, value);
+        }
+
+        /// <summary>
+        /// Wipes the sections given, and writes the save.
+        /// </summary>
+        public static void InitData(string[] sections)
+        {
+            foreach (var section in sections)
+            {
+                data.Remove(section);
+            }
+            Flush();
+        }
+
+        /// <summary>
         /// Wipes the whole save.
         /// </summary>
         public static void InitData()

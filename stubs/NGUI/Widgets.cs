@@ -140,3 +140,14 @@ public class UIAnchor : MonoBehaviour
 {
     public void AnchorUpdate() { }
 }
+
+public static class NGUITools
+{
+    /// <summary>A copy of the prefab under the parent.</summary>
+    public static GameObject AddChild(GameObject parent, GameObject prefab)
+    {
+        var go = UnityEngine.Object.Instantiate(prefab, parent.transform);
+        go.SetActive(true);
+        return go;
+    }
+}

@@ -44,3 +44,11 @@ namespace ActTransmission
         }
     }
 }
+
+// The studio's API definitions: the namespace is imported, nothing of it is called.
+namespace GameAPIDefine
+{
+    public static class APIDefine
+    {
+    }
+}

@@ -40,6 +40,59 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        /// <summary>A copy of the object with its children and components; references inside the copied tree point into the copy.</summary>
+        public static GameObject Instantiate(GameObject original, Transform parent = null)
+        {
+            var map = new Dictionary<Object, Object>();
+            var outer = SceneData.Building;
+            SceneData.Building = parent != null ? parent.root.gameObject.owner : SceneData.Active;
+            GameObject copy;
+            try
+            {
+                copy = Clone(original, parent, map);
+                foreach (var pair in map)
+                    if (pair.Key is Component from && !(from is Transform)) CopyFields(from, (Component)pair.Value, map);
+            }
+            finally { SceneData.Building = outer; }
+            if (outer == null && copy.activeInHierarchy) Engine.WakeAll(new[] { copy });
+            return copy;
+        }
+
+        private static GameObject Clone(GameObject original, Transform parent, Dictionary<Object, Object> map)
+        {
+            var copy = new GameObject(original.name);
+            if (parent != null) copy.transform.SetParent(parent);
+            copy.SetActive(original.activeSelf);
+            copy.layer = original.layer;
+            copy.tag = original.tag;
+            copy.transform.localPosition = original.transform.localPosition;
+            copy.transform.localRotation = original.transform.localRotation;
+            copy.transform.localScale = original.transform.localScale;
+            map[original] = copy;
+            map[original.transform] = copy.transform;
+            foreach (var c in original.components)
+                if (!(c is Transform)) map[c] = copy.AddComponent(c.GetType());
+            foreach (var child in original.transform.children.ToArray()) Clone(child.gameObject, copy.transform, map);
+            return copy;
+        }
+
+        private static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
+        {
+            for (var t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    var v = f.GetValue(from);
+                    if (v is Object o && map.TryGetValue(o, out var mapped)) v = mapped;
+                    else if (v is System.Collections.IList list && f.FieldType.IsGenericType)
+                    {
+                        var copy = (System.Collections.IList)Activator.CreateInstance(f.FieldType);
+                        foreach (var e in list) copy.Add(e is Object eo && map.TryGetValue(eo, out var em) ? em : e);
+                        v = copy;
+                    }
+                    f.SetValue(to, v);
+                }
+        }
+
         public static bool operator ==(Object a, Object b)
         {
             bool anull = a is null || a.destroyed, bnull = b is null || b.destroyed;
