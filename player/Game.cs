@@ -133,6 +133,20 @@ namespace Player
         }
 
         /// <summary>
+        /// The panel is shown and not faded out.
+        /// </summary>
+        private static bool Visible(GameObject panel)
+        {
+            if (panel == null || !panel.activeInHierarchy) return false;
+            for (var t = panel.transform; t != null; t = t.parent)
+            {
+                var widget = t.GetComponent<UIWidget>();
+                if (widget != null && widget.alpha <= 0f) return false;
+            }
+            return true;
+        }
+
+        /// <summary>
         /// What a player would see: the scenes, the fade, the open panels and the visible labels.
         /// </summary>
         public string Show()
@@ -145,11 +159,14 @@ namespace Player
             {
                 text.AppendLine("screen: " + (CameraFade.GetAlpha > 0.5f ? "covered" : "fading"));
             }
-            var shown = SceneBuilder.Panels.Where(p => p != null && p.activeInHierarchy).Select(p => p.name).ToList();
+            var shown = SceneBuilder.Panels.Where(Visible).Select(p => p.name).ToList();
             if (shown.Count > 0) text.AppendLine("shown: " + string.Join(", ", shown));
+            var window = UnityEngine.Object.FindObjectOfType<UI.UITextWindow>();
+            if (window != null && window.GetText != string.Empty) text.AppendLine("text: " + window.GetText);
             foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>())
             {
-                if (!string.IsNullOrEmpty(label.text) && label.enabled) text.AppendLine(label.name + ": " + label.text);
+                bool inwindow = window != null && label.transform.parent == window.transform;
+                if (!inwindow && !string.IsNullOrEmpty(label.text) && label.enabled && label.alpha > 0f) text.AppendLine(label.name + ": " + label.text);
             }
             return text.ToString();
         }

@@ -21,7 +21,7 @@ public class CameraFade : MonoBehaviour
     private bool isactive;
     private bool isloadingtextshow = true;
     private bool iscameraactive;
-    private float alpha = 1f;
+    private float alpha;
     private int textureindex;
     private Color texturecolor = Color.black;
     private Vector3 texturerote;
@@ -182,7 +182,7 @@ public class CameraFade : MonoBehaviour
         {
             yield return coveredevent;
         }
-        if (scenename != null)
+        if (!string.IsNullOrEmpty(scenename))
         {
             SceneManager.LoadScene(scenename);
             yield return null;

@@ -11,7 +11,7 @@ namespace Game.Tests
             using (var play = new Play())
             {
                 Assert.Contains("shown: title", play.Do("show"));
-                Assert.Contains("scene 'OP' is not built here", play.Do("tap Home.GameStart", "wait 2"));
+                Assert.Contains("scene: OP", play.Do("tap Home.GameStart", "wait 2", "show"));
 
                 using (var again = new Play())
                 {
@@ -28,7 +28,7 @@ namespace Game.Tests
                 Assert.Contains("dialogobj", play.Do("tap Home.GameStart", "show"));
                 Assert.DoesNotContain("dialogobj", play.Do("tap Home.OnNo", "show"));
                 Assert.True(SaveDataUtility.IsSaveData);
-                Assert.Contains("scene 'OP' is not built here", play.Do("tap Home.GameStart", "tap Home.OnYes", "wait 2"));
+                Assert.Contains("scene: OP", play.Do("tap Home.GameStart", "tap Home.OnYes", "wait 2", "show"));
                 Assert.False(SaveDataUtility.IsSaveData);
             }
         }
