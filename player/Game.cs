@@ -98,6 +98,10 @@ namespace Player
             for (int i = 0; i < args.Length; i++)
             {
                 values[i] = Convert(args[i], parameters[i].ParameterType);
+                // A touch does not reach an object that is hidden or whose collider is off.
+                if (values[i] is Component hidden && !hidden.gameObject.activeInHierarchy) { Console.WriteLine(args[i] + " is not shown"); return; }
+                var coll = (values[i] as Component)?.GetComponent<Collider2D>();
+                if (coll != null && !coll.enabled) { Console.WriteLine(args[i] + " is not touchable now"); return; }
             }
             try
             {
@@ -161,6 +165,13 @@ namespace Player
             }
             var shown = SceneBuilder.Panels.Where(Visible).Select(p => p.name).ToList();
             if (shown.Count > 0) text.AppendLine("shown: " + string.Join(", ", shown));
+            var up = UnityEngine.Object.FindObjectOfType<EscapeSystem.UpScreenManager>();
+            if (up != null && up.IsUp) text.AppendLine("close-up: " + up.GetUpObjTag);
+            var items = UnityEngine.Object.FindObjectOfType<EscapeSystem.ItemManager>();
+            if (items != null && items.GetItems.Count > 0)
+            {
+                text.AppendLine("items: " + string.Join(", ", items.GetItems.Select(i => i == items.Selected ? "[" + i + "]" : i)));
+            }
             var window = UnityEngine.Object.FindObjectOfType<UI.UITextWindow>();
             if (window != null && window.GetText != string.Empty) text.AppendLine("text: " + window.GetText);
             foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>())

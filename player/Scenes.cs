@@ -16,6 +16,9 @@ namespace Player
             SceneManager.Register("Home", BuildHome);
             SceneManager.Register("OP", BuildOpening);
             SceneManager.Register("ED", BuildEnding);
+            SceneManager.Register("UI", UIScene.Build);
+            SceneManager.Register("Stage01", Stages.BuildStage01);
+            SceneManager.Register("Select", BuildSelect);
         }
 
         /// <summary>
@@ -24,6 +27,33 @@ namespace Player
         private static void BuildHome()
         {
             SceneBuilder.Root<Home>("Home", new Dictionary<string, int> { { "effects", 4 } });
+        }
+
+        /// <summary>
+        /// The stage select: seven keys named 0 to 6, each shown once its stage is open and marked
+        /// once cleared, the stage dialog and the data-wipe dialog.
+        /// </summary>
+        private static void BuildSelect()
+        {
+            var select = SceneBuilder.Root<UI.StageSelect.UIStageSelect>("StageSelect", new Dictionary<string, int>
+            {
+                { "location_labels", 2 }, { "keysprites", 7 }
+            });
+            SceneBuilder.Get<GameObject>(select, "parent").AddComponent<UIGrid>();
+            var tags = new[] { "教室", "トイレ", "音楽室", "理科室", "体育館前", "保健室", "最後の教室" };
+            var keys = SceneBuilder.Get<List<UI.StageSelect.UIStageSelectKey>>(select, "keys");
+            for (int i = 0; i < tags.Length; i++)
+            {
+                var key = SceneBuilder.Child<UI.StageSelect.UIStageSelectKey>(select, i.ToString());
+                key.gameObject.AddComponent<UISprite>();
+                key.gameObject.AddComponent<Collider2D>();
+                SceneBuilder.Set(key, "sttag", tags[i]);
+                var cleared = SceneBuilder.Get<GameObject>(key, "cleared");
+                cleared.name = "cleared " + tags[i];
+                key.name = i.ToString();
+                keys.Add(key);
+                SceneBuilder.Panels.Add(key.gameObject);
+            }
         }
 
         /// <summary>

@@ -170,7 +170,8 @@ namespace UnityEngine
         public bool isDone { get { return request.IsCompleted; } }
         public string error { get { return request.IsFaulted ? request.Exception.GetBaseException().Message : null; } }
         public string text { get { return request.IsCompletedSuccessfully ? request.Result : string.Empty; } }
-        public override bool keepWaiting { get { if (!isDone) System.Threading.Thread.Sleep(5); return !isDone; } }
+        /// <summary>The frame clock is the player's, not the wall's: a frame waits for the answer (at most the time-out).</summary>
+        public override bool keepWaiting { get { try { request.Wait(client.Timeout); } catch (AggregateException) { } return !isDone; } }
         public void Dispose() { }
     }
 

@@ -38,6 +38,24 @@ namespace Game.Tests
             return output.ToString().Substring(start);
         }
 
+        /// <summary>
+        /// Writes a save where these flags of the section are set, as an earlier play would have.
+        /// </summary>
+        public void Seed(string section, params string[] keys)
+        {
+            EscapeSystem.SaveDataUtility.Load();
+            foreach (var key in keys) EscapeSystem.SaveDataUtility.SetBool(section, key, true);
+            EscapeSystem.SaveDataUtility.Flush();
+        }
+
+        /// <summary>
+        /// Runs a script of commands joined with ';'.
+        /// </summary>
+        public string Script(string script)
+        {
+            return Do(script.Split(';'));
+        }
+
         public string Printed { get { return output.ToString(); } }
 
         public void Dispose()

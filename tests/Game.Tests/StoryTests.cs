@@ -28,7 +28,7 @@ namespace Game.Tests
                 play.Do(Sends(6).Split('\n'));
                 Assert.True(Player.SceneBuilder.Get<List<SpriteRenderer>>(opening, "bells")[1].enabled);
                 Assert.False(Player.SceneBuilder.Get<Light>(opening, "light").enabled);
-                Assert.Contains("scene 'Stage01' is not built here", play.Do("tap UITextWindow.OnSend", "wait 3"));
+                Assert.Contains("scene: Stage01", play.Do("tap UITextWindow.OnSend", "wait 3", "show"));
             }
         }
 

@@ -15,7 +15,7 @@ namespace Game.Tests
 
                 using (var again = new Play())
                 {
-                    Assert.Contains("scene 'Select' is not built here", again.Do("tap Home.StageSelect", "wait 2"));
+                    Assert.Contains("scene: Select", again.Do("tap Home.StageSelect", "wait 3", "show"));
                 }
             }
         }

@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using UI;
+using UnityEngine;
+
+namespace Player
+{
+    /// <summary>
+    /// The UI scene that every stage adds: the "UI Root" with UIManager and every panel the code
+    /// finds under it.
+    /// </summary>
+    public static class UIScene
+    {
+        private static List<T> Children<T>(Component parent, string name, int count) where T : Component
+        {
+            var list = new List<T>();
+            for (int i = 0; i < count; i++) list.Add(SceneBuilder.Child<T>(parent, name + i));
+            return list;
+        }
+
+        /// <summary>
+        /// count children of the object, each holding a T, shown or not.
+        /// </summary>
+        private static List<T> Kids<T>(GameObject parent, string name, int count, bool active) where T : Component
+        {
+            var list = new List<T>();
+            for (int i = 0; i < count; i++)
+            {
+                var go = new GameObject(name + i);
+                go.transform.parent = parent.transform;
+                go.SetActive(active);
+                list.Add(typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>());
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Puts the panels named by the fields under the body panel, as the scene holds them.
+        /// </summary>
+        private static void Under(object owner, string body, object holder, params string[] fields)
+        {
+            var parent = SceneBuilder.Get<GameObject>(owner, body).transform;
+            foreach (var field in fields)
+            {
+                var value = SceneBuilder.Get<object>(holder, field);
+                var t = value is GameObject go ? go.transform : ((Component)value).transform;
+                t.parent = parent;
+            }
+        }
+
+        public static void Build()
+        {
+            var root = SceneBuilder.Root<UIManager>("UI Root");
+            SceneBuilder.Child<UICamera>(root, "UICamera").gameObject.AddComponent<Camera>();
+            SceneBuilder.Child<UIToolBar>(root, "ToolBar");
+            SceneBuilder.Child<UIMenu>(root, "Menu");
+            var clear = SceneBuilder.Child<UIStageClear>(root, "StageClear");
+            SceneBuilder.Get<TweenAlpha>(clear, "clearbutton").gameObject.AddComponent<Collider2D>();
+            Under(clear, "panel", clear, "clearfade", "clearobj");
+            Under(clear, "clearobj", clear, "stagelabel", "clearbutton");
+            Under(clear, "clearfade", clear, "fadesprite");
+            var window = SceneBuilder.Child<UITextWindow>(root, "TextWindow");
+            SceneBuilder.Set(window, "data", SceneBuilder.TextData());
+            SceneBuilder.Child<UIHintButton>(root, "HintButton");
+            SceneBuilder.Child<UIStatus>(root, "Status");
+            SceneBuilder.Child<UIBgSlider>(root, "BgSlider");
+            SceneBuilder.Child<UISetting>(root, "Setting");
+            SceneBuilder.Child<UISPLight>(root, "SPLight");
+            var memo = SceneBuilder.Child<UIMemo>(root, "Memo");
+            SceneBuilder.Set(memo, "memodata", SceneBuilder.MemoData());
+            var memobody = SceneBuilder.Get<GameObject>(memo, "body").transform;
+            foreach (var page in Children<UIMemoContent>(memo, "page", 7))
+            {
+                SceneBuilder.Fill(page, new Dictionary<string, int> { { "tagets", 3 } }, null, 0, page.name + ".");
+                page.transform.parent = memobody;
+            }
+            SceneBuilder.Child<UIMemoContentNew>(memo, "newmemo").transform.parent = memobody;
+            var tabs = SceneBuilder.Get<Transform>(memo, "tabsparent");
+            for (int i = 0; i < 8; i++)
+            {
+                var tab = new GameObject("tab" + i);
+                tab.transform.parent = tabs;
+                tab.AddComponent<UISprite>();
+                tab.AddComponent<Collider2D>();
+                tab.AddComponent<UIAnchor>();
+            }
+            SceneBuilder.Child<UICameraMode>(root, "CameraMode", new Dictionary<string, int> { { "toolbars", 2 } });
+            var album = SceneBuilder.Child<UIAlbum>(root, "Album", new Dictionary<string, int> { { "priphotos", 3 }, { "smallcircles", 3 } });
+            Under(album, "body", album, "folderobj", "thumbnail_parent", "photo_parent", "photoupcoll", "newphotoobj", "waittime", "ssshowobj", "priphotoshowobj", "smalcircleobj", "ss_scrolldrag");
+            Kids<UISprite>(SceneBuilder.Get<GameObject>(album, "folderobj"), "folder", 2, true);
+            Kids<Transform>(SceneBuilder.Get<Transform>(album, "thumbnail_parent").gameObject, "photo", 3, false);
+            var photos = Kids<UIScrollView>(SceneBuilder.Get<Transform>(album, "photo_parent").gameObject, "photos", 1, false)[0];
+            photos.gameObject.AddComponent<UICenterOnChild>();
+            SceneBuilder.Get<GameObject>(album, "folderobj").SetActive(true);
+            SceneBuilder.Get<Transform>(album, "thumbnail_parent").gameObject.SetActive(false);
+            SceneBuilder.Get<Transform>(album, "photo_parent").gameObject.SetActive(false);
+            var thumbnail = SceneBuilder.Get<GameObject>(album, "ssthumbna_prefab").AddComponent<UISSThumbnaill>();
+            SceneBuilder.Fill(thumbnail);
+            SceneBuilder.Child<UIBrightness>(root, "Brightness");
+            SceneBuilder.Child<UIMessage>(root, "Message", new Dictionary<string, int>
+            {
+                { "messageobjs", 3 }, { "addchilds", 3 }, { "unreads", 3 }, { "charamessages", 3 }
+            });
+            var target = SceneBuilder.Child<UISmallTarget>(root, "SmallTarget");
+            SceneBuilder.Set(target, "memodata", SceneBuilder.MemoData());
+            SceneBuilder.Child<UISilentMode>(root, "SilentMode", new Dictionary<string, int> { { "icons", 2 } }).gameObject.AddComponent<Collider2D>();
+            SceneBuilder.Child<UIHint>(root, "Hint").gameObject.SetActive(false);
+            SceneBuilder.Child<UIRectan>(root, "Rectan");
+            SceneBuilder.Child<UITutorial>(root, "Tutorial", new Dictionary<string, int> { { "menucontants", 4 } });
+            SceneBuilder.Child<UISoundSlider>(root, "SoundSlider", new Dictionary<string, int> { { "categorys", 0 } });
+        }
+    }
+}
