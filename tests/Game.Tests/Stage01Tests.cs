@@ -82,5 +82,18 @@ namespace Game.Tests
                 }
             }
         }
+    
+        [Fact]
+        public void StageSelectAsksBeforeWipingAClearedStage()
+        {
+            using (var play = new Play("Select", p => p.Seed("Stage", "教室_解放", "教室_クリア", "トイレ_解放")))
+            {
+                Assert.Contains("shown: cleared 教室, 0, 1\n", play.Do("show"));
+                Assert.Contains("datadialog", play.Do("tap UIStageSelect.OnKey 0", "tap UIStageSelect.OnGoHere", "show"));
+                Assert.DoesNotContain("datadialog", play.Do("tap UIStageSelect.OnNo", "show"));
+                Assert.Contains("scene: Stage01", play.Do("tap UIStageSelect.OnGoHere", "tap UIStageSelect.OnYes", "wait 3", "show"));
+                Assert.False(SaveDataUtility.HasKey("Stage", "トイレ_解放"));
+            }
+        }
     }
 }
