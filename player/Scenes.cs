@@ -19,6 +19,7 @@ namespace Player
             SceneManager.Register("UI", UIScene.Build);
             SceneManager.Register("Stage01", Stages.BuildStage01);
             SceneManager.Register("Select", BuildSelect);
+            SceneManager.Register("Stage02", Stages.BuildStage02);
         }
 
         /// <summary>

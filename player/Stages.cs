@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using EscapeSystem;
 using UnityEngine;
 
@@ -14,7 +15,7 @@ namespace Player
         /// Builds a stage. Backgrounds are "location:view,view"; close-ups are "tag:object,object".
         /// The first view of the first location is shown.
         /// </summary>
-        public static T Stage<T>(string name, string[] backgrounds, string[] closeups, Dictionary<string, int> counts = null) where T : BaseGameManager
+        public static T Stage<T>(string name, string[] backgrounds, string[] closeups, Dictionary<string, int> counts = null, string[] components = null) where T : BaseGameManager
         {
             var manager = SceneBuilder.Root<T>(name, counts);
             manager.gameObject.AddComponent<FlushLight>();
@@ -48,7 +49,55 @@ namespace Player
             SceneBuilder.Child<ItemManager>(manager, "ItemManager");
             SceneBuilder.Child<Seven_AmbienteLight>(manager, "AmbienteLight");
             SceneBuilder.Child<GhostGenerator>(manager, "GhostGenerator");
+            foreach (var entry in components ?? new string[0]) Attach(up, entry, counts);
             return manager;
+        }
+
+        /// <summary>
+        /// Puts a component the code looks up ("Type@close-up/object") on its object, its
+        /// references filled.
+        /// </summary>
+        private static void Attach(UpScreenManager up, string entry, Dictionary<string, int> counts)
+        {
+            var parts = entry.Split('@');
+            var path = parts[1].Split('/');
+            var t = up.transform.Find(path[0]);
+            if (path.Length > 1) t = t.Find(path[1]);
+            var type = FindType(parts[0]);
+            if (t.GetComponentsInChildren<Component>(true).Any(c => c.gameObject == t.gameObject && type.IsInstanceOfType(c))) return;
+            var component = t.gameObject.AddComponent(type);
+            if (component is UITweener tween) tween.enabled = false;
+            if (component.GetType().Assembly == typeof(Home).Assembly) SceneBuilder.Fill(component, counts, null, 0, t.name + ".");
+        }
+
+        private static System.Type FindType(string name)
+        {
+            foreach (var assembly in new[] { typeof(Home).Assembly, typeof(GameObject).Assembly })
+                foreach (var type in assembly.GetTypes())
+                    if (type.Name == name) return type;
+            throw new System.ArgumentException("no type " + name);
+        }
+
+        /// <summary>
+        /// Hides the objects that the scene starts without (paths under the close-ups or the
+        /// backgrounds).
+        /// </summary>
+        public static void Hide(Component manager, params string[] paths)
+        {
+            var roots = new[] { manager.GetComponentInChildren<UpScreenManager>(true).transform, manager.GetComponentInChildren<BgObjManager>(true).transform };
+            foreach (var path in paths)
+            {
+                var t = roots[0].Find(path) ?? roots[1].Find(path);
+                t.gameObject.SetActive(false);
+            }
+        }
+
+        /// <summary>
+        /// The digit wheels of a lock: children named 0, 1, ... each holding T.
+        /// </summary>
+        public static void Wheels<T>(Component owner, int count) where T : Component
+        {
+            for (int i = 0; i < count; i++) SceneBuilder.Child<T>(owner, i.ToString()).gameObject.AddComponent<Collider2D>();
         }
 
         /// <summary>
@@ -56,12 +105,20 @@ namespace Player
         /// </summary>
         public static T Touchable<T>(Transform parent, string name) where T : Component
         {
+            var component = Touchable(parent, name).gameObject.AddComponent<T>();
+            return component;
+        }
+
+        private static SaveDataToObj Touchable(Transform parent, string name)
+        {
             var go = new GameObject(name);
             go.transform.parent = parent;
             go.AddComponent<SpriteRenderer>();
             go.AddComponent<Collider2D>();
-            go.AddComponent<SaveDataToObj>();
-            return go.AddComponent<T>();
+            // Close-up objects move and fade with their tweens (stopped until played).
+            go.AddComponent<TweenPosition>().enabled = false;
+            go.AddComponent<TweenAlpha>().enabled = false;
+            return go.AddComponent<SaveDataToObj>();
         }
 
         public static void BuildStage01()
@@ -75,6 +132,40 @@ namespace Player
                 });
             var up = room.GetComponentInChildren<UpScreenManager>(true);
             up.transform.Find("スピーカー音量").gameObject.AddComponent<SpeakerVolume>();
+        }
+    
+        public static void BuildStage02()
+        {
+            var room = Stage<RestRoom>("RestRoom",
+                new[] { "トイレ:トイレA,トイレB" },
+                new[]
+                {
+                    "鏡と洗面台(右):手袋,懐中時計,本体,幽霊,水,ハンカチ,鏡,血", "バケツ:名札", "窓:懐中時計の針", "個室3番目の下側:ハンカチ,幽霊",
+                    "鏡と洗面台(左):懐中時計,本体,幽霊,水,ハンカチ,鏡,血", "ロッカー:扉(閉まってる),扉(開いてる),工具箱,ホース,ちりとり,モップ",
+                    "名札(アイテム):表,裏", "工具箱のロック:血糊", "懐中時計(アイテム):本体,針,ボタン", "排水口:髪の毛", "トイレ個室01:本体,血糊",
+                    "トイレ個室02:本体,壁側,扉側,髪,幽霊の顔,幽霊の髪,手形00,手形01,手形02,手形03,手形04,手形05", "トイレドア02:ロック解除", "ハンカチ(アイテム):血", "トイレドア03:木板",
+                    "個室02の鍵:00,01", "ロッカーのロック", "手袋(アイテム)", "バール(アイテム)", "懐中時計の針(アイテム)", "トイレドア01"
+                },
+                new Dictionary<string, int> { { "labelsprites", 10 }, { "hands", 2 }, { "up_uis", 3 } },
+                new[]
+                {
+                    "TweenAlpha@鏡と洗面台(左)/血", "TweenAlpha@鏡と洗面台(右)/血", "Labellock@ロッカーのロック", "Labellock@工具箱のロック",
+                    "ClockHandRotation@懐中時計(アイテム)"
+                });
+            var bg = room.GetComponentInChildren<BgObjManager>(true).transform;
+            foreach (var obj in new[] { "懐中時計", "血の跡", "個室3番目の下側", "木板" }) Touchable<BgObjEvent>(bg.Find("トイレ/トイレB"), obj);
+            Touchable<BgObjEvent>(bg.Find("トイレ/トイレA"), "手袋");
+            Hide(room, "トイレドア02/ロック解除", "トイレ個室02/髪", "トイレ個室02/幽霊の顔", "トイレ個室02/幽霊の髪", "トイレ個室02/扉側",
+                "トイレ/トイレB/懐中時計", "トイレ/トイレB/血の跡", "トイレ/トイレB/個室3番目の下側", "懐中時計(アイテム)/針", "懐中時計(アイテム)/ボタン",
+                "ロッカー/扉(開いてる)", "名札(アイテム)/裏", "鏡と洗面台(左)/懐中時計", "鏡と洗面台(右)/懐中時計", "鏡と洗面台(左)/鏡", "鏡と洗面台(右)/鏡",
+                "鏡と洗面台(左)/水", "鏡と洗面台(右)/水", "鏡と洗面台(左)/ハンカチ", "鏡と洗面台(右)/ハンカチ");
+            foreach (var name in new[] { "手形00", "手形01", "手形02", "手形03", "手形04", "手形05" }) Hide(room, "トイレ個室02/" + name);
+            var up = room.GetComponentInChildren<UpScreenManager>(true);
+            foreach (var lockname in new[] { "ロッカーのロック", "工具箱のロック" }) Wheels<ButtonLabel>(up.transform.Find(lockname).GetComponent<Labellock>(), 3);
+            foreach (var hand in SceneBuilder.Get<List<Transform>>(up.transform.Find("懐中時計(アイテム)").GetComponent<ClockHandRotation>(), "hands"))
+            {
+                hand.gameObject.AddComponent<SaveDataToObj>();
+            }
         }
     }
 }

@@ -47,6 +47,52 @@ namespace Player
             }
         }
 
+        /// <summary>
+        /// The message data: for each character, for each stage that has messages, the bubbles: 0
+        /// is the incoming message, 1 the reply, 2 the answer. Each bubble is a label prefab.
+        /// </summary>
+        private static void Messages(UIMessage message)
+        {
+            var charas = new[] { "ミキ", "レイ", "リコ" };
+            var stages = new[] { "トイレ", "音楽室", "理科室", "体育館", "保健室", "ラスト" };
+            var holder = new GameObject("prefabs");
+            holder.transform.parent = message.transform;
+            holder.SetActive(false);
+            var list = SceneBuilder.Get<System.Collections.IList>(message, "charamessages");
+            for (int c = 0; c < charas.Length; c++)
+            {
+                var messages = SceneBuilder.Get<System.Collections.IList>(list[c], "messages");
+                var entrytype = messages.GetType().GetGenericArguments()[0];
+                foreach (var stage in stages)
+                {
+                    var entry = System.Activator.CreateInstance(entrytype, true);
+                    SceneBuilder.Set(entry, "stagename", stage);
+                    var prefabs = new List<GameObject>();
+                    for (int i = 0; i < 3; i++)
+                    {
+                        var bubble = new GameObject(charas[c] + " " + stage + " " + i);
+                        bubble.transform.parent = holder.transform;
+                        bubble.AddComponent<UILabel>().text = new[] { "着信", "返信", "返事" }[i] + ": " + charas[c] + " " + stage;
+                        prefabs.Add(bubble);
+                    }
+                    SceneBuilder.Set(entry, "prefabs", prefabs);
+                    messages.Add(entry);
+                }
+            }
+            var body = SceneBuilder.Get<GameObject>(message, "body").transform;
+            foreach (var field in new[] { "membersobj", "messageobj" }) SceneBuilder.Get<GameObject>(message, field).transform.parent = body;
+            var chat = SceneBuilder.Get<GameObject>(message, "messageobj").transform;
+            foreach (var field in new[] { "messageobjs", "addchilds" })
+                SceneBuilder.Get<List<GameObject>>(message, field).ForEach(go => go.transform.parent = chat);
+            var adds = SceneBuilder.Get<List<GameObject>>(message, "addchilds");
+            var chats = SceneBuilder.Get<List<GameObject>>(message, "messageobjs");
+            for (int c = 0; c < 3; c++) adds[c].transform.parent = chats[c].transform;
+            SceneBuilder.Get<GameObject>(message, "membersobj").SetActive(true);
+            SceneBuilder.Get<List<GameObject>>(message, "unreads").ForEach(go => go.transform.parent = SceneBuilder.Get<GameObject>(message, "membersobj").transform);
+            SceneBuilder.Get<TweenPosition>(message, "newmessage").gameObject.SetActive(false);
+            SceneBuilder.Get<List<GameObject>>(message, "addchilds").ForEach(go => go.SetActive(true));
+        }
+
         public static void Build()
         {
             var root = SceneBuilder.Root<UIManager>("UI Root");
@@ -96,10 +142,10 @@ namespace Player
             var thumbnail = SceneBuilder.Get<GameObject>(album, "ssthumbna_prefab").AddComponent<UISSThumbnaill>();
             SceneBuilder.Fill(thumbnail);
             SceneBuilder.Child<UIBrightness>(root, "Brightness");
-            SceneBuilder.Child<UIMessage>(root, "Message", new Dictionary<string, int>
+            Messages(SceneBuilder.Child<UIMessage>(root, "Message", new Dictionary<string, int>
             {
                 { "messageobjs", 3 }, { "addchilds", 3 }, { "unreads", 3 }, { "charamessages", 3 }
-            });
+            }));
             var target = SceneBuilder.Child<UISmallTarget>(root, "SmallTarget");
             SceneBuilder.Set(target, "memodata", SceneBuilder.MemoData());
             SceneBuilder.Child<UISilentMode>(root, "SilentMode", new Dictionary<string, int> { { "icons", 2 } }).gameObject.AddComponent<Collider2D>();

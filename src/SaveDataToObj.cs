@@ -17,9 +17,12 @@ public class SaveDataToObj : MonoBehaviour
         set { gameObject.SetActive(value); }
     }
 
+    /// <summary>
+    /// The object is seen: shown, with its renderer on. False once an item is taken.
+    /// </summary>
     public bool IsRenderer
     {
-        get { var r = GetComponent<SpriteRenderer>(); return r != null ? r.enabled : isrenderer; }
+        get { var r = GetComponent<SpriteRenderer>(); return IsActive && (r != null ? r.enabled : isrenderer); }
         set { var r = GetComponent<SpriteRenderer>(); if (r != null) r.enabled = value; isrenderer = value; }
     }
 

@@ -115,28 +115,20 @@ namespace EscapeSystem
         }
 
         /// <summary>
-        /// Opens the close-up and runs its show events.
+        /// Opens the close-up and runs its show events (its flavour text).
         /// </summary>
         public void Show(string upobjtag)
         {
             var upobj = Open(upobjtag);
-            if (upobj == null)
+            if (upobj != null)
             {
-                return;
-            }
-            if (OnShow != null)
-            {
-                OnShow();
-            }
-            upobj.ShowEvent();
-            if (OnUpShowEvent != null)
-            {
-                OnUpShowEvent(upobjtag);
+                upobj.ShowEvent();
             }
         }
 
         /// <summary>
-        /// Opens the close-up without its show events (scripted text follows instead).
+        /// Opens the close-up without its own show events (scripted text follows instead); the
+        /// manager still hears that a close-up opened.
         /// </summary>
         public void NoEventShow(string upobjtag)
         {
@@ -190,6 +182,14 @@ namespace EscapeSystem
             opened.Remove(upobj);
             opened.Add(upobj);
             upobj.IsActive = true;
+            if (OnShow != null)
+            {
+                OnShow();
+            }
+            if (OnUpShowEvent != null)
+            {
+                OnUpShowEvent(upobjtag);
+            }
             return upobj;
         }
 

@@ -56,6 +56,14 @@ namespace Game.Tests
             return Do(script.Split(';'));
         }
 
+        /// <summary>
+        /// Plays a script file of Scripts/, one command a line, as a player would type it.
+        /// </summary>
+        public string File(string name)
+        {
+            return Do(System.IO.File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", name)));
+        }
+
         public string Printed { get { return output.ToString(); } }
 
         public void Dispose()
