@@ -59,6 +59,19 @@ namespace Player
                     Input.acceleration = new Vector3(Number(words[1]), Number(words[2]), Number(words[3]));
                     Engine.Run(0.1f);
                     break;
+                case "type":
+                    var input = Find("UIInput") as UIInput;
+                    if (input == null) { Console.WriteLine("no text box is shown"); return; }
+                    input.value = line.Trim().Substring(4).Trim();
+                    break;
+                case "touch":
+                    Input.SetTouch(new Vector2(Number(words[1]), Number(words[2])));
+                    Engine.Run(0.1f);
+                    break;
+                case "release":
+                    Input.SetTouch(null);
+                    Engine.Run(0.1f);
+                    break;
                 case "pause":
                 case "resume":
                     Engine.Broadcast("OnApplicationPause", words[0] == "pause");
@@ -69,7 +82,7 @@ namespace Player
                     HasQuit = true;
                     break;
                 default:
-                    Console.WriteLine("unknown command: " + words[0] + " (tap, wait, show, tilt, pause, resume, quit)");
+                    Console.WriteLine("unknown command: " + words[0] + " (tap, wait, show, type, tilt, touch, release, pause, resume, quit)");
                     break;
             }
         }

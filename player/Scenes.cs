@@ -20,6 +20,7 @@ namespace Player
             SceneManager.Register("Stage01", Stages.BuildStage01);
             SceneManager.Register("Select", BuildSelect);
             SceneManager.Register("Stage02", Stages.BuildStage02);
+            SceneManager.Register("Stage03", Stages.BuildStage03);
         }
 
         /// <summary>

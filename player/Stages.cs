@@ -38,6 +38,8 @@ namespace Player
             {
                 var parts = entry.Split(':');
                 var upobj = SceneBuilder.Child<UpObj>(up, parts[0]);
+                upobj.gameObject.AddComponent<TweenPosition>().enabled = false;
+                upobj.gameObject.AddComponent<TweenAlpha>().enabled = false;
                 if (parts.Length > 1)
                 {
                     foreach (var obj in parts[1].Split(',')) Touchable<UpObjEvent>(upobj.transform, obj);
@@ -67,6 +69,8 @@ namespace Player
             if (t.GetComponentsInChildren<Component>(true).Any(c => c.gameObject == t.gameObject && type.IsInstanceOfType(c))) return;
             var component = t.gameObject.AddComponent(type);
             if (component is UITweener tween) tween.enabled = false;
+            // An input's submit event runs the handlers that code adds to it.
+            if (component is UIInput input) input.onSubmit.Add(new EventDelegate(t.gameObject.AddComponent<AddEventSystem>().OnEvent));
             if (component.GetType().Assembly == typeof(Home).Assembly) SceneBuilder.Fill(component, counts, null, 0, t.name + ".");
         }
 
@@ -166,6 +170,44 @@ namespace Player
             {
                 hand.gameObject.AddComponent<SaveDataToObj>();
             }
+        }
+    
+        public static void BuildStage03()
+        {
+            var room = Stage<MusicRoom>("MusicRoom",
+                new[] { "音楽室:音楽室A,音楽室B" },
+                new[]
+                {
+                    "教科書:表紙,1P", "窓:カーテン左,カーテン右,笛", "ドア", "賞状", "黒板:音符(アップ),黒板消し", "肖像画:0,1,2,3",
+                    "机:黒板消しクリーナー,黒板消しクリーナーOFF,黒板消しクリーナーON", "ピアノ", "椅子:バッグ,南京錠", "バッグ", "人形",
+                    "棚:棚の鍵,楽譜,左,右,ドライバー", "リコーダー上無し(アイテム):鍵", "ベートーヴェン:目", "リコーダー(アイテム)", "バッグの鍵(アイテム)",
+                    "黒板消しクリーナー:黒板消し,ドラッグ,黒板消し汚れ", "黒板消し(アイテム):黒板消し汚れ,ネジ", "棚の鍵", "黒板消しクリーナー(アイテム)",
+                    "楽譜(アイテム)", "ノート:本体,1P,学校,カッター,ノートエフェクト", "ノート(入力):GUI,入力", "ピアノ(アニメ)", "ドライバー(アイテム)",
+                    "メモ(アイテム)", "カッターの刃(アイテム)", "ピアノの鍵(アイテム)"
+                },
+                null,
+                new[]
+                {
+                    "UpPortaiture@肖像画", "Animation@ベートーヴェン/目", "Music_ShelfLock@棚の鍵", "Animation@ノート/ノートエフェクト",
+                    "UIInput@ノート(入力)/入力", "Animator@ピアノ(アニメ)"
+                });
+            room.gameObject.AddComponent<MusicRoom_Question.MusicRoom_Q01>();
+            room.gameObject.AddComponent<MusicRoom_Question.MusicRoom_Q02>();
+            room.gameObject.AddComponent<MusicRoom_Question.MusicRoom_Q03>();
+            var bg = room.GetComponentInChildren<BgObjManager>(true).transform;
+            foreach (var obj in new[] { "肖像画並び替え後", "黒板消し", "黒板消しクリーナー(背景)", "音符(背景)" }) Touchable<BgObjEvent>(bg.Find("音楽室/音楽室A"), obj);
+            Touchable<BgObjEvent>(bg.Find("音楽室/音楽室B"), "黒板消しクリーナー(アイテム)");
+            var up = room.GetComponentInChildren<UpScreenManager>(true).transform;
+            var portraits = up.Find("肖像画");
+            var list = new List<UpObjEvent>();
+            for (int i = 0; i < 4; i++) list.Add(portraits.Find(i.ToString()).GetComponent<UpObjEvent>());
+            SceneBuilder.Set(portraits.GetComponent<UpPortaiture>(), "portaitures", list);
+            var shelflock = up.Find("棚の鍵").GetComponent<Music_ShelfLock>();
+            for (int i = 0; i < 4; i++) SceneBuilder.Child<ButtonState>(shelflock, i.ToString());
+            foreach (var t in new[] { "ベートーヴェン/目", "ノート/ノートエフェクト", "ピアノ(アニメ)" }) up.Find(t).gameObject.AddComponent<AddEventSystem>();
+            Hide(room, "音楽室/音楽室A/黒板消し", "音楽室/音楽室A/黒板消しクリーナー(背景)", "机/黒板消しクリーナー", "机/黒板消しクリーナーOFF",
+                "黒板消しクリーナー/黒板消し", "黒板/黒板消し", "ノート(入力)");
+            foreach (var t in new[] { "机/黒板消しクリーナーON", "ノート/学校", "ノート/カッター" }) up.Find(t).GetComponent<SpriteRenderer>().enabled = false;
         }
     }
 }

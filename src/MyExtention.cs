@@ -67,12 +67,12 @@ public static class MyExtention
     }
 
     /// <summary>
-    /// The angle (degrees) is within range of center, either way round.
+    /// A tilt read off the accelerometer (-1 to 1 g on one axis, 1 being 180 degrees round from
+    /// upright) is within range degrees of center.
     /// </summary>
     public static bool RotationRange(this float angle, float center, float range)
     {
-        float diff = Mathf.Abs(((angle - center) % 360f + 540f) % 360f - 180f);
-        return diff <= range;
+        return Mathf.Abs(angle * 180f - center) <= range;
     }
 
     public static void SetActive(this Component c, bool active)

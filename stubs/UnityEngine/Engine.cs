@@ -37,6 +37,7 @@ namespace UnityEngine
             SceneData.Reset();
             PlayerPrefs.Reset();
             Input.acceleration = Vector3.zero;
+            Input.SetTouch(null);
             frame = 0;
             time = 0f;
         }

@@ -93,14 +93,22 @@ namespace UnityEngine
         public static void LogException(Exception e) { Console.WriteLine("exception: " + e); }
     }
 
-    /// <summary>No touch or mouse reaches the game here: the start delivers taps instead. The tilt is set by the start.</summary>
+    /// <summary>No mouse reaches the game here: the start delivers taps, a held finger (SetTouch) and the tilt instead.</summary>
     public static class Input
     {
+        private static Touch[] held = new Touch[0];
+
         public static Vector3 acceleration { get; set; }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static Touch[] touches { get { return new Touch[0]; } }
-        public static int touchCount { get { return 0; } }
-        public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index)); }
+        public static Touch[] touches { get { return held; } }
+        public static int touchCount { get { return held.Length; } }
+        public static Touch GetTouch(int index) { return held[index]; }
+
+        /// <summary>A finger held (dragged) at the screen point; none to lift it.</summary>
+        public static void SetTouch(Vector2? position)
+        {
+            held = position.HasValue ? new[] { new Touch { phase = TouchPhase.Moved, position = position.Value } } : new Touch[0];
+        }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }

@@ -7,6 +7,7 @@ namespace Game.Tests
     {
         [Theory]
         [InlineData("Stage02", "トイレ")]
+        [InlineData("Stage03", "音楽室")]
         public void StageIsPlayedToItsClear(string stage, string tag)
         {
             using (var play = new Play(stage))
