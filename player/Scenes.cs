@@ -21,6 +21,7 @@ namespace Player
             SceneManager.Register("Select", BuildSelect);
             SceneManager.Register("Stage02", Stages.BuildStage02);
             SceneManager.Register("Stage03", Stages.BuildStage03);
+            SceneManager.Register("Stage04", Stages.BuildStage04);
         }
 
         /// <summary>

@@ -209,5 +209,41 @@ namespace Player
                 "黒板消しクリーナー/黒板消し", "黒板/黒板消し", "ノート(入力)");
             foreach (var t in new[] { "机/黒板消しクリーナーON", "ノート/学校", "ノート/カッター" }) up.Find(t).GetComponent<SpriteRenderer>().enabled = false;
         }
+    
+        public static void BuildStage04()
+        {
+            var room = Stage<ScienceRoom>("ScienceRoom",
+                new[] { "理科室:理科室A,理科室B" },
+                new[]
+                {
+                    "棚C:左扉(閉),右扉(閉),左扉(開),右扉(開),棚Cの鍵,棚Cの心臓",
+                    "棚A:左,右,人体模型の棚の鍵,鍵,ダンボール紐(閉),ダンボール紐(開),紐付きダンボール蓋", "棚B:左,右,棚Bの鍵,箱", "ドア", "机A",
+                    "椅子:撹拌棒(アップ)", "本棚", "本", "ビーカー", "人体模型の棚:扉(閉),扉(開),ハサミ,心臓の位置,目玉の位置,右肺", "机B:机Bのシャーレ,試験紙",
+                    "棚Aの鍵:0,1,2", "撹拌棒(アイテム)", "青のビーカー", "緑のビーカー", "人体模型の棚の鍵(アイテム)", "赤のビーカー", "棚Cの鍵:0,1,2",
+                    "ハサミ(アイテム)", "シャーレ(アイテム)", "試験紙(アイテム)", "心臓(アイテム)", "ピペット(アイテム)", "顕微鏡",
+                    "テープ付きダンボール:テープ付きダンボールの蓋(閉),テープ付きダンボールの蓋(開),テープ付きダンボールの目玉",
+                    "赤のビーカー俯瞰:ビーカーの撹拌棒,ビーカーの撹拌棒(スタート),ピペット,黄色の液体", "棚Bの鍵:0,1,2", "試験紙_色付き(アイテム)",
+                    "目玉(アイテム)", "塩化ナトリウム"
+                },
+                new Dictionary<string, int> { { "labelsprites", 10 } },
+                new[]
+                {
+                    "UpShelfNumberLock@棚Aの鍵", "UpShelfNumberLock@棚Cの鍵", "UpShelfColorLock@棚Bの鍵", "Animation@人体模型の棚"
+                });
+            room.gameObject.AddComponent<ScienceRoom_Q01>();
+            room.gameObject.AddComponent<ScienceRoom_Q02>();
+            room.gameObject.AddComponent<ScienceRoom_Q03>();
+            Touchable<BgObjEvent>(room.GetComponentInChildren<BgObjManager>(true).transform.Find("理科室/理科室A"), "撹拌棒(背景)");
+            var up = room.GetComponentInChildren<UpScreenManager>(true).transform;
+            up.Find("人体模型の棚").gameObject.AddComponent<AddEventSystem>();
+            foreach (var lockname in new[] { "棚Aの鍵", "棚Cの鍵", "棚Bの鍵" })
+                for (int i = 0; i < 3; i++) SceneBuilder.Fill(up.Find(lockname + "/" + i).gameObject.AddComponent<ButtonLabel>());
+            Hide(room, "人体模型の棚/扉(開)", "テープ付きダンボール/テープ付きダンボールの蓋(開)", "赤のビーカー俯瞰/ビーカーの撹拌棒(スタート)",
+                "赤のビーカー俯瞰/ピペット", "棚C/左扉(開)", "棚C/右扉(開)");
+            foreach (var t in new[] { "机B/机Bのシャーレ", "人体模型の棚/心臓の位置", "人体模型の棚/目玉の位置", "棚A/ダンボール紐(開)" })
+                up.Find(t).GetComponent<SpriteRenderer>().enabled = false;
+            SceneBuilder.Set(up.Find("棚Bの鍵").GetComponent<UpShelfColorLock>(), "labelcolors",
+                new List<Color> { Color.white, new Color(1f, 0f, 0f), new Color(0f, 0f, 1f), new Color(0f, 1f, 0f), new Color(1f, 1f, 0f) });
+        }
     }
 }

@@ -145,7 +145,7 @@ public class ScienceRoom : BaseGameManager
 		// 棚A設定ヒント
 
 		// 普通に進んで、人体模型へ鍵を使っていない時
-		if (SaveDataUtility.GetBool("人体模型の鍵使用", false) == false
+		if (SaveDataUtility.GetBool("人体模型の棚の鍵使用", false) == false
 			&& SaveDataUtility.GetBool("人体模型調べた", false) == false
 			&& SaveDataUtility.GetBool("人体模型を調べる_クリア", false) == false)
 		{

@@ -65,6 +65,7 @@ namespace EscapeSystem
             foreach (var upobjtag in upobjtags)
             {
                 items.RemoveAll(item => item.upobjtag == upobjtag);
+                Session.SetBoolean(upobjtag, false);
                 if (Selected == upobjtag)
                 {
                     Select(string.Empty);

@@ -229,19 +229,22 @@ namespace EscapeSystem
         }
 
         /// <summary>
-        /// Takes the close-ups away for good.
+        /// Takes the close-ups out of the ones opened, without their close events: closing then
+        /// goes past them.
         /// </summary>
         public void RemoveUpObj(params string[] upobjtags)
         {
             foreach (var upobjtag in upobjtags)
             {
                 UpObj upobj;
-                if (upobjs.TryGetValue(upobjtag, out upobj))
+                if (upobjs.TryGetValue(upobjtag, out upobj) && opened.Remove(upobj))
                 {
-                    opened.Remove(upobj);
-                    upobjs.Remove(upobjtag);
-                    Destroy(upobj.gameObject);
+                    upobj.IsActive = false;
                 }
+            }
+            if (opened.Count > 0)
+            {
+                opened[opened.Count - 1].IsActive = true;
             }
         }
 

@@ -8,6 +8,7 @@ namespace Game.Tests
         [Theory]
         [InlineData("Stage02", "トイレ")]
         [InlineData("Stage03", "音楽室")]
+        [InlineData("Stage04", "理科室")]
         public void StageIsPlayedToItsClear(string stage, string tag)
         {
             using (var play = new Play(stage))
@@ -15,6 +16,46 @@ namespace Game.Tests
                 play.File(stage + ".txt");
                 Assert.Contains("StageClear.clearobj", play.Do("show"));
                 Assert.True(SaveDataUtility.GetBool("Stage", tag + "_クリア"));
+            }
+        }
+    
+        [Fact]
+        public void LockWheelsWrapAroundAndAWrongCodeDoesNotOpen()
+        {
+            using (var play = new Play("Stage02"))
+            {
+                play.Script("wait 4;tap UITextWindow.OnSend;wait 1;tap RestRoom.OnUpLocker;tap UITextWindow.OnSend;wait 0.6;tap RestRoom.OnLockerDoor");
+                // Wheel 0 goes round past 9 back to 0, then on to 4.
+                for (int i = 0; i < 14; i++) play.Do("tap Labellock.OnButtonTap 0");
+                play.Script("tap Labellock.OnButtonTap 1;tap Labellock.OnButtonTap 1;tap Labellock.OnButtonTap 2;tap Labellock.OnButtonTap 2;tap Labellock.OnButtonTap 2");
+                Assert.False(SaveDataUtility.GetBool("Stage02", "ロッカー開けた"));
+                Assert.Contains("text: ロック解除 1", play.Script("tap Labellock.OnButtonTap 2;tap Labellock.OnButtonTap 2"));
+                Assert.True(SaveDataUtility.GetBool("Stage02", "ロッカー開けた"));
+            }
+            using (var play = new Play("Stage03", p => p.Seed("Stage03", "開始イベント終了")))
+            {
+                play.Script("wait 4;tap MusicRoom_Q02.OnUpShelf;tap UITextWindow.OnSend;wait 0.6;tap MusicRoom_Q02.OnUpShelfLock;tap UITextWindow.OnSend;wait 0.6");
+                var wrong = play.Script("tap Music_ShelfLock.OnButtonTap 1;tap Music_ShelfLock.OnButtonTap 3;tap Music_ShelfLock.OnButtonTap 0;tap Music_ShelfLock.OnButtonTap 2");
+                Assert.Contains("text: ロック解除失敗 1", wrong);
+                Assert.False(SaveDataUtility.GetBool("Stage03", "棚開いた"));
+            }
+        }
+
+        [Fact]
+        public void AReloadKeepsTheItemsTakenAndNotThoseUsed()
+        {
+            using (var play = new Play("Stage02"))
+            {
+                var lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Scripts", "Stage02.txt"));
+                int stop = System.Array.IndexOf(lines, "tap RestRoom.OnPrivateRoomDoor03");
+                play.Do(lines[..(stop + 3)]);
+                Assert.Contains("items: 名札(アイテム), ハンカチ(アイテム)\n", play.Do("show"));
+                var dir = play.SaveDir;
+                play.Do("quit");
+                using (var again = new Play("Stage02", p => System.Environment.SetEnvironmentVariable("GAME_SAVE_DIR", dir)))
+                {
+                    Assert.Contains("items: 名札(アイテム), ハンカチ(アイテム)\n", again.Do("wait 4", "show"));
+                }
             }
         }
     }
