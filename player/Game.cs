@@ -64,6 +64,12 @@ namespace Player
                     if (input == null) { Console.WriteLine("no text box is shown"); return; }
                     input.value = line.Trim().Substring(4).Trim();
                     break;
+                case "slide":
+                    var slider = UnityEngine.Object.FindObjectsOfType<UISlider>().FirstOrDefault(sl => sl.name == words[1]);
+                    if (slider == null) { Console.WriteLine("no slider " + words[1] + " is shown"); return; }
+                    slider.value = Number(words[2]);
+                    Engine.Run(0.1f);
+                    break;
                 case "touch":
                     Input.SetTouch(new Vector2(Number(words[1]), Number(words[2])));
                     Engine.Run(0.1f);
@@ -82,7 +88,7 @@ namespace Player
                     HasQuit = true;
                     break;
                 default:
-                    Console.WriteLine("unknown command: " + words[0] + " (tap, wait, show, type, tilt, touch, release, pause, resume, quit)");
+                    Console.WriteLine("unknown command: " + words[0] + " (tap, wait, show, type, slide, tilt, touch, release, pause, resume, quit)");
                     break;
             }
         }
@@ -185,6 +191,8 @@ namespace Player
             {
                 text.AppendLine("items: " + string.Join(", ", items.GetItems.Select(i => i == items.Selected ? "[" + i + "]" : i)));
             }
+            var photos = UnityEngine.Object.FindObjectsOfType<UI.UISSThumbnaill>();
+            if (photos.Length > 0) text.AppendLine("screenshots: " + string.Join(", ", photos.Select(p => p.name)));
             var window = UnityEngine.Object.FindObjectOfType<UI.UITextWindow>();
             if (window != null && window.GetText != string.Empty) text.AppendLine("text: " + window.GetText);
             foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>())

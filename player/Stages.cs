@@ -34,6 +34,7 @@ namespace Player
                 }
             }
             var up = SceneBuilder.Child<UpScreenManager>(manager, "UpScreenManager");
+            new GameObject("SPLight").AddComponent<SPLight>().transform.parent = SceneBuilder.Get<Transform>(up, "frame");
             foreach (var entry in closeups)
             {
                 var parts = entry.Split(':');

@@ -89,8 +89,19 @@ namespace Player
             for (int c = 0; c < 3; c++) adds[c].transform.parent = chats[c].transform;
             SceneBuilder.Get<GameObject>(message, "membersobj").SetActive(true);
             SceneBuilder.Get<List<GameObject>>(message, "unreads").ForEach(go => go.transform.parent = SceneBuilder.Get<GameObject>(message, "membersobj").transform);
-            SceneBuilder.Get<TweenPosition>(message, "newmessage").gameObject.SetActive(false);
+            var newmessage = SceneBuilder.Get<TweenPosition>(message, "newmessage").gameObject;
+            newmessage.SetActive(false);
+            SceneBuilder.Panels.Add(newmessage);
             SceneBuilder.Get<List<GameObject>>(message, "addchilds").ForEach(go => go.SetActive(true));
+        }
+
+        /// <summary>
+        /// A slider named for the player's 'slide' command; moving it runs the panel's change event.
+        /// </summary>
+        private static void Slider(UISlider slider, string name, EventDelegate.Callback onchange)
+        {
+            slider.name = name;
+            slider.onChange.Add(new EventDelegate(onchange));
         }
 
         public static void Build()
@@ -141,7 +152,8 @@ namespace Player
             SceneBuilder.Get<Transform>(album, "photo_parent").gameObject.SetActive(false);
             var thumbnail = SceneBuilder.Get<GameObject>(album, "ssthumbna_prefab").AddComponent<UISSThumbnaill>();
             SceneBuilder.Fill(thumbnail);
-            SceneBuilder.Child<UIBrightness>(root, "Brightness");
+            var brightness = SceneBuilder.Child<UIBrightness>(root, "Brightness");
+            Slider(SceneBuilder.Get<UISlider>(brightness, "slider"), "brightness", brightness.OnValueChange);
             Messages(SceneBuilder.Child<UIMessage>(root, "Message", new Dictionary<string, int>
             {
                 { "messageobjs", 3 }, { "addchilds", 3 }, { "unreads", 3 }, { "charamessages", 3 }
@@ -149,10 +161,20 @@ namespace Player
             var target = SceneBuilder.Child<UISmallTarget>(root, "SmallTarget");
             SceneBuilder.Set(target, "memodata", SceneBuilder.MemoData());
             SceneBuilder.Child<UISilentMode>(root, "SilentMode", new Dictionary<string, int> { { "icons", 2 } }).gameObject.AddComponent<Collider2D>();
-            SceneBuilder.Child<UIHint>(root, "Hint").gameObject.SetActive(false);
+            var hint = SceneBuilder.Child<UIHint>(root, "Hint").gameObject;
+            hint.SetActive(false);
+            SceneBuilder.Panels.Add(hint);
             SceneBuilder.Child<UIRectan>(root, "Rectan");
             SceneBuilder.Child<UITutorial>(root, "Tutorial", new Dictionary<string, int> { { "menucontants", 4 } });
-            SceneBuilder.Child<UISoundSlider>(root, "SoundSlider", new Dictionary<string, int> { { "categorys", 0 } });
+            foreach (var category in new[] { "BGM", "SE" })
+            {
+                var sound = SceneBuilder.Child<UISoundSlider>(root, "SoundSlider" + category);
+                SceneBuilder.Set(sound, "categorys", new List<string> { category });
+                Slider(SceneBuilder.Get<UISlider>(sound, "slider"), category, sound.OnValueChange);
+            }
+            var bgslider = root.GetComponentInChildren<UIBgSlider>(true);
+            foreach (var slider in bgslider.GetComponentsInChildren<UISlider>(true)) Slider(slider, "bgslider", bgslider.ValueChange);
+            new GameObject("SPLight").AddComponent<SPLight>().transform.parent = SceneBuilder.Get<Transform>(root, "upobj_parent");
         }
     }
 }
