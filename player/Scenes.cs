@@ -22,6 +22,7 @@ namespace Player
             SceneManager.Register("Stage02", Stages.BuildStage02);
             SceneManager.Register("Stage03", Stages.BuildStage03);
             SceneManager.Register("Stage04", Stages.BuildStage04);
+            SceneManager.Register("Stage05", Stages.BuildStage05);
         }
 
         /// <summary>

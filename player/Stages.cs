@@ -246,5 +246,28 @@ namespace Player
             SceneBuilder.Set(up.Find("棚Bの鍵").GetComponent<UpShelfColorLock>(), "labelcolors",
                 new List<Color> { Color.white, new Color(1f, 0f, 0f), new Color(0f, 0f, 1f), new Color(0f, 1f, 0f), new Color(1f, 1f, 0f) });
         }
+    
+        public static void BuildStage05()
+        {
+            var room = Stage<Gym>("Gym",
+                new[] { "体育館:体育館A,体育館B", "クリア:クリア" },
+                new[]
+                {
+                    "ドア", "ベンチ", "ゴミ箱:バスケットボール", "バスケットゴール", "窓:ボール,お守り", "天幕", "倉庫", "バスケットボール(アイテム)",
+                    "お守り(アイテム)", "写真(アイテム)", "お守りと写真", "靴箱2:閉,開,シューズ袋", "写真:本体,A,B,C,D", "靴箱1:閉,開,シューズ",
+                    "靴箱1の鍵:0,1,2,3", "シューズ袋(アイテム)", "シューズ(アイテム)", "校歌:消える部分", "校歌拡大:消える部分(拡大)", "倉庫の鍵:0,1,2,3"
+                },
+                new Dictionary<string, int> { { "labelsprites", 10 } },
+                new[] { "Animation@バスケットゴール", "UpShelfNumberLock@靴箱1の鍵", "UpShelfNumberLock@倉庫の鍵" });
+            foreach (var q in new[] { typeof(Gym_Q01), typeof(Gym_Q02), typeof(Gym_Q03) }) SceneBuilder.Fill(room.gameObject.AddComponent(q));
+            var bg = room.GetComponentInChildren<BgObjManager>(true).transform;
+            foreach (var obj in new[] { "窓", "ボール(背景)" }) Touchable<BgObjEvent>(bg.Find("体育館/体育館B"), obj);
+            var up = room.GetComponentInChildren<UpScreenManager>(true).transform;
+            up.Find("バスケットゴール").gameObject.AddComponent<AddEventSystem>();
+            foreach (var lockname in new[] { "靴箱1の鍵", "倉庫の鍵" })
+                for (int i = 0; i < 4; i++) SceneBuilder.Fill(up.Find(lockname + "/" + i).gameObject.AddComponent<ButtonLabel>());
+            SceneBuilder.Get<Transform>(up.GetComponent<UpScreenManager>(), "frame").gameObject.AddComponent<SpriteRenderer>();
+            Hide(room, "窓/お守り", "窓/ボール", "体育館/体育館B/ボール(背景)", "靴箱1/開", "靴箱2/開");
+        }
     }
 }

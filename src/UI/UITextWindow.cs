@@ -12,7 +12,7 @@ namespace UI
         /// <summary>
         /// How long a locked line stands before a send is taken.
         /// </summary>
-        private const float LockTime = 0.5f;
+        private const float LockTime = 0.3f;
 
         /// <summary>
         /// How long a line of the automatic form stands.

@@ -9,6 +9,7 @@ namespace Game.Tests
         [InlineData("Stage02", "トイレ")]
         [InlineData("Stage03", "音楽室")]
         [InlineData("Stage04", "理科室")]
+        [InlineData("Stage05", "体育館前")]
         public void StageIsPlayedToItsClear(string stage, string tag)
         {
             using (var play = new Play(stage))
