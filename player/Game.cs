@@ -19,6 +19,8 @@ namespace Player
         public Game(string scene = "Home")
         {
             Engine.Reset();
+            // A seed makes the game's chances repeat, run after run.
+            if (int.TryParse(Environment.GetEnvironmentVariable("GAME_RANDOM_SEED"), out int seed)) UnityEngine.Random.InitState(seed);
             Scenes.Register();
             var audio = new GameObject("AudioController");
             audio.AddComponent<AudioController>();

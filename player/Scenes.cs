@@ -23,6 +23,7 @@ namespace Player
             SceneManager.Register("Stage03", Stages.BuildStage03);
             SceneManager.Register("Stage04", Stages.BuildStage04);
             SceneManager.Register("Stage05", Stages.BuildStage05);
+            SceneManager.Register("Stage06", Stages.BuildStage06);
         }
 
         /// <summary>

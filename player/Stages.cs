@@ -269,5 +269,28 @@ namespace Player
             SceneBuilder.Get<Transform>(up.GetComponent<UpScreenManager>(), "frame").gameObject.AddComponent<SpriteRenderer>();
             Hide(room, "窓/お守り", "窓/ボール", "体育館/体育館B/ボール(背景)", "靴箱1/開", "靴箱2/開");
         }
+    
+        public static void BuildStage06()
+        {
+            var room = Stage<Infirmary>("Infirmary",
+                new[] { "保健室:保健室A,保健室B", "保健室イベント:イベント背景", "保健室最後イベント:イベント用背景" },
+                new[]
+                {
+                    "洗面台:人形パーツ(アイテム)", "ベッド俯瞰:櫛,枕,シーツ(人形無し),シーツ(人形有り)", "ベッド仰視:棚の鍵", "体重計", "ドア", "ロッカー:閉,開",
+                    "棚:棚の鍵,人形,左扉,右扉,救急箱(閉),救急箱(開),包帯", "机", "人形後ろ:櫛,髪(ボサボサ),髪(サラサラ),髪判定",
+                    "人形(アイテム):人形の足,人形の手,メモ", "櫛(アイテム)", "棚の鍵(アイテム)", "人形", "メモ(アイテム):閉,開", "包帯(アイテム):糸,ゲット判定",
+                    "針(アイテム):針の糸", "ロッカーの鍵:0,1,2", "糸(アイテム)", "人形パーツ(アイテム)"
+                },
+                new Dictionary<string, int> { { "labelsprites", 10 }, { "hidepoints", 3 }, { "hidepoint_ghosts", 3 }, { "timers", 3 } },
+                new[] { "Labellock@ロッカーの鍵" });
+            foreach (var q in new[] { typeof(Infirmary_Q01), typeof(Infirmary_Q02), typeof(Infirmary_Q03) }) SceneBuilder.Fill(room.gameObject.AddComponent(q));
+            var heart = SceneBuilder.Child<HeartEffect>(room, "HeartEffect", new Dictionary<string, int> { { "timers", 3 } });
+            room.heartanima = heart;
+            SceneBuilder.Set(heart, "manager", room);
+            SceneBuilder.Set(heart, "timers", new List<int> { 5, 5, 5 });
+            var up = room.GetComponentInChildren<UpScreenManager>(true).transform;
+            Wheels<ButtonLabel>(up.Find("ロッカーの鍵").GetComponent<Labellock>(), 0);
+            for (int i = 0; i < 3; i++) SceneBuilder.Fill(up.Find("ロッカーの鍵/" + i).gameObject.AddComponent<ButtonLabel>());
+        }
     }
 }

@@ -165,6 +165,7 @@ namespace Player
             hint.SetActive(false);
             SceneBuilder.Panels.Add(hint);
             SceneBuilder.Child<UIRectan>(root, "Rectan");
+            SceneBuilder.Child<UIGameOver>(root, "GameOver");
             SceneBuilder.Child<UITutorial>(root, "Tutorial", new Dictionary<string, int> { { "menucontants", 4 } });
             foreach (var category in new[] { "BGM", "SE" })
             {
