@@ -193,6 +193,8 @@ namespace Player
             {
                 text.AppendLine("items: " + string.Join(", ", items.GetItems.Select(i => i == items.Selected ? "[" + i + "]" : i)));
             }
+            var heart = UnityEngine.Object.FindObjectOfType<HeartEffect>();
+            if (heart != null && heart.IsEnable) text.AppendLine("heartbeat: the ghost is coming, hide");
             var photos = UnityEngine.Object.FindObjectsOfType<UI.UISSThumbnaill>();
             if (photos.Length > 0) text.AppendLine("screenshots: " + string.Join(", ", photos.Select(p => p.name)));
             var window = UnityEngine.Object.FindObjectOfType<UI.UITextWindow>();

@@ -284,12 +284,12 @@ namespace Player
                 new Dictionary<string, int> { { "labelsprites", 10 }, { "hidepoints", 3 }, { "hidepoint_ghosts", 3 }, { "timers", 3 } },
                 new[] { "Labellock@ロッカーの鍵" });
             foreach (var q in new[] { typeof(Infirmary_Q01), typeof(Infirmary_Q02), typeof(Infirmary_Q03) }) SceneBuilder.Fill(room.gameObject.AddComponent(q));
-            var heart = SceneBuilder.Child<HeartEffect>(room, "HeartEffect", new Dictionary<string, int> { { "timers", 3 } });
-            room.heartanima = heart;
+            var heart = room.heartanima;
             SceneBuilder.Set(heart, "manager", room);
             SceneBuilder.Set(heart, "timers", new List<int> { 5, 5, 5 });
             var up = room.GetComponentInChildren<UpScreenManager>(true).transform;
-            Wheels<ButtonLabel>(up.Find("ロッカーの鍵").GetComponent<Labellock>(), 0);
+            Hide(room, "ロッカー/開", "棚/救急箱(開)", "メモ(アイテム)/開", "人形後ろ/櫛", "ベッド俯瞰/シーツ(人形有り)");
+            foreach (var t in new[] { "人形(アイテム)/人形の足", "人形(アイテム)/人形の手", "針(アイテム)/針の糸" }) up.Find(t).GetComponent<SpriteRenderer>().enabled = false;
             for (int i = 0; i < 3; i++) SceneBuilder.Fill(up.Find("ロッカーの鍵/" + i).gameObject.AddComponent<ButtonLabel>());
         }
     }

@@ -23,6 +23,7 @@ namespace Game.Tests
             Directory.CreateDirectory(SaveDir);
             Environment.SetEnvironmentVariable("GAME_SAVE_DIR", SaveDir);
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/");
+            Environment.SetEnvironmentVariable("GAME_RANDOM_SEED", "1");
             Console.SetOut(output);
             beforeStart?.Invoke(this);
             Game = new Player.Game(scene);

@@ -10,6 +10,7 @@ namespace Game.Tests
         [InlineData("Stage03", "音楽室")]
         [InlineData("Stage04", "理科室")]
         [InlineData("Stage05", "体育館前")]
+        [InlineData("Stage06", "保健室")]
         public void StageIsPlayedToItsClear(string stage, string tag)
         {
             using (var play = new Play(stage))
@@ -57,6 +58,31 @@ namespace Game.Tests
                 {
                     Assert.Contains("items: 名札(アイテム), ハンカチ(アイテム)\n", again.Do("wait 4", "show"));
                 }
+            }
+        }
+    
+        [Fact]
+        public void TheRingingPhoneEndsTheInfirmaryAndContinueReloadsIt()
+        {
+            using (var play = new Play("Stage06"))
+            {
+                play.File("Stage06GameOver.txt");
+                Assert.False(SaveDataUtility.GetBool("Stage", "保健室_クリア"));
+                Assert.Contains("scene: Stage06, UI", play.Do("show"));
+                Assert.Contains("items: 人形(アイテム)\n", play.Do("show"));
+            }
+        }
+
+        [Fact]
+        public void NotHidingBeforeTheHeartbeatEndsIsGameOverAndHomeGoesToTheTitle()
+        {
+            using (var play = new Play("Stage06"))
+            {
+                var lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Scripts", "Stage06.txt"));
+                play.Do(lines[..System.Array.IndexOf(lines, "tap Infirmary.OnUpBedUnder", 20)]);
+                Assert.Contains("heartbeat:", play.Do("show"));
+                Assert.Contains("GameOver.body", play.Do("wait 16", "tap Infirmary.GhostFlashFinish", "wait 3", "show"));
+                Assert.Contains("scene: Home", play.Do("tap UIGameOver.OnHome", "wait 4", "show"));
             }
         }
     }
