@@ -24,6 +24,7 @@ namespace Player
             SceneManager.Register("Stage04", Stages.BuildStage04);
             SceneManager.Register("Stage05", Stages.BuildStage05);
             SceneManager.Register("Stage06", Stages.BuildStage06);
+            SceneManager.Register("Stage07", Stages.BuildStage07);
         }
 
         /// <summary>

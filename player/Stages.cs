@@ -292,5 +292,30 @@ namespace Player
             foreach (var t in new[] { "人形(アイテム)/人形の足", "人形(アイテム)/人形の手", "針(アイテム)/針の糸" }) up.Find(t).GetComponent<SpriteRenderer>().enabled = false;
             for (int i = 0; i < 3; i++) SceneBuilder.Fill(up.Find("ロッカーの鍵/" + i).gameObject.AddComponent<ButtonLabel>());
         }
+    
+        public static void BuildStage07()
+        {
+            var papers = new List<string>();
+            foreach (var ending in new[] { "バッド_", "ノーマル_", "トゥルー_" })
+                for (int i = 0; i < 4; i++) papers.Add(ending + i.ToString("d2"));
+            var room = Stage<LastRoom>("LastRoom",
+                new[] { "廊下:廊下", "教室:教室A,教室B", "理科室:理科室A", "窓:窓" },
+                new[]
+                {
+                    "机B:机Bのノート", "紙(入力):GUI00,GUI01,GUI02,GUI03", "ドア", "机A", "紙:" + string.Join(",", papers), "塩(アイテム)",
+                    "全ノート(アイテム)", "全ノート血無し(アイテム)", "青ノート(アイテム):血糊", "緑ノート(アイテム):血糊", "ピンクノート(アイテム):血糊",
+                    "赤ノート(アイテム):血糊"
+                },
+                new Dictionary<string, int> { { "windowdoors", 2 }, { "tween_groups", 1 } });
+            room.gameObject.AddComponent<Last_ScienceRoom>();
+            var up = room.GetComponentInChildren<UpScreenManager>(true).transform;
+            // Each slot's text box sits in its input panel, shown one at a time.
+            for (int i = 0; i < 4; i++) Touchable<UIInput>(up.Find("紙(入力)/GUI0" + i), "0" + i);
+            foreach (var input in up.GetComponentsInChildren<UIInput>(true))
+                input.onSubmit.Add(new EventDelegate(input.gameObject.AddComponent<AddEventSystem>().OnEvent));
+            Hide(room, "紙(入力)/GUI00", "紙(入力)/GUI01", "紙(入力)/GUI02", "紙(入力)/GUI03");
+            foreach (var paper in papers) Hide(room, "紙/" + paper);
+            SceneBuilder.Get<List<GameObject>>(room, "windowdoors")[0].SetActive(true);
+        }
     }
 }
