@@ -166,6 +166,8 @@ namespace Player
             SceneBuilder.Panels.Add(hint);
             SceneBuilder.Child<UIRectan>(root, "Rectan");
             SceneBuilder.Child<UIGameOver>(root, "GameOver");
+            SceneBuilder.Child<UIMenuNumber>(SceneBuilder.Get<GameObject>(root.GetComponentInChildren<UIMenu>(true), "body").transform, "MenuNumber",
+                new Dictionary<string, int> { { "stageids", 2 } });
             SceneBuilder.Child<UITutorial>(root, "Tutorial", new Dictionary<string, int> { { "menucontants", 4 } });
             foreach (var category in new[] { "BGM", "SE" })
             {
