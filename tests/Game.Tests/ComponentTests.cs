@@ -111,5 +111,47 @@ namespace Game.Tests
                 Assert.Equal(2, laps);
             }
         }
+    
+        [Fact]
+        public void PrisonEffectShowsTheStageNumberAndPlaysItsChainsToTheirEnd()
+        {
+            using (var play = new Play("Stage05", p => p.Seed("Stage05", "開始イベント終了")))
+            {
+                play.Do("wait 4");
+                var effect = SceneBuilder.Child<PrisonEffect>(Object.FindObjectOfType<Gym>(), "Prison",
+                    new Dictionary<string, int> { { "stageid", 2 }, { "numbers", 10 } });
+                var chains = SceneBuilder.Get<Animation>(effect, "chains");
+                effect.Init();
+                Assert.Equal(new[] { "Prison.numbers5", "Prison.numbers0" }, SceneBuilder.Get<List<UnityEngine.UI.Image>>(effect, "stageid").ConvertAll(i => i.sprite.name));
+                effect.AnimaEffect();
+                play.Do("wait 0.5");
+                Assert.True(chains.isPlaying);
+                play.Do("wait 1");
+                Assert.False(chains.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void AScreenshotPageLaysOutItsThumbnails()
+        {
+            SceneManager.Register("ScreenshotPage", () =>
+            {
+                var page = SceneBuilder.Root<UI.UISSPage>("ScreenshotPage");
+                SceneBuilder.Get<GameObject>(page, "ssthumbnaill").AddComponent<UI.UISSThumbnaill>();
+                SceneBuilder.Fill(SceneBuilder.Get<GameObject>(page, "ssthumbnaill").GetComponent<UI.UISSThumbnaill>());
+            });
+            using (var play = new Play("ScreenshotPage"))
+            {
+                var page = Object.FindObjectOfType<UI.UISSPage>();
+                UI.UISSThumbnaill tapped = null;
+                var sprites = new List<Sprite> { new Sprite("ss_1"), new Sprite("ss_2"), new Sprite("ss_3") };
+                page.StartCoroutine(page.Init(3, sprites, t => tapped = t));
+                play.Do("wait 0.5");
+                var grid = SceneBuilder.Get<UIGrid>(page, "grid");
+                Assert.Equal(new[] { "SS_Thumbnaill00", "SS_Thumbnaill01", "SS_Thumbnaill02" }, grid.GetChildList().ConvertAll(t => t.name));
+                grid.GetChildList()[1].GetComponent<UI.UISSThumbnaill>().OnThumbnaill();
+                Assert.Equal("ss_2", tapped.GetScreenShot.name);
+            }
+        }
     }
 }
