@@ -35,9 +35,21 @@ namespace Player
         }
 
         /// <summary>
-        /// Runs one command: tap, wait, show, tilt, pause, resume or quit.
+        /// Runs one command: tap, wait, show, type, slide, tilt, touch, release, pause, resume or quit.
         /// </summary>
         public void Execute(string line)
+        {
+            try
+            {
+                Run(line);
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+            {
+                Console.WriteLine("cannot read: " + line.Trim());
+            }
+        }
+
+        private void Run(string line)
         {
             var words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0 || words[0].StartsWith("#"))
