@@ -71,11 +71,6 @@ public class CameraFade : MonoBehaviour
         get { return GetInstance.alpha; }
     }
 
-    public static int GetTextureIndex
-    {
-        get { return GetInstance.textureindex; }
-    }
-
     public static void SetCameraActive(bool active)
     {
         GetInstance.iscameraactive = active;

@@ -76,11 +76,8 @@ namespace UnityEngine
             }
         }
 
-        public static string lastOpenedURL { get; private set; }
-
         public static void OpenURL(string url)
         {
-            lastOpenedURL = url;
             Console.WriteLine("OpenURL: " + url);
         }
     }
