@@ -65,8 +65,12 @@ namespace Game.Tests
         [Fact]
         public async Task ShareAsksTheServerAtTheSettingForItsText()
         {
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
             var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:8765/");
+            listener.Prefixes.Add(url);
             listener.Start();
             var served = Task.Run(() =>
             {
@@ -80,7 +84,7 @@ namespace Game.Tests
             {
                 using (var play = new Play("Stage02"))
                 {
-                    System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:8765/");
+                    System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
                     play.Script("wait 4;tap UITextWindow.OnSend;wait 1;" + Menu + ";tap UIMenu.OnAppliCamera;wait 0.5;tap UICameraMode.OnShutter;wait 1");
                     var shared = play.Script("tap UICameraMode.OnAlbum;wait 1;tap UIAlbum.OnFolder 1;wait 1;tap UISSThumbnaill.OnThumbnaill;tap UIAlbum.OnScreenShotShare;wait 1");
                     Assert.Equal("/share/str.php", await served);
