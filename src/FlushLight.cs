@@ -6,8 +6,6 @@ using UnityEngine;
 /// </summary>
 public class FlushLight : MonoBehaviour
 {
-    private BaseGameManager manager;
-
     public bool IsPlaying { get; private set; }
 
     public bool IsBgStop { get; private set; }
@@ -20,7 +18,6 @@ public class FlushLight : MonoBehaviour
 
     public void Init(BaseGameManager m)
     {
-        manager = m;
         Init();
     }
 
