@@ -126,6 +126,8 @@ namespace Player
             var method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .FirstOrDefault(m => m.Name == methodname && m.GetParameters().Length == args.Length);
             if (method == null) { Console.WriteLine(typename + " has no " + methodname + " taking " + args.Length + " arguments"); return; }
+            // An animation's event comes from its clip as the clip plays, not from a touch.
+            if (UnityEngine.Object.FindObjectsOfType<ClipPlayer>(true).Any(a => a.Raises(component, methodname))) { Console.WriteLine(target + " is raised by its animation as it plays, not by a touch"); return; }
             var parameters = method.GetParameters();
             var values = new object[args.Length];
             for (int i = 0; i < args.Length; i++)
@@ -211,6 +213,10 @@ namespace Player
             if (photos.Length > 0) text.AppendLine("screenshots: " + string.Join(", ", photos.Select(p => p.name)));
             var window = UnityEngine.Object.FindObjectOfType<UI.UITextWindow>();
             if (window != null && window.GetText != string.Empty) text.AppendLine("text: " + window.GetText);
+            foreach (var input in UnityEngine.Object.FindObjectsOfType<UIInput>())
+            {
+                if (!string.IsNullOrEmpty(input.value)) text.AppendLine(input.name + ": " + input.value);
+            }
             foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>())
             {
                 bool inwindow = window != null && label.transform.parent == window.transform;

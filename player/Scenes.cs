@@ -106,8 +106,8 @@ namespace Player
 
         /// <summary>
         /// The ending: the branch objects, the result panels, the survey dialog. The typewriters'
-        /// finished events call TypewriterFinish, the UI background tween UIBgTweenFinish and the
-        /// dialog's tween DialogTweenFinish.
+        /// finished events call TypewriterFinish, the UI background tween UIBgTweenFinish, the
+        /// dialog's tween DialogTweenFinish and the true ending's animations TrueAnimaFinish.
         /// </summary>
         private static void BuildEnding()
         {
@@ -132,6 +132,8 @@ namespace Player
                 SceneBuilder.Get<SpriteRenderer>(ending, name).enabled = name == "paper";
             }
             SceneBuilder.Get<List<SpriteRenderer>>(ending, "baded.eyes")[1].enabled = false;
+            // Each of the true ending's three scenes ends its clip after two seconds.
+            foreach (var anima in SceneBuilder.Get<List<Animation>>(ending, "trueed.animas")) Stages.ClipEvents(anima, null, ending, "TrueAnimaFinish", 2f);
         }
     }
 }

@@ -51,7 +51,8 @@ namespace Player
             SceneBuilder.Child<InputEventTrigger>(manager, "InputEventTrigger");
             SceneBuilder.Child<ItemManager>(manager, "ItemManager");
             SceneBuilder.Child<Seven_AmbienteLight>(manager, "AmbienteLight");
-            SceneBuilder.Child<GhostGenerator>(manager, "GhostGenerator");
+            // The six ghosts a photo picks from: blank pictures, shown while the shot is taken.
+            SceneBuilder.Child<GhostGenerator>(manager, "GhostGenerator", new Dictionary<string, int> { { "ghosts", 6 } });
             foreach (var entry in components ?? new string[0]) Attach(up, entry, counts);
             return manager;
         }
@@ -73,6 +74,15 @@ namespace Player
             // An input's submit event runs the handlers that code adds to it.
             if (component is UIInput input) input.onSubmit.Add(new EventDelegate(t.gameObject.AddComponent<AddEventSystem>().OnEvent));
             if (component.GetType().Assembly == typeof(Home).Assembly) SceneBuilder.Fill(component, counts, null, 0, t.name + ".");
+        }
+
+        /// <summary>
+        /// Gives the clip of the animation or animator at the close-up path its events: the
+        /// handler called at each time, on the object's own AddEventSystem when none is given.
+        /// </summary>
+        public static void ClipEvents(Component owner, string clip, Component receiver, string function, params float[] times)
+        {
+            foreach (var time in times) owner.GetComponent<ClipPlayer>().AddEvent(clip, time, receiver ?? owner.GetComponent<AddEventSystem>(), function);
         }
 
         private static System.Type FindType(string name)
@@ -206,6 +216,10 @@ namespace Player
             var shelflock = up.Find("棚の鍵").GetComponent<Music_ShelfLock>();
             for (int i = 0; i < 4; i++) SceneBuilder.Child<ButtonState>(shelflock, i.ToString());
             foreach (var t in new[] { "ベートーヴェン/目", "ノート/ノートエフェクト", "ピアノ(アニメ)" }) up.Find(t).gameObject.AddComponent<AddEventSystem>();
+            // The eye and the note effect end their clips at two seconds, the piano at three.
+            ClipEvents(up.Find("ベートーヴェン/目"), null, null, "OnEvent", 2f);
+            ClipEvents(up.Find("ノート/ノートエフェクト"), null, null, "OnEvent", 2f);
+            ClipEvents(up.Find("ピアノ(アニメ)"), "アニメーション開始", null, "OnEvent", 3f);
             Hide(room, "音楽室/音楽室A/黒板消し", "音楽室/音楽室A/黒板消しクリーナー(背景)", "机/黒板消しクリーナー", "机/黒板消しクリーナーOFF",
                 "黒板消しクリーナー/黒板消し", "黒板/黒板消し", "ノート(入力)");
             foreach (var t in new[] { "机/黒板消しクリーナーON", "ノート/学校", "ノート/カッター" }) up.Find(t).GetComponent<SpriteRenderer>().enabled = false;
@@ -237,6 +251,7 @@ namespace Player
             Touchable<BgObjEvent>(room.GetComponentInChildren<BgObjManager>(true).transform.Find("理科室/理科室A"), "撹拌棒(背景)");
             var up = room.GetComponentInChildren<UpScreenManager>(true).transform;
             up.Find("人体模型の棚").gameObject.AddComponent<AddEventSystem>();
+            ClipEvents(up.Find("人体模型の棚"), null, null, "OnEvent", 2f);
             foreach (var lockname in new[] { "棚Aの鍵", "棚Cの鍵", "棚Bの鍵" })
                 for (int i = 0; i < 3; i++) SceneBuilder.Fill(up.Find(lockname + "/" + i).gameObject.AddComponent<ButtonLabel>());
             Hide(room, "人体模型の棚/扉(開)", "テープ付きダンボール/テープ付きダンボールの蓋(開)", "赤のビーカー俯瞰/ビーカーの撹拌棒(スタート)",
@@ -264,6 +279,10 @@ namespace Player
             foreach (var obj in new[] { "窓", "ボール(背景)" }) Touchable<BgObjEvent>(bg.Find("体育館/体育館B"), obj);
             var up = room.GetComponentInChildren<UpScreenManager>(true).transform;
             up.Find("バスケットゴール").gameObject.AddComponent<AddEventSystem>();
+            // The ball hits the rim, then drops through.
+            ClipEvents(up.Find("バスケットゴール"), null, null, "OnEvent", 0.5f, 1.5f);
+            // The last scene strikes four times; the fourth ends it.
+            ClipEvents(SceneBuilder.Get<Animator>(room.GetComponent<Gym_Q03>(), "lastanima"), "アニメーション開始", room.GetComponent<Gym_Q03>(), "LastAnimaFinish", 1f, 2f, 3f, 4f);
             foreach (var lockname in new[] { "靴箱1の鍵", "倉庫の鍵" })
                 for (int i = 0; i < 4; i++) SceneBuilder.Fill(up.Find(lockname + "/" + i).gameObject.AddComponent<ButtonLabel>());
             SceneBuilder.Get<Transform>(up.GetComponent<UpScreenManager>(), "frame").gameObject.AddComponent<SpriteRenderer>();
@@ -287,7 +306,18 @@ namespace Player
             var heart = room.heartanima;
             SceneBuilder.Set(heart, "manager", room);
             SceneBuilder.Set(heart, "timers", new List<int> { 5, 5, 5 });
+            // The heart beats as its first two stages start; its animator sits on the heart itself.
+            var beat = heart.gameObject.AddComponent<Animator>();
+            SceneBuilder.Set(heart, "self", beat);
+            foreach (var stage in new[] { "アニメーション1", "アニメーション2" }) ClipEvents(beat, stage, heart, "OnSound", 0f);
+            ClipEvents(SceneBuilder.Get<Animation>(room, "ghsotflash"), null, room, "GhostFlashFinish", 1f);
+            foreach (var ghost in SceneBuilder.Get<List<Animation>>(room, "hidepoint_ghosts")) ClipEvents(ghost, null, room, "HideGhostAnimaFinish", 3f);
+            // The locker opens, the ghost shows in the mirror, then it strikes the locker.
+            var q02 = room.GetComponent<Infirmary_Q02>();
+            ClipEvents(SceneBuilder.Get<Animation>(q02, "animaevent"), null, q02, "AnimaEventFinsh", 1f, 3f, 5f);
+            ClipEvents(SceneBuilder.Get<Animation>(room.GetComponent<Infirmary_Q03>(), "lastanima"), null, room.GetComponent<Infirmary_Q03>(), "AnimaFinish", 2f);
             var up = room.GetComponentInChildren<UpScreenManager>(true).transform;
+            up.Find("包帯(アイテム)/ゲット判定").position = new Vector3(-2f, 0f, 0f);
             Hide(room, "ロッカー/開", "棚/救急箱(開)", "メモ(アイテム)/開", "人形後ろ/櫛", "ベッド俯瞰/シーツ(人形有り)");
             foreach (var t in new[] { "人形(アイテム)/人形の足", "人形(アイテム)/人形の手", "針(アイテム)/針の糸" }) up.Find(t).GetComponent<SpriteRenderer>().enabled = false;
             for (int i = 0; i < 3; i++) SceneBuilder.Fill(up.Find("ロッカーの鍵/" + i).gameObject.AddComponent<ButtonLabel>());

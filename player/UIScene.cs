@@ -109,7 +109,9 @@ namespace Player
             var root = SceneBuilder.Root<UIManager>("UI Root");
             SceneBuilder.Child<UICamera>(root, "UICamera").gameObject.AddComponent<Camera>();
             SceneBuilder.Child<UIToolBar>(root, "ToolBar");
-            SceneBuilder.Child<UIMenu>(root, "Menu");
+            var menu = SceneBuilder.Child<UIMenu>(root, "Menu");
+            // The hand takes the phone out, or puts it away, in half a second.
+            foreach (var clip in new[] { "開始", "終了" }) Stages.ClipEvents(SceneBuilder.Get<Animator>(menu, "hand"), clip, menu, "MenuAnimaFinish", 0.5f);
             var clear = SceneBuilder.Child<UIStageClear>(root, "StageClear");
             SceneBuilder.Get<TweenAlpha>(clear, "clearbutton").gameObject.AddComponent<Collider2D>();
             Under(clear, "panel", clear, "clearfade", "clearobj");
@@ -140,9 +142,12 @@ namespace Player
                 tab.AddComponent<Collider2D>();
                 tab.AddComponent<UIAnchor>();
             }
-            SceneBuilder.Child<UICameraMode>(root, "CameraMode", new Dictionary<string, int> { { "toolbars", 2 } });
+            var camera = SceneBuilder.Child<UICameraMode>(root, "CameraMode", new Dictionary<string, int> { { "toolbars", 2 } });
+            SceneBuilder.Get<List<GameObject>>(camera, "toolbars").ForEach(toolbar => toolbar.transform.parent = SceneBuilder.Get<GameObject>(camera, "body").transform);
             var album = SceneBuilder.Child<UIAlbum>(root, "Album", new Dictionary<string, int> { { "priphotos", 3 }, { "smallcircles", 3 } });
             Under(album, "body", album, "folderobj", "thumbnail_parent", "photo_parent", "photoupcoll", "newphotoobj", "waittime", "ssshowobj", "priphotoshowobj", "smalcircleobj", "ss_scrolldrag");
+            // The screenshot list scrolls in the screenshot folder's panel.
+            Under(album, "newphotoobj", album, "ssscroll", "ssscroll_grid");
             Kids<UISprite>(SceneBuilder.Get<GameObject>(album, "folderobj"), "folder", 2, true);
             Kids<Transform>(SceneBuilder.Get<Transform>(album, "thumbnail_parent").gameObject, "photo", 3, false);
             var photos = Kids<UIScrollView>(SceneBuilder.Get<Transform>(album, "photo_parent").gameObject, "photos", 1, false)[0];

@@ -117,6 +117,7 @@ namespace UI
         public void Init()
         {
             iscoll = true;
+            joystick.Init();
         }
 
         public void IsArrowActive(ArrowType type, bool active)

@@ -1,4 +1,5 @@
-// Stand-in for Unity's built-in components: renderers, colliders, animation, lights, cameras, particles (state only, nothing drawn).
+// Stand-in for Unity's built-in components: renderers, colliders, lights, cameras and particles (state only, nothing drawn), and animations that raise their clips' events.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -27,28 +28,90 @@ namespace UnityEngine
         public Bounds bounds { get { return new Bounds(transform.position, transform.localScale); } }
     }
 
-    /// <summary>A legacy animation: plays for a set length of game time, then stops (nothing moves here).</summary>
-    public class Animation : Behaviour
+    /// <summary>
+    /// What Animation and Animator share here: the events their clips hold (given by the scene
+    /// builder, as the clip files hold them in Unity). While a clip plays, each event calls its
+    /// handler by name on its receiver once its time in the clip has passed; a clip that is not
+    /// played raises nothing, and one that stops or is hidden raises no more.
+    /// </summary>
+    public abstract class ClipPlayer : MonoBehaviour
     {
+        /// <summary>The length of a clip that holds no later event.</summary>
         public const float ClipLength = 1f;
-        private float until = -1f;
+        private readonly Dictionary<string, List<(float time, Component receiver, string function)>> clips = new Dictionary<string, List<(float, Component, string)>>();
+        private List<(float time, Component receiver, string function)> playing;
+        private float start, until = -1f;
+        private int raised;
 
-        public string lastPlayed { get; private set; }
-        public bool isPlaying { get { return Time.time < until; } }
+        protected bool IsClipPlaying { get { return Time.time < until; } }
+
+        /// <summary>The clip (null: the default one) calls the receiver's function at this time after it starts.</summary>
+        public void AddEvent(string clip, float time, Component receiver, string function)
+        {
+            if (!clips.TryGetValue(clip ?? string.Empty, out var events)) clips[clip ?? string.Empty] = events = new List<(float, Component, string)>();
+            events.Add((time, receiver, function));
+            events.Sort((a, b) => a.time.CompareTo(b.time));
+        }
+
+        /// <summary>The receiver's function is an event of one of the clips.</summary>
+        public bool Raises(Component receiver, string function)
+        {
+            foreach (var events in clips.Values)
+                foreach (var e in events)
+                    if (e.receiver == receiver && e.function == function) return true;
+            return false;
+        }
+
+        protected void PlayClip(string clip)
+        {
+            clips.TryGetValue(clip ?? string.Empty, out playing);
+            raised = 0;
+            start = Time.time;
+            until = start + Math.Max(ClipLength, playing == null ? 0f : playing[playing.Count - 1].time);
+        }
+
+        protected void StopClip()
+        {
+            until = -1f;
+            playing = null;
+        }
+
+        private void Update()
+        {
+            while (playing != null && raised < playing.Count && Time.time - start >= playing[raised].time)
+            {
+                var e = playing[raised++];
+                Engine.Send(e.receiver, e.function);
+            }
+        }
+
+        private void OnDisable()
+        {
+            StopClip();
+        }
+    }
+
+    /// <summary>A legacy animation: plays its clip for the clip's length (nothing moves here), raising the clip's events.</summary>
+    public class Animation : ClipPlayer
+    {
+        public bool isPlaying { get { return IsClipPlaying; } }
         public bool Play() { return Play(null); }
         public bool Play(string animation)
         {
-            lastPlayed = animation;
-            until = Time.time + ClipLength;
+            if (!isActiveAndEnabled) return false;
+            PlayClip(animation);
             return true;
         }
-        public void Stop() { until = -1f; }
+        public void Stop() { StopClip(); }
     }
 
-    public class Animator : Behaviour
+    /// <summary>An animator: playing a state plays its clip, raising the clip's events.</summary>
+    public class Animator : ClipPlayer
     {
-        public string state { get; private set; }
-        public void Play(string stateName) { state = stateName; }
+        public void Play(string stateName)
+        {
+            if (isActiveAndEnabled) PlayClip(stateName);
+        }
     }
 
     public class Light : Behaviour
@@ -67,8 +130,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     public class ScriptableObject : Object

@@ -96,7 +96,8 @@ namespace UnityEngine
         private static Touch[] held = new Touch[0];
 
         public static Vector3 acceleration { get; set; }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        /// <summary>On a phone, where the first finger is held.</summary>
+        public static Vector3 mousePosition { get { return held.Length > 0 ? (Vector3)held[0].position : Vector3.zero; } }
         public static Touch[] touches { get { return held; } }
         public static int touchCount { get { return held.Length; } }
         public static Touch GetTouch(int index) { return held[index]; }

@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     public class AppTests
     {
-        private const string Menu = "tap UIToolBar.OnHome;wait 0.3;tap UIMenu.MenuAnimaFinish";
+        private const string Menu = "tap UIToolBar.OnHome;wait 0.8";
 
         [Fact]
         public void MemoMarksTheGoalsClearedInTheSaveAndKeepsTheFreeMemo()
@@ -26,8 +26,7 @@ namespace Game.Tests
                 dir = play.SaveDir;
                 using (var again = new Play("Stage03", p => System.Environment.SetEnvironmentVariable("GAME_SAVE_DIR", dir)))
                 {
-                    again.Script("wait 4;" + Menu + ";tap UIMenu.OnAppliMemo;wait 1;tap UIMemo.OnTabNewMemo");
-                    Assert.Equal("4-2-5", UnityEngine.Object.FindObjectOfType<UIMemoContentNew>().GetComponentInChildren<UIInput>().value);
+                    Assert.Contains("newmemo.input: 4-2-5\n", again.Script("wait 4;" + Menu + ";tap UIMenu.OnAppliMemo;wait 1;tap UIMemo.OnTabNewMemo;show"));
                 }
             }
         }
@@ -52,7 +51,9 @@ namespace Game.Tests
         {
             using (var play = new Play("Stage02"))
             {
-                play.Script("wait 4;tap UITextWindow.OnSend;wait 1;" + Menu + ";tap UIMenu.OnAppliCamera;wait 0.5;tap UICameraMode.OnShutter;wait 1");
+                // The ghost the shot picks is in the picture while it is taken, and gone after.
+                Assert.Contains("GhostGenerator.ghosts", play.Script("wait 4;tap UITextWindow.OnSend;wait 1;" + Menu + ";tap UIMenu.OnAppliCamera;wait 0.5;tap UICameraMode.OnShutter;show"));
+                Assert.DoesNotContain("GhostGenerator.ghosts", play.Script("wait 1;show"));
                 var file = Directory.GetFiles(ScreenShot.SSFolderPath).Single();
                 var shown = play.Script("tap UICameraMode.OnAlbum;wait 1;tap UIAlbum.OnFolder 1;wait 1;show");
                 Assert.Contains("screenshots: " + Path.GetFileNameWithoutExtension(file), shown);

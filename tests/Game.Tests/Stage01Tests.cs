@@ -11,7 +11,7 @@ namespace Game.Tests
             + ";tap ClassRoom.OnUpDiary;" + Send + ";tap ClassRoom.OnNextDiaryPage;" + Send + ";tap UIToolBar.OnUpClose"
             + ";tap ClassRoom.OnUpSeatingChart;" + Send + ";tap UIToolBar.OnUpClose"
             + ";tap ClassRoom.OnUpChairmanSeat;wait 0.6;" + Send + ";" + Send + ";tap ClassRoom.OnGetSP;wait 2;" + Send;
-        private const string Menu = "tap UIMenu.MenuAnimaFinish;wait 0.5";
+        private const string Menu = "wait 0.5";
         private const string ToPhoto = ToPhone + ";tap UITutorial.OnMenu;wait 0.5;" + Menu
             + ";tap UITutorial.OnTutorialTap;wait 0.5;tap UITutorial.OnTutorialTap;wait 0.5;tap UITutorial.OnTutorialTap;wait 0.5;tap UITutorial.OnTutorialTap;wait 0.5"
             + ";tap UIMenu.OnAppliLight;wait 1;" + Send + ";wait 2;" + Send

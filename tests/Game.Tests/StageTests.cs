@@ -74,6 +74,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBandageThreadIsTakenOnlyByADragToTheLeft()
+        {
+            using (var play = new Play("Stage06"))
+            {
+                var lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Scripts", "Stage06.txt"));
+                play.Do(lines[..System.Array.IndexOf(lines, "tap Infirmary_Q02.OnBandageYarnDown")]);
+                play.Do("tap Infirmary_Q02.OnBandageYarnDown", "touch 7 0", "release", "tap Infirmary_Q02.OnBandageYarnRelease");
+                Assert.DoesNotContain("糸(アイテム)", play.Do("show"));
+                play.Do("touch 5 0", "tap Infirmary_Q02.OnBandageYarnDown", "touch 3 0", "release", "tap Infirmary_Q02.OnBandageYarnRelease");
+                Assert.Contains("text: 糸ゲット 1", play.Do("show"));
+            }
+        }
+
+        [Fact]
         public void NotHidingBeforeTheHeartbeatEndsIsGameOverAndHomeGoesToTheTitle()
         {
             using (var play = new Play("Stage06"))
@@ -81,7 +95,7 @@ namespace Game.Tests
                 var lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Scripts", "Stage06.txt"));
                 play.Do(lines[..System.Array.IndexOf(lines, "tap Infirmary.OnUpBedUnder", 20)]);
                 Assert.Contains("heartbeat:", play.Do("show"));
-                Assert.Contains("GameOver.body", play.Do("wait 16", "tap Infirmary.GhostFlashFinish", "wait 3", "show"));
+                Assert.Contains("GameOver.body", play.Do("wait 21", "show"));
                 Assert.Contains("scene: Home", play.Do("tap UIGameOver.OnHome", "wait 4", "show"));
             }
         }

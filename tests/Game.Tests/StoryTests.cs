@@ -35,6 +35,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(1, "baded.result", 22)]
         [InlineData(2, "normaled.result", 14)]
+        [InlineData(3, "trueed.result", 23)]
         public void EndingTypePicksTheBranch(int type, string result, int lines)
         {
             using (var play = new Play("ED", p => { PlayerPrefs.SetInt("EDタイプ", type); PlayerPrefs.Save(); }))
