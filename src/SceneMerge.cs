@@ -51,11 +51,16 @@ public static class SceneMerge
     }
 
     /// <summary>
-    /// The stage after the active one; after the last stage, the title.
+    /// The stage after the active one; after the last stage, the title. The last room comes after
+    /// Stage06 only once it is open; until then, the stage select.
     /// </summary>
     public static string NextStageSceneName()
     {
         int id = GetActiveSceneID();
+        if (id == 6 && !EscapeSystem.SaveDataUtility.GetBool("Stage", "最後の教室_解放", false))
+        {
+            return "Select";
+        }
         return id >= 1 && id < 7 ? PublicMethod.StringBuild("Stage", (id + 1).ToString("D2")) : "Home";
     }
 }

@@ -35,17 +35,5 @@ namespace Game.Tests
                 Assert.False(slot.IsActive);
             }
         }
-
-        [Fact]
-        public void TheLastClassroomOpensOnceTheFiveMiddleStagesAreCleared()
-        {
-            using (var play = new Play("Stage06", p => p.Seed("Stage", "教室_解放", "教室_クリア", "トイレ_クリア", "音楽室_クリア", "理科室_クリア", "体育館前_クリア")))
-            {
-                Assert.False(SaveDataUtility.GetBool("Stage", "最後の教室_解放"));
-                play.File("Stage06.txt");
-                Assert.True(SaveDataUtility.GetBool("Stage", "最後の教室_解放"));
-                Assert.Contains(", 6\n", play.Do("tap UIStageClear.OnSelect", "wait 4", "show"));
-            }
-        }
     }
 }

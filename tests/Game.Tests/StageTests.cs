@@ -1,3 +1,4 @@
+using System.Linq;
 using EscapeSystem;
 using Xunit;
 
@@ -13,11 +14,25 @@ namespace Game.Tests
         [InlineData("Stage06", "保健室")]
         public void StageIsPlayedToItsClear(string stage, string tag)
         {
-            using (var play = new Play(stage))
+            // The other middle stages are cleared already: this clear opens the last room, and
+            // Next goes on to the next stage (after the infirmary, the last room).
+            var others = new[] { "トイレ", "音楽室", "理科室", "体育館前", "保健室" }.Where(t => t != tag).Select(t => t + "_クリア").ToArray();
+            using (var play = new Play(stage, p => p.Seed("Stage", others)))
             {
                 play.File(stage + ".txt");
                 Assert.Contains("StageClear.clearobj", play.Do("show"));
                 Assert.True(SaveDataUtility.GetBool("Stage", tag + "_クリア"));
+                Assert.True(SaveDataUtility.GetBool("Stage", "最後の教室_解放"));
+                Assert.Contains("scene: Stage0" + (stage[6] - '0' + 1), play.Do("tap UIStageClear.OnNext", "wait 4", "show"));
+            }
+        }
+
+        [Fact]
+        public void NextAfterTheInfirmaryGoesToTheStageSelectWhileTheLastRoomIsShut()
+        {
+            using (var play = new Play("Stage06"))
+            {
+                Assert.Contains("scene: Select", play.Do("wait 4", "tap UIStageClear.OnNext", "wait 4", "show"));
             }
         }
     
