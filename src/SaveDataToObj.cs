@@ -57,7 +57,7 @@ public class SaveDataToObj : MonoBehaviour
     public void Save()
     {
         var c = SpriteColor;
-        SaveDataUtility.SetString(SaveKey, string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4},{5},{6}", IsActive, IsRenderer, IsColl2D, c.r, c.g, c.b, c.a));
+        SaveDataUtility.SetString(SceneMerge.GetActiveSceneName(), SaveKey, string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4},{5},{6}", IsActive, IsRenderer, IsColl2D, c.r, c.g, c.b, c.a));
     }
 
     /// <summary>
@@ -65,7 +65,7 @@ public class SaveDataToObj : MonoBehaviour
     /// </summary>
     public void Load()
     {
-        string saved = SaveDataUtility.GetString(SaveKey, string.Empty);
+        string saved = SaveDataUtility.GetString(SceneMerge.GetActiveSceneName(), SaveKey, string.Empty);
         if (saved == string.Empty)
         {
             return;

@@ -107,14 +107,28 @@ namespace EscapeSystem
             Set(ActiveSection, key, value.ToString());
         }
 
+        /// <summary>
+        /// The single-key strings (the free memo) are one for every stage: they are kept in the
+        /// game-wide "Stage" section, wiped with the whole save.
+        /// </summary>
         public static string GetString(string key, string def)
         {
-            return Get(ActiveSection, key) ?? def;
+            return GetString("Stage", key, def);
+        }
+
+        public static string GetString(string section, string key, string def)
+        {
+            return Get(section, key) ?? def;
         }
 
         public static void SetString(string key, string value)
         {
-            Set(ActiveSection, key, value);
+            SetString("Stage", key, value);
+        }
+
+        public static void SetString(string section, string key, string value)
+        {
+            Set(section, key, value);
         }
 
         /// <summary>

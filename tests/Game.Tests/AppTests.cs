@@ -24,9 +24,10 @@ namespace Game.Tests
                 Assert.Equal(new[] { false, true, false }, goals.Select(t => t.IsCheck));
                 play.Script("tap UIMemo.OnTabNewMemo;type 4-2-5;tap UIMemoContentNew.Save;quit");
                 dir = play.SaveDir;
-                using (var again = new Play("Stage03", p => System.Environment.SetEnvironmentVariable("GAME_SAVE_DIR", dir)))
+                // The free memo is one for every stage.
+                using (var again = new Play("Stage02", p => System.Environment.SetEnvironmentVariable("GAME_SAVE_DIR", dir)))
                 {
-                    Assert.Contains("newmemo.input: 4-2-5\n", again.Script("wait 4;" + Menu + ";tap UIMenu.OnAppliMemo;wait 1;tap UIMemo.OnTabNewMemo;show"));
+                    Assert.Contains("newmemo.input: 4-2-5\n", again.Script("wait 4;tap UITextWindow.OnSend;wait 1;" + Menu + ";tap UIMenu.OnAppliMemo;wait 1;tap UIMemo.OnTabNewMemo;show"));
                 }
             }
         }
