@@ -108,7 +108,10 @@ namespace Player
         {
             var root = SceneBuilder.Root<UIManager>("UI Root");
             SceneBuilder.Child<UICamera>(root, "UICamera").gameObject.AddComponent<Camera>();
-            SceneBuilder.Child<UIToolBar>(root, "ToolBar");
+            var toolbar = SceneBuilder.Child<UIToolBar>(root, "ToolBar");
+            // The bottom bar's buttons take touches.
+            foreach (var button in new[] { "leftarrow.button", "rightarrow.button", "upclose.button", "bgupclose.button" })
+                SceneBuilder.Get<Component>(toolbar, "bottombar." + button).gameObject.AddComponent<Collider2D>();
             var menu = SceneBuilder.Child<UIMenu>(root, "Menu");
             // The hand takes the phone out, or puts it away, in half a second.
             foreach (var clip in new[] { "開始", "終了" }) Stages.ClipEvents(SceneBuilder.Get<Animator>(menu, "hand"), clip, menu, "MenuAnimaFinish", 0.5f);

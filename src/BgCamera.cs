@@ -6,12 +6,9 @@ using UnityEngine;
 public class BgCamera : BaseCamera
 {
     /// <summary>
-    /// The image effects are on once the stage has faded in.
+    /// Turns the image effects on once the stage has faded in; none are drawn here.
     /// </summary>
-    public bool IsImageEffect { get; private set; }
-
     public void ImageEffectSwitch()
     {
-        IsImageEffect = true;
     }
 }

@@ -20,11 +20,7 @@ public class CameraFade : MonoBehaviour
     private bool isfadelock;
     private bool isactive;
     private bool isloadingtextshow = true;
-    private bool iscameraactive;
     private float alpha;
-    private int textureindex;
-    private Color texturecolor = Color.black;
-    private Vector3 texturerote;
 
     private static CameraFade GetInstance
     {
@@ -71,34 +67,30 @@ public class CameraFade : MonoBehaviour
         get { return GetInstance.alpha; }
     }
 
+    // The fade's camera and its texture (which one, its colour, its turn) are drawn by the
+    // engine; nothing is drawn here.
     public static void SetCameraActive(bool active)
     {
-        GetInstance.iscameraactive = active;
     }
 
     public static void SetFadeTexture(int index)
     {
-        GetInstance.textureindex = index;
     }
 
     public static void SetFadeTextureColor(Color c)
     {
-        GetInstance.texturecolor = c;
     }
 
     public static void SetFadeTextureRote(Vector3 euler)
     {
-        GetInstance.texturerote = euler;
     }
 
     public static void SetFadeTextureRote(Quaternion q)
     {
-        GetInstance.texturerote = q.eulerAngles;
     }
 
     public static void AddFadeTextureRote(Vector3 euler)
     {
-        GetInstance.texturerote += euler;
     }
 
     /// <summary>
@@ -185,7 +177,6 @@ public class CameraFade : MonoBehaviour
         yield return new WaitForSeconds(wait);
         yield return new WaitWhile(() => isfadelock);
         yield return IFade(0f, interval);
-        texturecolor = Color.black;
         isactive = false;
     }
 

@@ -1,14 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds the stage's manager for helpers placed in the scene.
+/// Helpers placed in the scene, handed the stage's manager.
 /// </summary>
 public class CommonMethod : MonoBehaviour
 {
-    public BaseGameManager GetManager { get; private set; }
-
     public void Init(BaseGameManager m)
     {
-        GetManager = m;
     }
 }

@@ -5,11 +5,8 @@ using UnityEngine;
 /// </summary>
 public class EscapeDoor : MonoBehaviour
 {
-    public bool IsOpen { get; private set; }
-
     public void Open(bool isfirst)
     {
-        IsOpen = true;
         gameObject.SetActive(true);
     }
 }

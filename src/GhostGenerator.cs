@@ -8,11 +8,6 @@ public class GhostGenerator : MonoBehaviour
     [SerializeField]
     private GameObject[] ghosts;
 
-    /// <summary>
-    /// The ghost in the picture, -1 when none.
-    /// </summary>
-    public int GhostIndex { get; private set; }
-
     public void Init()
     {
         Hide();
@@ -21,7 +16,6 @@ public class GhostGenerator : MonoBehaviour
     public void Generate(int index)
     {
         Hide();
-        GhostIndex = index;
         if (ghosts != null && index >= 0 && index < ghosts.Length && ghosts[index] != null)
         {
             ghosts[index].SetActive(true);
@@ -30,7 +24,6 @@ public class GhostGenerator : MonoBehaviour
 
     public void Hide()
     {
-        GhostIndex = -1;
         if (ghosts == null)
         {
             return;

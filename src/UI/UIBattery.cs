@@ -3,14 +3,17 @@ using UnityEngine;
 namespace UI
 {
     /// <summary>
-    /// The status bar's battery. No device reports a level here: it stays full.
+    /// The status bar's battery: the level the device reports, in percent.
     /// </summary>
     public class UIBattery : MonoBehaviour
     {
         [SerializeField]
         private UILabel label;
 
-        public int Level { get; set; } = 100;
+        public int Level
+        {
+            get { return Mathf.RoundToInt(SystemInfo.batteryLevel * 100f); }
+        }
 
         public bool GetBatteryLevel(int min, int max)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using GameExtention;
 
@@ -73,7 +74,7 @@ namespace UI
         [SerializeField]
         private float anchorheight;
 
-        private bool iscoll = true;
+        private List<Collider2D> colls = new List<Collider2D>();
 
         public ArrowButton LeftArrow
         {
@@ -106,18 +107,11 @@ namespace UI
             set { anchorheight = value; }
         }
 
-        /// <summary>
-        /// The bar takes taps ("power on").
-        /// </summary>
-        public bool IsColl
-        {
-            get { return iscoll; }
-        }
-
         public void Init()
         {
-            iscoll = true;
             joystick.Init();
+            // The buttons' colliders, switched together as the "power" of the bar.
+            colls = CacheTransform.GetAllChildren<Collider2D>(true);
         }
 
         public void IsArrowActive(ArrowType type, bool active)
@@ -134,7 +128,7 @@ namespace UI
 
         public void IsCollActive(bool active)
         {
-            iscoll = active;
+            colls.ForEach(coll => coll.enabled = active);
         }
     }
 }

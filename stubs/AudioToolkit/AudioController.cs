@@ -11,15 +11,13 @@ public class AudioObject : MonoBehaviour
 {
     public const float ClipLength = 1f;
 
-    public string audioID { get; internal set; }
     public float clipLength { get { return ClipLength; } }
 }
 
-/// <summary>Plays by id: prints it, and keeps what plays, the music and the category volumes.</summary>
+/// <summary>Plays by id: prints it, and keeps what plays and the music (category volumes change nothing that is heard here).</summary>
 public class AudioController : SingletonMonoBehaviour<AudioController>
 {
     private static readonly Dictionary<string, float> playing = new Dictionary<string, float>();
-    private static readonly Dictionary<string, float> volumes = new Dictionary<string, float>();
 
     public static string music { get; private set; }
 
@@ -46,7 +44,7 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
         {
             t = new GameObject(audioID).transform;
             t.parent = controller.transform;
-            t.gameObject.AddComponent<AudioObject>().audioID = audioID;
+            t.gameObject.AddComponent<AudioObject>();
         }
         return t.GetComponent<AudioObject>();
     }
@@ -67,6 +65,5 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
         return true;
     }
 
-    public static void SetCategoryVolume(string name, float volume) { volumes[name] = volume; }
-    public static float GetCategoryVolume(string name) { return volumes.TryGetValue(name, out float v) ? v : 1f; }
+    public static void SetCategoryVolume(string name, float volume) { }
 }

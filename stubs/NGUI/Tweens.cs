@@ -29,7 +29,6 @@ public class EventDelegate
 
 public abstract class UITweener : MonoBehaviour
 {
-    public static UITweener current;
     public float duration = 1f;
     public float delay;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
@@ -38,7 +37,6 @@ public abstract class UITweener : MonoBehaviour
     private float elapsedDelay;
 
     public float tweenFactor { get { return factor; } set { factor = Mathf.Clamp01(value); Sample(factor); } }
-    public bool isForward { get { return direction > 0f; } }
 
     protected abstract void OnUpdate(float factor);
 
@@ -54,9 +52,7 @@ public abstract class UITweener : MonoBehaviour
         if ((direction > 0f && factor >= 1f) || (direction < 0f && factor <= 0f))
         {
             enabled = false;
-            current = this;
             EventDelegate.Execute(onFinished);
-            current = null;
         }
     }
 

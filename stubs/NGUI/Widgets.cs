@@ -18,7 +18,6 @@ public class UIWidget : UIRect
         get { return color.a; }
         set { var c = color; c.a = value; color = c; }
     }
-    public int width { get; set; } = 100;
     public int height { get; set; } = 100;
     public void MakePixelPerfect() { }
 }
@@ -55,15 +54,12 @@ public class UICamera : MonoBehaviour
 /// <summary>A text box: the player types its value, and Submit runs its submit events.</summary>
 public class UIInput : MonoBehaviour
 {
-    public static UIInput current;
     public List<EventDelegate> onSubmit = new List<EventDelegate>();
     public string value { get; set; } = string.Empty;
 
     public void Submit()
     {
-        current = this;
         EventDelegate.Execute(onSubmit);
-        current = null;
     }
 }
 
@@ -112,7 +108,6 @@ public class UICenterOnChild : MonoBehaviour
 
 public class UIProgressBar : MonoBehaviour
 {
-    public static UIProgressBar current;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     private float sliderValue = 1f;
 
@@ -125,9 +120,7 @@ public class UIProgressBar : MonoBehaviour
             value = Mathf.Clamp01(value);
             if (sliderValue == value) return;
             sliderValue = value;
-            current = this;
             EventDelegate.Execute(onChange);
-            current = null;
         }
     }
 }

@@ -37,6 +37,7 @@ namespace UnityEngine
             SceneData.Reset();
             PlayerPrefs.Reset();
             Input.acceleration = Vector3.zero;
+            SystemInfo.batteryLevel = 1f;
             Input.SetTouch(null);
             frame = 0;
             time = 0f;
@@ -242,11 +243,6 @@ namespace UnityEngine
             foreach (var c in coroutines) if (c.owner == owner && c.routine == routine) c.Finish();
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (var c in coroutines) if (c.owner == owner) c.Finish();
-        }
-
         /// <summary>Runs a coroutine until it yields something to wait for, or ends.</summary>
         private static void Advance(Coroutine c)
         {
@@ -353,9 +349,6 @@ namespace UnityEngine
     {
         public static float time { get { return Engine.time; } }
         public static float deltaTime { get { return Engine.FrameTime; } }
-        public static float unscaledTime { get { return Engine.time; } }
-        public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
         public static float realtimeSinceStartup { get { return Engine.time; } }
-        public static int frameCount { get { return Engine.frame; } }
     }
 }

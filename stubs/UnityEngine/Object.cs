@@ -64,7 +64,6 @@ namespace UnityEngine
             if (parent != null) copy.transform.SetParent(parent);
             copy.SetActive(original.activeSelf);
             copy.layer = original.layer;
-            copy.tag = original.tag;
             copy.transform.localPosition = original.transform.localPosition;
             copy.transform.localRotation = original.transform.localRotation;
             copy.transform.localScale = original.transform.localScale;
@@ -130,8 +129,6 @@ namespace UnityEngine
             get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
         public int layer { get; set; }
-        public string tag { get; set; } = "Untagged";
-        public Scene scene { get { return new Scene(transform.root.gameObject.owner); } }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -184,13 +181,6 @@ namespace UnityEngine
             active = value;
             Engine.ActiveChanged(this, before);
         }
-
-        public static GameObject Find(string name)
-        {
-            foreach (var root in SceneData.AllRoots())
-                foreach (var go in root.Walk(false)) if (go.name == name) return go;
-            return null;
-        }
     }
 
     public class Component : Object
@@ -200,7 +190,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
@@ -231,7 +220,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
         public void StopCoroutine(Coroutine routine) { routine?.Finish(); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
     }
 
     public class Transform : Component
@@ -290,7 +278,6 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         /// <summary>Turns the object so that its forward axis points at the position (nothing is drawn here).</summary>
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)

@@ -18,7 +18,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return data?.name; } }
         public bool isLoaded { get { return data != null && SceneData.Loaded.Contains(data); } }
-        public bool IsValid() { return data != null; }
         public GameObject[] GetRootGameObjects() { return data == null ? new GameObject[0] : data.roots.ToArray(); }
     }
 

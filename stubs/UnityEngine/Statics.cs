@@ -33,12 +33,8 @@ namespace UnityEngine
 
         private static void Set(string key, object value) { Prefs[key] = JsonSerializer.SerializeToElement(value); }
 
-        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { Prefs.Remove(key); }
-        public static void DeleteAll() { Prefs.Clear(); }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
-        public static void SetString(string key, string value) { Set(key, value); }
 
         public static int GetInt(string key, int def = 0)
         {
@@ -86,7 +82,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogWarning(object message) { Console.WriteLine("warning: " + message); }
-        public static void LogError(object message) { Console.WriteLine("error: " + message); }
         public static void LogException(Exception e) { Console.WriteLine("exception: " + e); }
     }
 
@@ -99,7 +94,6 @@ namespace UnityEngine
         /// <summary>On a phone, where the first finger is held.</summary>
         public static Vector3 mousePosition { get { return held.Length > 0 ? (Vector3)held[0].position : Vector3.zero; } }
         public static Touch[] touches { get { return held; } }
-        public static int touchCount { get { return held.Length; } }
         public static Touch GetTouch(int index) { return held[index]; }
 
         /// <summary>A finger held (dragged) at the screen point; none to lift it.</summary>
@@ -129,13 +123,14 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get { return 640; } }
         public static int height { get { return 1136; } }
     }
 
     public static class SystemInfo
     {
         public static bool supportsVibration { get { return true; } }
+        /// <summary>The device's battery, 0 to 1: full unless a test sets it.</summary>
+        public static float batteryLevel { get; set; } = 1f;
     }
 
     public static class Handheld

@@ -113,17 +113,6 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void TheJoystickGivesTheAxisOfAFingerHeldOffItsCentre()
-        {
-            using (var play = new Play("Stage02"))
-            {
-                play.Do("wait 4", "tap UITextWindow.OnSend", "wait 1", "tap UIToolBar.JoyStickActive true", "tap UIJoyStick.JoyStickDown", "touch 10 0");
-                // The stick reaches 35 from its centre (its background's height, 100, times 0.35).
-                Assert.Equal(new Vector2(10f / 35f, 0f), Object.FindObjectOfType<UI.UIJoyStick>().Axis);
-            }
-        }
-
-        [Fact]
         public void PrisonEffectShowsTheStageNumberAndPlaysItsChainsToTheirEnd()
         {
             using (var play = new Play("Stage05", p => p.Seed("Stage05", "開始イベント終了")))

@@ -9,7 +9,6 @@ namespace UI.StageSelect
     {
         public bool IsColl2D
         {
-            get { var c = GetComponent<Collider2D>(); return c == null || c.enabled; }
             set { var c = GetComponent<Collider2D>(); if (c != null) c.enabled = value; }
         }
     }
