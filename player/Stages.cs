@@ -77,12 +77,14 @@ namespace Player
         }
 
         /// <summary>
-        /// Gives the clip of the animation or animator at the close-up path its events: the
-        /// handler called at each time, on the object's own AddEventSystem when none is given.
+        /// Gives the clip of the owner's animation or animator its events: the receiver's function
+        /// called at each time, on the owner's own AddEventSystem when no receiver is given.
         /// </summary>
         public static void ClipEvents(Component owner, string clip, Component receiver, string function, params float[] times)
         {
-            foreach (var time in times) owner.GetComponent<ClipPlayer>().AddEvent(clip, time, receiver ?? owner.GetComponent<AddEventSystem>(), function);
+            var player = owner.GetComponent<ClipPlayer>();
+            receiver = receiver ?? owner.GetComponent<AddEventSystem>();
+            foreach (var time in times) player.AddEvent(clip, time, receiver, function);
         }
 
         private static System.Type FindType(string name)
@@ -282,7 +284,8 @@ namespace Player
             // The ball hits the rim, then drops through.
             ClipEvents(up.Find("バスケットゴール"), null, null, "OnEvent", 0.5f, 1.5f);
             // The last scene strikes four times; the fourth ends it.
-            ClipEvents(SceneBuilder.Get<Animator>(room.GetComponent<Gym_Q03>(), "lastanima"), "アニメーション開始", room.GetComponent<Gym_Q03>(), "LastAnimaFinish", 1f, 2f, 3f, 4f);
+            var last = room.GetComponent<Gym_Q03>();
+            ClipEvents(SceneBuilder.Get<Animator>(last, "lastanima"), "アニメーション開始", last, "LastAnimaFinish", 1f, 2f, 3f, 4f);
             foreach (var lockname in new[] { "靴箱1の鍵", "倉庫の鍵" })
                 for (int i = 0; i < 4; i++) SceneBuilder.Fill(up.Find(lockname + "/" + i).gameObject.AddComponent<ButtonLabel>());
             SceneBuilder.Get<Transform>(up.GetComponent<UpScreenManager>(), "frame").gameObject.AddComponent<SpriteRenderer>();
@@ -315,7 +318,8 @@ namespace Player
             // The locker opens, the ghost shows in the mirror, then it strikes the locker.
             var q02 = room.GetComponent<Infirmary_Q02>();
             ClipEvents(SceneBuilder.Get<Animation>(q02, "animaevent"), null, q02, "AnimaEventFinsh", 1f, 3f, 5f);
-            ClipEvents(SceneBuilder.Get<Animation>(room.GetComponent<Infirmary_Q03>(), "lastanima"), null, room.GetComponent<Infirmary_Q03>(), "AnimaFinish", 2f);
+            var q03 = room.GetComponent<Infirmary_Q03>();
+            ClipEvents(SceneBuilder.Get<Animation>(q03, "lastanima"), null, q03, "AnimaFinish", 2f);
             var up = room.GetComponentInChildren<UpScreenManager>(true).transform;
             up.Find("包帯(アイテム)/ゲット判定").position = new Vector3(-2f, 0f, 0f);
             Hide(room, "ロッカー/開", "棚/救急箱(開)", "メモ(アイテム)/開", "人形後ろ/櫛", "ベッド俯瞰/シーツ(人形有り)");
