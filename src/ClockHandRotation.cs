@@ -138,7 +138,7 @@ public class ClockHandRotation : MonoBehaviour
         // Hour carry, after the hand targets were computed, so it updates the count and save only.
         if (mincount >= 60)
         {
-            mincount = 0;
+            mincount -= 60;
             pushcounts[0] = pushcounts[0] < 11 ? pushcounts[0] + 1 : 0;
             SaveCount(0);
         }
@@ -155,6 +155,7 @@ public class ClockHandRotation : MonoBehaviour
             // Turning the hour hand resets the minute to 0 and points the minute hand straight up.
             mincount = 0;
             pushcounts[1] = 0;
+            SaveCount(1);
             hands[1].localRotation = Quaternion.identity;
 
             hand_datas[1].Save();

@@ -321,10 +321,11 @@ public class Infirmary_Q01 : BaseQuestion<Infirmary>
 
         // Direction runs from the current tap point back to the previous one, so a positive y
         // means the finger moved downward since the last frame; only downward strokes count as
-        // combing.
+        // combing, and a finger held still does not.
         Vector3 direction = (prevpoint - pos).normalized;
+        prevpoint = pos;
         //マイナスは滑っているのでプラスで滑ると髪を引っ張る
-        if(direction.y < 0f) return;
+        if(direction.y <= 0f) return;
 
         if (dollback.hair_coll.bounds.Point2DContains(pos))
         {

@@ -71,9 +71,7 @@ public class MusicRoom : BaseGameManager
         upwindowcurtains.Add(curtainleft);
 
         TweenPosition curtainright = GetUpScreen.GetUpObjComponent<TweenPosition>("窓", "カーテン右");
-        // This registers the right-curtain callback on the left tween, and curtainright gets none;
-        // both callbacks currently have empty bodies.
-        curtainleft.SetOnFinished(CurtainRightTweenFinish);
+        curtainright.SetOnFinished(CurtainRightTweenFinish);
         upwindowcurtains.Add(curtainright);
 
 
@@ -221,9 +219,8 @@ public class MusicRoom : BaseGameManager
         }
 
         iscurtainopens[index] = !iscurtainopens[index];
-        // The tween always plays forward even when the flag toggles back to closed; OnUpWindow
-        // resets both tweens.
-        upwindowcurtains[index].PlayForward();
+        // Forward opens, reverse closes; OnUpWindow resets both tweens.
+        upwindowcurtains[index].Play(iscurtainopens[index]);
     }
 
 

@@ -285,7 +285,7 @@ public class ScienceRoom_Q03 : BaseQuestion<ScienceRoom>
             redbeaker.rote_z = redbeaker.stirbartrans.localRotation.eulerAngles.z + speed;
             // Accumulates the step actually applied, so 360 collected degrees count as one stir;
             // e.g. 60 frames of 6 give one count.
-            redbeaker.max_rote_z += (int)(redbeaker.rote_z - redbeaker.stirbartrans.localRotation.eulerAngles.z);
+            redbeaker.max_rote_z += Mathf.RoundToInt(redbeaker.rote_z - redbeaker.stirbartrans.localRotation.eulerAngles.z);
             redbeaker.stirbartrans.localRotation = Quaternion.Euler(0, 0, redbeaker.rote_z);
             if (AudioController.Instance != null && !AudioController.IsPlaying("glass_rod")) AudioController.Play("glass_rod");
             // Any overshoot past 360 is discarded when the counter resets.

@@ -223,7 +223,8 @@ namespace MusicRoom_Question {
 
         public void WhistleUpdate()
         {
-            if (!isrotewhistle)
+            // Only while the topless recorder's close-up is shown.
+            if (!isrotewhistle && GetUpScreen.GetUpObj("リコーダー上無し(アイテム)").IsActive)
             {
                 var acc = PublicMethod.Acceleration();
                 // The device's y acceleration is used as the tilt value.

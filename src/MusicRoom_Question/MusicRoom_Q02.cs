@@ -622,10 +622,9 @@ namespace MusicRoom_Question
 				AudioController.Play("slide");
 			}
 			
-			// Only opening plays the slide sound. PlayForward is called in both cases, so after
-			// the first tap the tween stays at its end until ShelfDoorInit resets it.
+			// Only opening plays the slide sound. Forward opens the door, reverse closes it.
 			upshelfdoor_opens[index] = !upshelfdoor_opens[index];
-			upshelfdoors[index].PlayForward();
+			upshelfdoors[index].Play(upshelfdoor_opens[index]);
 		}
 		
 		/// <summary>

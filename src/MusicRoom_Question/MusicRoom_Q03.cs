@@ -412,6 +412,7 @@ namespace MusicRoom_Question
 				AudioController.Play("cutter");
 			}
 
+			SaveDataUtility.SetBool("カッターの刃使用", true);
 			GetItem.ItemUsed(new string[]{"カッターの刃(アイテム)"});
 			GetUpScreen.RemoveUpObj(new string[]{"カッターの刃(アイテム)"});
 			StartCoroutine(IDollEvent());

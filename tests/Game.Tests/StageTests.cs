@@ -59,6 +59,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheWatchCarriesMinutesPastTheHourAndTheHourHandSavesTheMinuteReset()
+        {
+            using (var play = new Play("Stage02"))
+            {
+                var lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Scripts", "Stage02.txt"));
+                play.Do(lines[..System.Array.IndexOf(lines, "tap ClockHandRotation.OnHourTap")]);
+                // 55 minutes, then 10 more wraps to 5 past the hour; 55 more are the next hour.
+                foreach (var add in "10,10,10,10,10,1,1,1,1,1,10,10,10,10,10,10,1,1,1,1,1,1".Split(','))
+                {
+                    play.Do("tap ClockHandRotation.OnMinuteTap " + add, "wait 0.1");
+                }
+                play.Do("tap ClockHandRotation.OnHourTap", "wait 0.1");
+                Assert.Equal(3, SaveDataUtility.GetInt("懐中時計の時針", 0));
+                Assert.Equal(0, SaveDataUtility.GetInt("懐中時計の分針", -1));
+            }
+        }
+
+        [Fact]
+        public void TiltingTheRoomFreesNoBagKeyBeforeTheRecordersTopIsOff()
+        {
+            using (var play = new Play("Stage03", p => p.Seed("Stage03", "開始イベント終了")))
+            {
+                play.Script("wait 4;tilt 0 1 0;wait 2");
+                Assert.False(SaveDataUtility.GetBool("Stage03", "バッグの鍵ゲット"));
+            }
+        }
+
+        [Fact]
         public void AReloadKeepsTheItemsTakenAndNotThoseUsed()
         {
             using (var play = new Play("Stage02"))
@@ -72,6 +100,17 @@ namespace Game.Tests
                 using (var again = new Play("Stage02", p => System.Environment.SetEnvironmentVariable("GAME_SAVE_DIR", dir)))
                 {
                     Assert.Contains("items: 名札(アイテム), ハンカチ(アイテム)\n", again.Do("wait 4", "show"));
+                }
+            }
+            using (var play = new Play("Stage03"))
+            {
+                var lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Scripts", "Stage03.txt"));
+                play.Do(lines[..(System.Array.IndexOf(lines, "tap MusicRoom_Q03.OnDoll") + 2)]);
+                var dir = play.SaveDir;
+                play.Do("quit");
+                using (var again = new Play("Stage03", p => System.Environment.SetEnvironmentVariable("GAME_SAVE_DIR", dir)))
+                {
+                    Assert.DoesNotContain("カッターの刃(アイテム)", again.Do("wait 4", "show"));
                 }
             }
         }
