@@ -366,7 +366,7 @@ public class Ending : MonoBehaviour
 
 	/// <summary>
 	/// Called when the UI background tween finishes. It starts the result display for the current
-	/// ending. Only type 3 starts the True effect here.
+	/// ending. Any type other than 1 and 2 is the True ending, as in Start.
 	/// </summary>
 	public void UIBgTweenFinish()
 	{
@@ -378,7 +378,7 @@ public class Ending : MonoBehaviour
 		{
 			this.normaled.effect.Play();
 		}
-		else if (PlayerPrefs.GetInt("EDタイプ") == 3)
+		else
 		{
 			this.trueed.effect.Play();
 		}
@@ -408,7 +408,7 @@ public class Ending : MonoBehaviour
 				this.enquete.body.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
 			}
 		}
-		else if (PlayerPrefs.GetInt("EDタイプ") == 3)
+		else
 		{
 			yield return this.trueed.effect.IFadeout(0.5f);
 			if (PlayerPrefs.GetInt("アンケート", 0) == 1)

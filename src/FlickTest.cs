@@ -22,10 +22,10 @@ public class FlickTest : MonoBehaviour
     private bool isflick;
     private float starttime;
     /// <summary>
-    /// Uses the frame delta at construction time, so the flick window is about ten frames long when
+    /// Set in Awake from the frame delta then, so the flick window is about ten frames long when
     /// measured by that first delta.
     /// </summary>
-    private float interval = Time.deltaTime * 10;
+    private float interval;
 
     private Transform self;
     private Vector3 tappoint;
@@ -34,6 +34,7 @@ public class FlickTest : MonoBehaviour
     private void Awake()
     {
         self = transform;
+        interval = Time.deltaTime * 10;
     }
 
     private void Update()

@@ -99,6 +99,7 @@ public class Home : MonoBehaviour
         }
         else
         {
+            istap = true;
             effects[0].SetActive(true);
             StartCoroutine(IOnButton("OP"));
         }

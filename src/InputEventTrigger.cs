@@ -248,7 +248,7 @@ public class InputEventTrigger : MonoBehaviour
             {
                 if (touch.phase == TouchPhase.Began)
                 {
-                    ButtonDown(hit.transform, touch.position);
+                    ButtonDown(hit.transform, point);
                 }
                 else if (touch.phase == TouchPhase.Moved)
                 {
@@ -256,7 +256,7 @@ public class InputEventTrigger : MonoBehaviour
                 }
                 else if (touch.phase == TouchPhase.Ended)
                 {
-                    ButtonUp(hit.transform, touch.position);
+                    ButtonUp(hit.transform, point);
                 }
                 else if (touch.phase == TouchPhase.Stationary)
                 {
@@ -355,6 +355,7 @@ public class InputEventTrigger : MonoBehaviour
 
         // Release forgets both the drag and down targets, so later stay or moved events go nowhere
         // until a new press.
+        this.isdrag = false;
         pre_dragevent = null;
         pre_downevent = null;
         var _event = other.gameObject.GetComponent<IObjEvent>();

@@ -51,7 +51,7 @@ public class SpriteGroupTweenAlpha : MonoBehaviour {
 
         for (int i = 0; i < tween_groups.Count; i ++) {
             tween_groups[i].SetColor(startfrom);
-            if(tween_groups[i].gameObject.activeSelf) {
+            if(!tween_groups[i].gameObject.activeSelf) {
                 tween_groups[i].SetActive(true);
             }
         }

@@ -199,7 +199,7 @@ public class UIEnding : MonoBehaviour
 	public void QuestionClose()
 	{
 		AudioController.Play("UI_Btn");
-		this.question.PlayForward();
+		this.question.PlayReverse();
 	}
 
 	public void OnTitle()

@@ -95,6 +95,8 @@ public class UIOpening : MonoBehaviour
 	{
 		this.nextbutton.SetActive(false);
 		this.skipbutton.SetActive(false);
+		// A page tween still running stops, so it cannot step the pages on.
+		this.pages.ForEach(page => page.enabled = false);
 		base.StartCoroutine(this.IGameMove());
 	}
 

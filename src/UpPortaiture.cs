@@ -163,9 +163,9 @@ public class UpPortaiture : MonoBehaviour
 
         while(diff <= interval)
         {
-            // Lerp runs from target toward the current position, so the weight stays near the
-            // target; the forced assignment after the loop guarantees the end value.
-            portaitures[tapindex].LocalPosition = Vector3.Lerp(target, portaitures[tapindex].LocalPosition, diff / interval);
+            // Lerp runs from the current position toward the target; the forced assignment after
+            // the loop guarantees the end value.
+            portaitures[tapindex].LocalPosition = Vector3.Lerp(portaitures[tapindex].LocalPosition, target, diff / interval);
             yield return null;
 
             diff = Time.realtimeSinceStartup - starttime;
@@ -196,7 +196,7 @@ public class UpPortaiture : MonoBehaviour
 
         while (diff <= interval)
         {
-            portaitures[tapindex].LocalPosition = Vector3.Lerp(target, portaitures[tapindex].LocalPosition, diff / interval);
+            portaitures[tapindex].LocalPosition = Vector3.Lerp(portaitures[tapindex].LocalPosition, target, diff / interval);
             yield return null;
 
             diff = Time.realtimeSinceStartup - starttime;

@@ -88,10 +88,10 @@ namespace UI
             folders = MyExtention.GetAllChildren<UISprite>(folderobj, true);
             thumbnails = MyExtention.GetAllChildren<Transform>(thumbnail_parent, true);
             photos = MyExtention.GetAllChildren<UIScrollView>(photo_parent, true);
-            // The page-dot callback is wired only when there is exactly one photo scroll view.
-            if (photos != null && photos.Count == 1)
+            // Every photo scroll view moves the page dots.
+            if (photos != null)
             {
-                photos[0].GetComponent<UICenterOnChild>().onCenter = SmallCircleChange;
+                photos.ForEach(photo => photo.GetComponent<UICenterOnChild>().onCenter = SmallCircleChange);
             }
             ssscroll_grid.onCustomSort = CustomSort;
             // The classroom photos stay hidden until the window photo has been taken in stage 1.
@@ -167,6 +167,8 @@ namespace UI
             sscount = filenames.Count;
             if (sscount == 0)
             {
+                // The list is emptied with the folder, so the next screenshot loads again.
+                screenshots.Clear();
                 newphotoobj.SetActive(true);
                 yield break;
             }

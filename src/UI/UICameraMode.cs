@@ -29,8 +29,8 @@ namespace UI
         public void Init(BaseGameManager _manager)
         {
             manager = _manager;
-            // Only assigns false when already inactive, so an active body stays as it is.
-            if (!IsActive)
+            // Hides the body when the scene left it shown.
+            if (IsActive)
             {
                 IsActive = false;
             }

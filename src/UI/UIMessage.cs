@@ -453,7 +453,7 @@ namespace UI
 					//他の人と会話中だったら、未確認アイコンつけないようにする
 					if(messageobj.activeSelf)
 					{
-						string confirmation1tag = PublicMethod.StringBuild(charanames[charaindex], "_メッセージ確認");
+						string confirmation1tag = PublicMethod.StringBuild(charanames[index], "_メッセージ確認");
 						// If the chat is open when that message arrives, it is marked read at
 						// once.
 						SaveDataUtility.SetBool(scenename, confirmation1tag, true);

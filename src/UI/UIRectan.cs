@@ -122,6 +122,7 @@ namespace UI
 			{ OnClose = null; }
 
 			OnClose = closeevent;	//イベントセット
+			isclose = false;
 
 			//バッテリー残量に応じた吹き出しをランダムで出す
 			if(battery.GetBatteryLevel(1, 49))

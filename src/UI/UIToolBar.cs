@@ -274,8 +274,8 @@ namespace UI
             {
                 // Moving right makes the left arrow usable again. The arrow in the direction of
                 // travel hides when its end is reached.
-                lt = normal == true ? UIBottombar.ArrowType.Right : UIBottombar.ArrowType.Left;
-                rt = normal == true ? UIBottombar.ArrowType.Left  : UIBottombar.ArrowType.Right;
+                lt = normal == true ? UIBottombar.ArrowType.Left  : UIBottombar.ArrowType.Right;
+                rt = normal == true ? UIBottombar.ArrowType.Right : UIBottombar.ArrowType.Left;
                 bottombar.IsArrowActive(lt, true);
 
                 if (normal)

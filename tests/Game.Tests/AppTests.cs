@@ -61,6 +61,10 @@ namespace Game.Tests
                 play.Script("tap UISSThumbnaill.OnThumbnaill;tap UIAlbum.OnScreenShotDelet;wait 1");
                 Assert.False(File.Exists(file));
                 Assert.Equal("picture_folder_empty", Player.SceneBuilder.Get<System.Collections.Generic.List<UISprite>>(UnityEngine.Object.FindObjectOfType<UIAlbum>(), "folders")[1].spriteName);
+                // A new shot after the last was deleted is listed again.
+                play.Script("tap UIAlbum.Close;tap UIAlbum.Close;wait 1;" + Menu + ";tap UIMenu.OnAppliCamera;wait 0.5;tap UICameraMode.OnShutter;wait 1");
+                file = Directory.GetFiles(ScreenShot.SSFolderPath).Single();
+                Assert.Contains("screenshots: " + Path.GetFileNameWithoutExtension(file), play.Script("tap UICameraMode.OnAlbum;wait 1;tap UIAlbum.OnFolder 1;wait 1;show"));
             }
         }
 

@@ -132,6 +132,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASpriteGroupFadeInShowsTheSpritesAFadeOutHid()
+        {
+            SceneManager.Register("SpriteGroup", () => SceneBuilder.Root<SpriteGroupTweenAlpha>("SpriteGroup", new Dictionary<string, int> { { "tween_groups", 2 } }));
+            using (var play = new Play("SpriteGroup"))
+            {
+                var group = Object.FindObjectOfType<SpriteGroupTweenAlpha>();
+                var sprites = SceneBuilder.Get<List<SpriteRenderer>>(group, "tween_groups");
+                group.Play(0.1f, 1f, 0f);
+                play.Do("wait 0.3");
+                Assert.False(sprites[0].gameObject.activeSelf);
+                group.Play(0.1f, 0f, 1f);
+                play.Do("wait 0.3");
+                Assert.All(sprites, sprite => Assert.True(sprite.gameObject.activeSelf && sprite.color.a == 1f));
+            }
+        }
+
+        [Fact]
+        public void TheCameraModeStartsHiddenWhereTheSceneLeftItShown()
+        {
+            SceneManager.Register("CameraPanel", () => SceneBuilder.Get<GameObject>(SceneBuilder.Root<UI.UICameraMode>("CameraPanel"), "body").SetActive(true));
+            using (var play = new Play("CameraPanel"))
+            {
+                var camera = Object.FindObjectOfType<UI.UICameraMode>();
+                camera.Init(null);
+                Assert.False(camera.IsActive);
+            }
+        }
+
+        [Fact]
         public void AScreenshotPageLaysOutItsThumbnails()
         {
             SceneManager.Register("ScreenshotPage", () =>
