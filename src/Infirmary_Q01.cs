@@ -267,9 +267,8 @@ public class Infirmary_Q01 : BaseQuestion<Infirmary>
 
         isupshelf_doors[index] = !isupshelf_doors[index];
 
-        // PlayForward is called whether the door is opening or closing, so the tween itself must
-        // handle the reverse.
-        upshelf_doors[index].PlayForward();
+        // Forward opens the door, reverse closes it.
+        upshelf_doors[index].Play(isupshelf_doors[index]);
     }
     #endregion
     #region 人形アップ
