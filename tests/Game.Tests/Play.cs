@@ -62,7 +62,15 @@ namespace Game.Tests
         /// </summary>
         public string File(string name)
         {
-            return Do(System.IO.File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", name)));
+            return Do(Lines(name));
+        }
+
+        /// <summary>
+        /// The lines of a script file of Scripts/, for a test that plays part of it.
+        /// </summary>
+        public static string[] Lines(string name)
+        {
+            return System.IO.File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", name));
         }
 
         public string Printed { get { return output.ToString(); } }

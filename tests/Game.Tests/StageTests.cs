@@ -63,7 +63,7 @@ namespace Game.Tests
         {
             using (var play = new Play("Stage02"))
             {
-                var lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Scripts", "Stage02.txt"));
+                var lines = Play.Lines("Stage02.txt");
                 play.Do(lines[..System.Array.IndexOf(lines, "tap ClockHandRotation.OnHourTap")]);
                 // 55 minutes, then 10 more wraps to 5 past the hour; 55 more are the next hour.
                 foreach (var add in "10,10,10,10,10,1,1,1,1,1,10,10,10,10,10,10,1,1,1,1,1,1".Split(','))
@@ -91,7 +91,7 @@ namespace Game.Tests
         {
             using (var play = new Play("Stage02"))
             {
-                var lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Scripts", "Stage02.txt"));
+                var lines = Play.Lines("Stage02.txt");
                 int stop = System.Array.IndexOf(lines, "tap RestRoom.OnPrivateRoomDoor03");
                 play.Do(lines[..(stop + 3)]);
                 Assert.Contains("items: 名札(アイテム), ハンカチ(アイテム)\n", play.Do("show"));
@@ -104,7 +104,7 @@ namespace Game.Tests
             }
             using (var play = new Play("Stage03"))
             {
-                var lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Scripts", "Stage03.txt"));
+                var lines = Play.Lines("Stage03.txt");
                 play.Do(lines[..(System.Array.IndexOf(lines, "tap MusicRoom_Q03.OnDoll") + 2)]);
                 var dir = play.SaveDir;
                 play.Do("quit");
@@ -132,7 +132,7 @@ namespace Game.Tests
         {
             using (var play = new Play("Stage06"))
             {
-                var lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Scripts", "Stage06.txt"));
+                var lines = Play.Lines("Stage06.txt");
                 play.Do(lines[..System.Array.IndexOf(lines, "tap Infirmary_Q02.OnBandageYarnDown")]);
                 play.Do("tap Infirmary_Q02.OnBandageYarnDown", "touch 7 0", "release", "tap Infirmary_Q02.OnBandageYarnRelease");
                 Assert.DoesNotContain("糸(アイテム)", play.Do("show"));
@@ -146,7 +146,7 @@ namespace Game.Tests
         {
             using (var play = new Play("Stage06"))
             {
-                var lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Scripts", "Stage06.txt"));
+                var lines = Play.Lines("Stage06.txt");
                 play.Do(lines[..System.Array.IndexOf(lines, "tap Infirmary.OnUpBedUnder", 20)]);
                 Assert.Contains("heartbeat:", play.Do("show"));
                 Assert.Contains("GameOver.body", play.Do("wait 21", "show"));
