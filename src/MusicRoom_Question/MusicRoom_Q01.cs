@@ -33,6 +33,9 @@ namespace MusicRoom_Question {
         /// <summary>笛アップ</summary>
         private UpObj upwhistle;
 
+        /// <summary>上無し笛アップ</summary>
+        private UpObj upwhistletop;
+
         /// <summary>笛が回転したか</summary>
         private bool isrotewhistle;
         #endregion
@@ -75,6 +78,7 @@ namespace MusicRoom_Question {
             item_key = up.Parent.GetComponent<TweenPosition>();
             item_key.SetOnFinished(ItemKeyTweenFinish);
             upwhistle = GetUpScreen.GetUpObj("リコーダー(アイテム)");
+            upwhistletop = GetUpScreen.GetUpObj("リコーダー上無し(アイテム)");
             // Getting the bag key ends the tilt step, so the saved flag disables WhistleUpdate
             // after a reload.
             isrotewhistle = SaveDataUtility.GetBool("バッグの鍵ゲット", false);
@@ -111,7 +115,6 @@ namespace MusicRoom_Question {
             // 笛本体
             upwhistle.AddShowEvent(() => { manager.TextWindowShow("音楽室", "リコーダーアップ"); });
             // 笛上部
-            var upwhistletop = GetUpScreen.GetUpObj("リコーダー上無し(アイテム)");
             upwhistletop.AddShowEvent(() => { manager.TextWindowShow("音楽室", "リコーダーアップ"); });
             // バッグの鍵
             var upbagkey = GetUpScreen.GetUpObj("バッグの鍵(アイテム)");
@@ -224,7 +227,7 @@ namespace MusicRoom_Question {
         public void WhistleUpdate()
         {
             // Only while the topless recorder's close-up is shown.
-            if (!isrotewhistle && GetUpScreen.GetUpObj("リコーダー上無し(アイテム)").IsActive)
+            if (!isrotewhistle && upwhistletop.IsActive)
             {
                 var acc = PublicMethod.Acceleration();
                 // The device's y acceleration is used as the tilt value.
