@@ -299,7 +299,7 @@ public class ClassRoom : BaseGameManager {
             updiarys[1].IsActive = false;
             updiarys[0].IsActive = true;
         } else if (updiarys[2].IsActive) {
-            if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+            if (AudioController.Instance != null) {
                 AudioController.Play("paper");
             }
             updiarys[2].IsActive = false;
@@ -314,7 +314,7 @@ public class ClassRoom : BaseGameManager {
     /// </summary>
     public void OnNextDiaryPage() {
         if (updiarys[0].IsActive) {
-            if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+            if (AudioController.Instance != null) {
                 AudioController.Play("paper");
             }
             if (!SaveDataUtility.GetBool("日誌見た", false)) {
@@ -323,7 +323,7 @@ public class ClassRoom : BaseGameManager {
             updiarys[0].IsActive = false;
             updiarys[1].IsActive = true;
         } else if (updiarys[1].IsActive) {
-            if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+            if (AudioController.Instance != null) {
                 AudioController.Play("paper");
             }
             updiarys[1].IsActive = false;
@@ -341,7 +341,7 @@ public class ClassRoom : BaseGameManager {
     /// ロッカードアアップ
     /// </summary>
     public void OnLockerDoor() {
-        if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+        if (AudioController.Instance != null) {
             if (AudioController.IsPlaying("locker")) {
                 AudioController.Stop("locker", .6f);
             }
@@ -414,7 +414,7 @@ public class ClassRoom : BaseGameManager {
 	}
 
     IEnumerator IFirstWindowEvent() {
-        if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+        if (AudioController.Instance != null) {
             AudioController.Play("ghost_app");
         }
         var textdata = GetUIManager.GetTextWindow.GetData.GetTextData("教室", "窓アップ");
@@ -520,7 +520,7 @@ public class ClassRoom : BaseGameManager {
         GetUIManager.GetMenu.GetButton.light.IsColl2D = true;
         MenuContentActive(true);
         yield return CoroutineCommon.Wait(1f);
-        if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+        if (AudioController.Instance != null) {
             AudioController.Play("gan");
         }
         GetSetting.ShakeOn();
@@ -554,7 +554,7 @@ public class ClassRoom : BaseGameManager {
 
     void OnShutter() {
         if (!SaveDataUtility.GetBool("窓カメラ撮影後", false)) {
-            if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+            if (AudioController.Instance != null) {
                 AudioController.Play("camera");
             }
             EventLock(true);
@@ -602,8 +602,8 @@ public class ClassRoom : BaseGameManager {
     }
     
 	IEnumerator IClearEvent() {
-        if(Singleton<AdManager>.Instance != null) {
-            Singleton<AdManager>.Instance.BannerHide(string.Empty);
+        if(AdManager.Instance != null) {
+            AdManager.Instance.BannerHide();
         }
 		GetMemo.SmallTargetClear(2);
 		yield return CoroutineCommon.Wait(.5f);
@@ -613,7 +613,7 @@ public class ClassRoom : BaseGameManager {
         // Lock again, because the text event may release the toolbar.
         EventLock(ToolBarType.All, true);
         yield return CoroutineCommon.Wait(0.5f);
-        if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+        if (AudioController.Instance != null) {
             var audio = AudioController.Play("chime");
             // Wait until about one second before the chime ends, or 0.5 s if no clip was returned.
             yield return CoroutineCommon.Wait(audio != null ? audio.clipLength - 1f : 0.5f);
@@ -622,8 +622,8 @@ public class ClassRoom : BaseGameManager {
 		yield return (CameraFade.Trans(1f, 0.5f, () => {
 			GetUIManager.GetStageClear.EventStart();
         }));
-        if (Singleton<AdManager>.Instance != null) {
-            Singleton<AdManager>.Instance.RectangleShow("レクタングル");
+        if (AdManager.Instance != null) {
+            AdManager.Instance.RectangleShow("レクタングル");
         }
     }
 }

@@ -13,28 +13,19 @@ public class ClockHandRotation : MonoBehaviour
     /// <summary>
     /// hand_datas[i] pairs with hands[i]: 0 is the hour hand, 1 the minute hand.
     /// </summary>
-    private List<SaveDataToObj> hand_datas;
+    private List<SaveDataToObj> hand_datas = new List<SaveDataToObj>();
     public bool IsAnswer { get; set; }
     private PushedKeyCheck OnPushedKeyCheck;
     /// <summary>
     /// pushcounts[0] is the hour step 0..11, pushcounts[1] the minute 0..59; this list is passed to
     /// the check callback.
     /// </summary>
-    private List<int> pushcounts;
+    private List<int> pushcounts = new List<int>() { 0, 0 };
     /// <summary>
     /// Minutes added since the last hour carry; reaching 60 advances the hour by one.
     /// </summary>
     private int mincount;
     private bool isrotation;
-
-    public ClockHandRotation()
-    {
-        hand_datas = new List<SaveDataToObj>();
-        pushcounts = new List<int>()
-        {
-            0,0
-        };
-    }
 
     public void Init(PushedKeyCheck callback)
     {
@@ -90,7 +81,7 @@ public class ClockHandRotation : MonoBehaviour
         pushcounts[1] = count < 60 ? count : count - 60;
         mincount += addmin;
         SaveCount(1);
-        StartCoroutine(IRote(1, addmin == 10 ? true : false));
+        StartCoroutine(IRote(1, addmin == 10));
 
     }
 

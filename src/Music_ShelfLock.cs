@@ -13,7 +13,7 @@ public class Music_ShelfLock : MonoBehaviour
 	public void Init(PushedKeyCheck callback)
 	{
 		check = callback;
-		buttons = MyExtention.GetAllChildren<ButtonState>(transform, true);
+		buttons = transform.GetAllChildren<ButtonState>(true);
 	}
 
 	public void OnButtonTap(int index)
@@ -24,7 +24,7 @@ public class Music_ShelfLock : MonoBehaviour
 			return;
 		}
 
-		if (SingletonMonoBehaviour<AudioController>.Instance != null)
+		if (AudioController.Instance != null)
 		{
 			AudioController.Play("btn");
 		}

@@ -137,10 +137,10 @@ public class RestRoom : BaseGameManager
 
 		// 掃除道具入れロック
 		GetUpScreen.OnUpShowEvent = OnUpShowEvent;
-		Labellock lockerlock = GetUpScreen.GetUpObjComponent<Labellock>("ロッカーのロック",string.Empty);
+		Labellock lockerlock = GetUpScreen.GetUpObjComponent<Labellock>("ロッカーのロック");
 		lockerlock.Init(LockerLockCheck);
 		locks.Add(lockerlock);
-		Labellock toolboxlock = GetUpScreen.GetUpObjComponent<Labellock>("工具箱のロック",string.Empty);
+		Labellock toolboxlock = GetUpScreen.GetUpObjComponent<Labellock>("工具箱のロック");
 		toolboxlock.Init(ToolboxLockCheck);
 		locks.Add(toolboxlock);
 		toolboxblood = GetUpScreen.GetUpObjEvent("工具箱のロック","血糊");
@@ -161,7 +161,7 @@ public class RestRoom : BaseGameManager
 			upclockbody.from = upclockbody.to;
 			upclockbody.ResetToBeginning();
 		}
-		clockhandle = GetUpScreen.GetUpObjComponent<ClockHandRotation>("懐中時計(アイテム)",string.Empty);
+		clockhandle = GetUpScreen.GetUpObjComponent<ClockHandRotation>("懐中時計(アイテム)");
 		clockhandle.Init(ClockRotationCheck);
 
 		// 排水口
@@ -496,7 +496,7 @@ public class RestRoom : BaseGameManager
 	public void OnUpLookup()
 	{
 		//se
-		if(SingletonMonoBehaviour<AudioController>.Instance != null)
+		if(AudioController.Instance != null)
 		{
 			AudioController.Play("btn");
 		}
@@ -517,7 +517,7 @@ public class RestRoom : BaseGameManager
 	public void OnUpLookdownon()
 	{
 		//se
-		if(SingletonMonoBehaviour<AudioController>.Instance != null)
+		if(AudioController.Instance != null)
 		{
 			AudioController.Play("btn");
 		}
@@ -538,7 +538,7 @@ public class RestRoom : BaseGameManager
 	public void OnUpTurnaround()
 	{
 		//se
-		if(SingletonMonoBehaviour<AudioController>.Instance != null)
+		if(AudioController.Instance != null)
 		{
 			AudioController.Play("btn");
 		}
@@ -646,7 +646,7 @@ public class RestRoom : BaseGameManager
 		yield return CoroutineCommon.Wait(0.5f);
 
 		//se
-		if(SingletonMonoBehaviour<AudioController>.Instance != null)
+		if(AudioController.Instance != null)
 		{
 			AudioController.Play("ghost_app");
 		}
@@ -745,7 +745,7 @@ public class RestRoom : BaseGameManager
 		mirrorchiefs[tapwater_index].IsActive = true;
 
 		//se
-		if(SingletonMonoBehaviour<AudioController>.Instance != null)
+		if(AudioController.Instance != null)
 		{
 			// The clip length is kept so IHandkerchiefBloodTweenFinish waits until the sound ends.
 			// With no audio controller it stays at its previous value.
@@ -773,7 +773,7 @@ public class RestRoom : BaseGameManager
 	private void OnFaucet(int index)
 	{
 		//se
-		if(SingletonMonoBehaviour<AudioController>.Instance != null)
+		if(AudioController.Instance != null)
 		{
 			AudioController.Play("water");
 		}
@@ -806,7 +806,7 @@ public class RestRoom : BaseGameManager
 		else
 		{
 			//se
-			if(SingletonMonoBehaviour<AudioController>.Instance != null)
+			if(AudioController.Instance != null)
 			{
 				AudioController.Play("locker");
 			}
@@ -820,7 +820,7 @@ public class RestRoom : BaseGameManager
 		if(pushedkeys.ListEqual(lockeranswers))
 		{
 			//se
-			if(SingletonMonoBehaviour<AudioController>.Instance != null)
+			if(AudioController.Instance != null)
 			{
 				AudioController.Play("key");
 			}
@@ -933,7 +933,7 @@ public class RestRoom : BaseGameManager
 		}
 
 		//se
-		if(SingletonMonoBehaviour<AudioController>.Instance != null)
+		if(AudioController.Instance != null)
 		{
 			AudioController.Play("wipe");
 		}
@@ -965,7 +965,7 @@ public class RestRoom : BaseGameManager
 		if(pushedkeys.ListEqual(toolboxanswers))
 		{
 			//se
-			if(SingletonMonoBehaviour<AudioController>.Instance != null)
+			if(AudioController.Instance != null)
 			{
 				AudioController.Play("key");
 			}
@@ -1057,7 +1057,7 @@ public class RestRoom : BaseGameManager
 		if(GetUpScreen.GetUpObjTag == "トイレ個室02" && rr02_hiar.IsActive) { return; }
 
 		//se
-		if(SingletonMonoBehaviour<AudioController>.Instance != null && GetUpScreen.GetUpObjTag != "トイレ個室02")
+		if(AudioController.Instance != null && GetUpScreen.GetUpObjTag != "トイレ個室02")
 		{
 			AudioController.Play("door");
 		}
@@ -1084,7 +1084,7 @@ public class RestRoom : BaseGameManager
 		isrr01blood = true;
 
 		//se
-		if(SingletonMonoBehaviour<AudioController>.Instance != null)
+		if(AudioController.Instance != null)
 		{
 			AudioController.Play("wipe");
 		}
@@ -1131,7 +1131,7 @@ public class RestRoom : BaseGameManager
 		if(!rr02_lockrelease.IsActive) { return; }
 
 		//se
-		if(SingletonMonoBehaviour<AudioController>.Instance != null)
+		if(AudioController.Instance != null)
 		{
 			AudioController.Play("door");
 		}
@@ -1179,7 +1179,7 @@ public class RestRoom : BaseGameManager
 			if(!Session.GetBoolean("バール(アイテム)")) { return; }
 
 			//se
-			if(SingletonMonoBehaviour<AudioController>.Instance != null)
+			if(AudioController.Instance != null)
 			{
 				AudioController.Play("gan");
 			}
@@ -1211,7 +1211,7 @@ public class RestRoom : BaseGameManager
 	{
 		AudioObject audio = null;
 		//se
-		if(SingletonMonoBehaviour<AudioController>.Instance != null)
+		if(AudioController.Instance != null)
 		{
 			audio = AudioController.Play("knock");
 		}
@@ -1222,9 +1222,9 @@ public class RestRoom : BaseGameManager
 	}
 	private IEnumerator IClearEvent()
 	{
-		if(Singleton<AdManager>.Instance != null)
+		if(AdManager.Instance != null)
 		{
-			Singleton<AdManager>.Instance.BannerHide(string.Empty);
+			AdManager.Instance.BannerHide();
 		}
 
 		EventLock(ToolBarType.All,true);
@@ -1295,7 +1295,7 @@ public class RestRoom : BaseGameManager
 			rr02_hands[i].IsActive = true;
 
 			//se
-			if(SingletonMonoBehaviour<AudioController>.Instance != null)
+			if(AudioController.Instance != null)
 			{
 				AudioController.Play("don");
 			}
@@ -1433,7 +1433,7 @@ public class RestRoom : BaseGameManager
 		if(rr02_lockrelease.IsActive)
 		{
 			//se
-			if(SingletonMonoBehaviour<AudioController>.Instance != null)
+			if(AudioController.Instance != null)
 			{
 				AudioController.Play("door");
 			}
@@ -1475,7 +1475,7 @@ public class RestRoom : BaseGameManager
 			if(rro02_lockinputs.ListEqual(rro02_lockanswers))
 			{
 				//se
-				if(SingletonMonoBehaviour<AudioController>.Instance != null)
+				if(AudioController.Instance != null)
 				{
 					AudioController.Play("key");
 				}
@@ -1491,7 +1491,7 @@ public class RestRoom : BaseGameManager
 			}
 		}
 		//se
-		else if(SingletonMonoBehaviour<AudioController>.Instance != null)
+		else if(AudioController.Instance != null)
 		{
 			AudioController.Play("gata");
 		}
@@ -1515,7 +1515,7 @@ public class RestRoom : BaseGameManager
 		yield return CoroutineCommon.Wait(0.5f);
 
 		//se
-		if(SingletonMonoBehaviour<AudioController>.Instance != null)
+		if(AudioController.Instance != null)
 		{
 			AudioController.Play("ghost_app");
 		}
@@ -1615,7 +1615,7 @@ public class RestRoom : BaseGameManager
 			GetSetting.ShakeOn();
 
 			//se
-			if(SingletonMonoBehaviour<AudioController>.Instance != null)
+			if(AudioController.Instance != null)
 			{
 				AudioController.Play("ghost_app");
 			}

@@ -412,14 +412,14 @@ public class ScienceRoom : BaseGameManager
 		{
 			for (int i = 0; i < upshelf_c_doors.Count; ++i)
 			{
-				upshelf_c_doors[i].IsActive = i >= 2 ? true : false;
+				upshelf_c_doors[i].IsActive = i >= 2;
 			}
 		}
 		else
 		{
 			for (int i = 0; i < upshelf_c_doors.Count; ++i)
 			{
-				upshelf_c_doors[i].IsActive = i < 2 ? true : false;
+				upshelf_c_doors[i].IsActive = i < 2;
 			}
 		}	
 	}

@@ -33,7 +33,7 @@ public class ScienceRoom_Q01 : BaseQuestion<ScienceRoom>
 		item_stirbars.Add(GetBgObj.GetBgObjEvent("理科室A", "撹拌棒(背景)").GetSaveData);
 		item_stirbars.Add(GetUpScreen.GetUpObjEvent("椅子", "撹拌棒(アップ)").GetSaveData);
 
-		upshelf_a_lock = GetUpScreen.GetUpObjComponent<UpShelfNumberLock>("棚Aの鍵", string.Empty);
+		upshelf_a_lock = GetUpScreen.GetUpObjComponent<UpShelfNumberLock>("棚Aの鍵");
 		// Restores the solved state from the save, so an opened lock stays open after reloading.
 		upshelf_a_lock.IsAnswer = SaveDataUtility.GetBool("棚A開けた", false);
 		upshelf_a_lock.Init(UpShelf_A_LockCheck);
@@ -149,7 +149,7 @@ public class ScienceRoom_Q01 : BaseQuestion<ScienceRoom>
   /// </summary>
   void UpShelf_A_LockCheck(List<int> pushkeys)
 	{
-		if (MyExtention.ListEqual(pushkeys, upshelf_a_lockanswes))
+		if (pushkeys.ListEqual(upshelf_a_lockanswes))
 		{
 			if (AudioController.Instance != null)
 			{

@@ -45,7 +45,7 @@ public class ScienceRoom_Q02 : BaseQuestion<ScienceRoom>
 
         // The lock's solved state is restored from save data before Init, so a lock already opened
         // stays answered after reload.
-        upshelf_c_lock = GetUpScreen.GetUpObjComponent<UpShelfNumberLock>("棚Cの鍵", string.Empty);
+        upshelf_c_lock = GetUpScreen.GetUpObjComponent<UpShelfNumberLock>("棚Cの鍵");
         upshelf_c_lock.IsAnswer = SaveDataUtility.GetBool("棚C開けた", false);
         upshelf_c_lock.Init(UpShelf_C_LockCheck);
         shlef_c_lockcoll = GetUpScreen.GetUpObjEvent("棚C", "棚Cの鍵").GetSaveData;

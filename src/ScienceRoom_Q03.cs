@@ -55,7 +55,7 @@ public class ScienceRoom_Q03 : BaseQuestion<ScienceRoom>
         redbeaker.stirbar.IsActive = redbeaker.issuccess;
         redbeaker.stirbartrans = redbeaker.stirbar.GetTransform;
 
-        upshelf_b_lock = GetUpScreen.GetUpObjComponent<UpShelfColorLock>("棚Bの鍵", string.Empty);
+        upshelf_b_lock = GetUpScreen.GetUpObjComponent<UpShelfColorLock>("棚Bの鍵");
         upshelf_b_lock.IsAnswer = SaveDataUtility.GetBool("棚B開けた", false);
         upshelf_b_lock.Init(UpShelf_B_LockCheck);
         shlef_b_lockcoll = GetUpScreen.GetUpObjEvent("棚B", "棚Bの鍵").GetSaveData;
@@ -66,7 +66,7 @@ public class ScienceRoom_Q03 : BaseQuestion<ScienceRoom>
         // Fixed duration of the box slide when OnBoxMove plays it.
         shelf_b_box.duration = 0.2f;
 
-        modelanima = GetUpScreen.GetUpObjComponent<Animation>("人体模型の棚", string.Empty);
+        modelanima = GetUpScreen.GetUpObjComponent<Animation>("人体模型の棚");
         modelanima.GetComponent<AddEventSystem>().AddEvent(() =>
         {
             ModelAnimaFinish();
@@ -463,7 +463,7 @@ public class ScienceRoom_Q03 : BaseQuestion<ScienceRoom>
         yield return manager.TextWindowEventShow("理科室", "目玉使用");
         // Locked again after the text window, which may have released the lock.
         manager.EventLock(ToolBarType.All, true);
-        if (Singleton<AdManager>.Instance != null) Singleton<AdManager>.Instance.BannerHide(string.Empty);
+        if (AdManager.Instance != null) AdManager.Instance.BannerHide();
         yield return CoroutineCommon.Wait(1.25f);
         // Its end event on AddEventSystem calls ModelAnimaFinish, which clears the stage.
         modelanima.Play();

@@ -35,7 +35,7 @@ public class SpeakerVolume : MonoBehaviour {
     }
 
     IEnumerator IRotation(UpObjEvent knob) {
-        if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+        if (AudioController.Instance != null) {
             AudioController.Play("btn");
         }
         // Turning the collider off stops a second tap from stacking rotations mid-turn.

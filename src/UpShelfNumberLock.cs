@@ -20,7 +20,7 @@ public class UpShelfNumberLock : MonoBehaviour
     {
         check = callback;
         // One key slot is created per ButtonLabel child, so button index and key index match.
-        buttons = MyExtention.GetAllChildren<ButtonLabel>(transform, true);
+        buttons = transform.GetAllChildren<ButtonLabel>(true);
         for (int i = 0; i < buttons.Count; i++)
         {
             pushkeys.Add(0);
@@ -38,7 +38,7 @@ public class UpShelfNumberLock : MonoBehaviour
             return;
         }
 
-        if (SingletonMonoBehaviour<AudioController>.Instance != null)
+        if (AudioController.Instance != null)
         {
             AudioController.Play("btn");
         }

@@ -93,7 +93,7 @@ namespace MusicRoom_Question {
 
             #region　肖像画並び替え
             // Restored before Init so a solved puzzle reloads as solved.
-            upportaiture = GetUpScreen.GetUpObjComponent<UpPortaiture>("肖像画", string.Empty);
+            upportaiture = GetUpScreen.GetUpObjComponent<UpPortaiture>("肖像画");
             upportaiture.IsAnswer = SaveDataUtility.GetBool("肖像画並び替え", false);
             upportaiture.Init(PortraitureCheck);
 

@@ -151,15 +151,15 @@ namespace MusicRoom_Question
 			upboraderaser = GetUpScreen.GetUpObjEvent("黒板", "黒板消し");
 			// Index 1 is the close-up notes. Its collider is the area the board eraser must be
 			// dragged over, and its alpha drives the wiping.
-			upboradpart_coll = this.blackborad_parts[1].GetComponent<Collider2D>();
+			upboradpart_coll = blackborad_parts[1].GetComponent<Collider2D>();
 
 			shelflock_coll = GetUpScreen.GetUpObjEvent("棚", "棚の鍵");
 			// Once the shelf has been opened, the lock hit area stays off and the lock counts as
 			// solved after a reload.
-			this.shelflock_coll.IsActive = !SaveDataUtility.GetBool("棚開いた", false);
-			this.shelflock = GetUpScreen.GetUpObjComponent<Music_ShelfLock>("棚の鍵", string.Empty);
-			this.shelflock.IsAnswer = !this.shelflock_coll.IsActive;
-			this.shelflock.Init(ShelfLockCheck);
+			shelflock_coll.IsActive = !SaveDataUtility.GetBool("棚開いた", false);
+			shelflock = GetUpScreen.GetUpObjComponent<Music_ShelfLock>("棚の鍵");
+			shelflock.IsAnswer = !shelflock_coll.IsActive;
+			shelflock.Init(ShelfLockCheck);
 			
 			upshelfdoors.Add(GetUpScreen.GetUpObjComponent<TweenPosition>("棚", "左"));
 			upshelfdoors.Add(GetUpScreen.GetUpObjComponent<TweenPosition>("棚", "右"));
@@ -333,7 +333,7 @@ namespace MusicRoom_Question
 				return;
 			}
 
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 			{
 				AudioController.Play("consent");
 			}
@@ -403,14 +403,14 @@ namespace MusicRoom_Question
 			pos.z = updeskeraser.GetTransform.position.z;
 			updeskeraser.GetTransform.position = pos;
 			
-			if (EscapeSystem.BoundsExtention.Point2DContains(updeskcleaner_coll.bounds, pos))
+			if (updeskcleaner_coll.bounds.Point2DContains(pos))
 			{
 				// The one-shot flag makes each entry into the cleaner area count once. Dirt alpha
 				// drops by 0.1 per pass, so starting from 1 it takes about ten passes in and out
 				// to reach 0.
 				if (!cleanerdragoneshot)
 				{
-					if (SingletonMonoBehaviour<AudioController>.Instance != null)
+					if (AudioController.Instance != null)
 					{
 						AudioController.Play("cleaner");
 					}
@@ -418,13 +418,13 @@ namespace MusicRoom_Question
 					cleanerdragoneshot = true;
 					var alpha = updeskeraser_dirt.color.a;
 					alpha -= 0.1f;
-					MyExtention.SetColor(updeskeraser_dirt, alpha);
+					updeskeraser_dirt.SetColor(alpha);
 					
 					// With float steps of 0.1 the alpha may land slightly above 0 after ten
 					// passes. The check is <= 0, so an extra pass may be needed.
 					if (alpha <= 0f) 
 					{
-						if (SingletonMonoBehaviour<AudioController>.Instance != null)
+						if (AudioController.Instance != null)
 						{
 							AudioController.Stop("cleaner", 0.1f);
 						}
@@ -487,11 +487,11 @@ namespace MusicRoom_Question
 			pos.z = upboraderaser.GetTransform.position.z;
 			upboraderaser.GetTransform.position = pos;
 			
-			if (EscapeSystem.BoundsExtention.Point2DContains(upboradpart_coll.bounds, pos))
+			if (upboradpart_coll.bounds.Point2DContains(pos))
 			{
 				if (!partoneshot)
 				{
-					if (SingletonMonoBehaviour<AudioController>.Instance != null)
+					if (AudioController.Instance != null)
 					{
 						AudioController.Play("board_eraser");
 					}
@@ -561,7 +561,7 @@ namespace MusicRoom_Question
 				return;
 			}
 			
-			if (MyExtention.ListEqual(pushedkey, shelfanswers))
+			if (pushedkey.ListEqual(shelfanswers))
 			{
 				// A correct code is refused while the close-up notes are still fully opaque,
 				// meaning the board has not been wiped. The entry is cleared so the player must
@@ -573,7 +573,7 @@ namespace MusicRoom_Question
 					return;
 				}
 				
-				if (SingletonMonoBehaviour<AudioController>.Instance != null)
+				if (AudioController.Instance != null)
 				{
 					AudioController.Play("key");
 				}
@@ -617,7 +617,7 @@ namespace MusicRoom_Question
 				return;
 			}
 			
-			if (SingletonMonoBehaviour<AudioController>.Instance != null && !upshelfdoor_opens[index]) 
+			if (AudioController.Instance != null && !upshelfdoor_opens[index]) 
 			{
 				AudioController.Play("slide");
 			}

@@ -84,7 +84,7 @@ namespace MusicRoom_Question
 			noteinput.GetComponent<AddEventSystem>().AddEvent(Note1PCheck);
 			upnoteinput_gui = GetUpScreen.GetUpObjEvent("ノート(入力)", "GUI");
 
-			pianoanima = GetUpScreen.GetUpObjComponent<Animator>("ピアノ(アニメ)", string.Empty);
+			pianoanima = GetUpScreen.GetUpObjComponent<Animator>("ピアノ(アニメ)");
 			pianoanima.GetComponent<AddEventSystem>().AddEvent(PianoAnimaFinish);
 			
 			ItemSet();
@@ -262,7 +262,7 @@ namespace MusicRoom_Question
 		/// </summary>
 		public void OnNoteOpen()
 		{
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 			{
 				AudioController.Play("paper");
 			}
@@ -350,7 +350,7 @@ namespace MusicRoom_Question
 			
 			noteanima.Play();
 
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 			{
 				AudioController.Play("ghost_app");
 			}
@@ -377,7 +377,7 @@ namespace MusicRoom_Question
 			yield return CoroutineCommon.Wait(1f);
 			manager.GetSetting.ShakeOn();
 			
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 			{
 				AudioController.Play("cutter");
 			}
@@ -407,7 +407,7 @@ namespace MusicRoom_Question
 				return;
 			}
 			
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 			{
 				AudioController.Play("cutter");
 			}
@@ -436,9 +436,9 @@ namespace MusicRoom_Question
 			yield return manager.TextWindowEventShow("音楽室", "ピアノの鍵ゲット");
 			manager.EventLock(true, true);
 			
-			if (Singleton<AdManager>.Instance != null) 
+			if (AdManager.Instance != null) 
 			{
-				Singleton<AdManager>.Instance.BannerHide(string.Empty);
+				AdManager.Instance.BannerHide();
 			}
 
 			CameraFade.IsLoadingTextShow = false;
@@ -450,7 +450,7 @@ namespace MusicRoom_Question
 				GetUpScreen.NoEventShow("ピアノ(アニメ)");
 				manager.EventLock(UI.ToolBarType.All, true);
 
-				if (SingletonMonoBehaviour<AudioController>.Instance != null)
+				if (AudioController.Instance != null)
 				{
 					AudioController.Play("el");
 				}
