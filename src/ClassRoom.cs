@@ -122,8 +122,8 @@ public class ClassRoom : BaseGameManager {
         locker.AddShowEvent(() => {
             TextWindowShow("教室", "掃除道具入れアップ");
         });
-        var othoerseat = GetUpScreen.GetUpObj("他の席");
-        othoerseat.AddShowEvent(() => {
+        var otherseat = GetUpScreen.GetUpObj("他の席");
+        otherseat.AddShowEvent(() => {
             TextWindowShow("教室", "花瓶のある机アップ");
         });
         // 花瓶の底
@@ -241,11 +241,11 @@ public class ClassRoom : BaseGameManager {
 			SaveDataUtility.SetBool("委員長の席見た", true);
 			GetUpScreen.NoEventShow("委員長の席");
 			EventLock(true);
-			StartCoroutine(IChaimanSeatEvent());
+			StartCoroutine(IChairmanSeatEvent());
 		}
     }
 
-    IEnumerator IChaimanSeatEvent() {
+    IEnumerator IChairmanSeatEvent() {
         var textdata = GetUIManager.GetTextWindow.GetData.GetTextData("教室", "委員長の席アップ");
         // Attach the lock release to the end of text entry 1, so input stays locked until that
         // line finishes; the text data must have at least two entries.

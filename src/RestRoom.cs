@@ -56,11 +56,11 @@ public class RestRoom : BaseGameManager
 	private List<IObjEvent> uprr_centers = new List<IObjEvent>();
 	private List<int> uprestroom_playflags = new List<int>() { 0,0 };
 
-	private TweenObj rr02_hiar;
+	private TweenObj rr02_hair;
 	private List<IObjEvent> rr02_hands = new List<IObjEvent>();
 	private IObjEvent rr02_lockrelease;
-	private List<int> rro02_lockinputs = new List<int>();
-	private List<int> rro02_lockanswers = new List<int>() { 1,1,1,0,1,0 };
+	private List<int> rr02_lockinputs = new List<int>();
+	private List<int> rr02_lockanswers = new List<int>() { 1,1,1,0,1,0 };
 	private List<TweenObj> rr02_ghosts = new List<TweenObj>();
 
 	private IObjEvent bgbloodeffect;
@@ -172,8 +172,8 @@ public class RestRoom : BaseGameManager
 		uprestrooms.Add(new TweenObj(GetUpScreen.GetUpObjEvent("トイレ個室02","本体")));
 		uprr_centers.Add(GetUpScreen.GetUpObjEvent("トイレ個室02","壁側"));
 		uprr_centers.Add(GetUpScreen.GetUpObjEvent("トイレ個室02","扉側"));
-		rr02_hiar = new TweenObj(GetUpScreen.GetUpObjEvent("トイレ個室02","髪"));
-		rr02_hiar.SetFinishEvent(TweenType.Alpha,() => { StartCoroutine(IRestRoom02HairEvent()); });
+		rr02_hair = new TweenObj(GetUpScreen.GetUpObjEvent("トイレ個室02","髪"));
+		rr02_hair.SetFinishEvent(TweenType.Alpha,() => { StartCoroutine(IRestRoom02HairEvent()); });
 
 		// Six handprint objects tagged 手形00 to 手形05.
 		for(int i = 0; i < 6; i++)
@@ -213,9 +213,9 @@ public class RestRoom : BaseGameManager
 		{
 			if(!SaveDataUtility.GetBool("個室02から脱出"))
 			{
-				rr02_hiar.IsActive = true;
-				rr02_hiar.InitAlpha(0,1,1);
-				rr02_hiar.Reset(TweenType.Alpha);
+				rr02_hair.IsActive = true;
+				rr02_hair.InitAlpha(0,1,1);
+				rr02_hair.Reset(TweenType.Alpha);
 				if(!SaveDataUtility.GetBool("個室02鍵開いた"))
 				{
 					GetUpScreen.NoEventShow("トイレ個室02",(Action)null);
@@ -369,8 +369,8 @@ public class RestRoom : BaseGameManager
 			mirror_up.AddShowEvent(() => { TextWindowShow("トイレ","手洗い場アップ"); });
 		}
 
-		UpObj bacekt_up = GetUpScreen.GetUpObj("バケツ");
-		bacekt_up.AddShowEvent(() => { TextWindowShow("トイレ","バケツ"); });
+		UpObj bucket_up = GetUpScreen.GetUpObj("バケツ");
+		bucket_up.AddShowEvent(() => { TextWindowShow("トイレ","バケツ"); });
 		UpObj upclosetlocker_up = GetUpScreen.GetUpObj("ロッカー");
 		upclosetlocker_up.AddShowEvent(() => {
 			string txtkey = SaveDataUtility.GetBool("ロッカー開けた") ? "掃除道具入れ（開）" : "掃除道具入れ（閉）";
@@ -412,20 +412,20 @@ public class RestRoom : BaseGameManager
 			}
 		});
 
-		UpObj priate01_up = GetUpScreen.GetUpObj("トイレドア01");
-		priate01_up.AddShowEvent(() => { TextWindowShow("トイレ","個室ドア（１）"); });
+		UpObj privatedoor01_up = GetUpScreen.GetUpObj("トイレドア01");
+		privatedoor01_up.AddShowEvent(() => { TextWindowShow("トイレ","個室ドア（１）"); });
 
-		UpObj priate02_up = GetUpScreen.GetUpObj("トイレドア02");
-		priate02_up.AddShowEvent(() => {
+		UpObj privatedoor02_up = GetUpScreen.GetUpObj("トイレドア02");
+		privatedoor02_up.AddShowEvent(() => {
 			string txtkey = rr02_lockrelease.IsActive ? "個室ドア（１）" : "個室ドア（２）";
 			TextWindowShow("トイレ",txtkey);
 		});
-		UpObj priate03_up = GetUpScreen.GetUpObj("トイレドア03");
-		priate03_up.AddShowEvent(() => { TextWindowShow("トイレ","個室ドア（３）"); });
-		UpObj priate02key_up = GetUpScreen.GetUpObj("個室02の鍵");
-		priate02key_up.AddShowEvent(() => { TextWindowShow("トイレ","個室内（２）ドア側"); });
-		UpObj priate03lower_up = GetUpScreen.GetUpObj("個室3番目の下側");
-		priate03lower_up.AddShowEvent(() => { });
+		UpObj privatedoor03_up = GetUpScreen.GetUpObj("トイレドア03");
+		privatedoor03_up.AddShowEvent(() => { TextWindowShow("トイレ","個室ドア（３）"); });
+		UpObj privateroom02key_up = GetUpScreen.GetUpObj("個室02の鍵");
+		privateroom02key_up.AddShowEvent(() => { TextWindowShow("トイレ","個室内（２）ドア側"); });
+		UpObj privateroom03lower_up = GetUpScreen.GetUpObj("個室3番目の下側");
+		privateroom03lower_up.AddShowEvent(() => { });
 	}
 
 	protected override IEnumerator IFadeEnd()
@@ -1054,7 +1054,7 @@ public class RestRoom : BaseGameManager
 	{
 		// While the hair blocks stall 02, this handler does nothing from inside that stall. The
 		// door sound also plays only when entering from outside stall 02.
-		if(GetUpScreen.GetUpObjTag == "トイレ個室02" && rr02_hiar.IsActive) { return; }
+		if(GetUpScreen.GetUpObjTag == "トイレ個室02" && rr02_hair.IsActive) { return; }
 
 		//se
 		if(AudioController.Instance != null && GetUpScreen.GetUpObjTag != "トイレ個室02")
@@ -1265,11 +1265,11 @@ public class RestRoom : BaseGameManager
 				// it has not already happened.
 				if(!SaveDataUtility.GetBool("個室02の手形イベント"))
 				{
-					StartCoroutine(IRestRoom02_HandHiarEvent());
+					StartCoroutine(IRestRoom02_HandHairEvent());
 				}
 				else if(!SaveDataUtility.GetBool("個室02の閉じ込めイベント"))
 				{
-					RestRoom02_HiarEvent();
+					RestRoom02_HairEvent();
 				}
 			}
 			else if(!SaveDataUtility.GetBool("個室02の手形イベント"))
@@ -1309,16 +1309,16 @@ public class RestRoom : BaseGameManager
 			callback();
 		}
 	}
-	private IEnumerator IRestRoom02_HandHiarEvent()
+	private IEnumerator IRestRoom02_HandHairEvent()
 	{
 		yield return IRestRoom02_HandEvent(null);
 		yield return CoroutineCommon.Wait(2);
 		GetUIManager.GetTextWindow.OnClose();
 		yield return CoroutineCommon.Wait(0.25f);
-		RestRoom02_HiarEvent();
+		RestRoom02_HairEvent();
 	}
 	
-	private void RestRoom02_HiarEvent()
+	private void RestRoom02_HairEvent()
 	{
 		if(GetUIManager.GetTextWindow.IsActive)
 		{
@@ -1332,8 +1332,8 @@ public class RestRoom : BaseGameManager
 		}
 		UpGUIActive(false,false);
 		SaveDataUtility.SetBool("個室02の閉じ込めイベント");
-		rr02_hiar.IsActive = true;
-		rr02_hiar.Play(TweenType.Alpha,true);
+		rr02_hair.IsActive = true;
+		rr02_hair.Play(TweenType.Alpha,true);
 		GetSetting.ShakeOn();
 		// The look-up tween starts 0.5 s after the hair fade begins. The GUI is cleared again
 		// because UpRestroomTweenPlay's finish event would otherwise restore buttons.
@@ -1423,7 +1423,7 @@ public class RestRoom : BaseGameManager
 				rr02_arrows.ForEach(element => element.IsActive = true);
 			}
 			// Clears any partial sequence from a previous visit before the lock view opens.
-			rro02_lockinputs.Clear();
+			rr02_lockinputs.Clear();
 			GetUpScreen.Show("個室02の鍵");
 		}
 	}
@@ -1450,7 +1450,7 @@ public class RestRoom : BaseGameManager
 		// set the flag.
 		if(SaveDataUtility.GetBool("幽霊イベント終了") && !SaveDataUtility.GetBool("個室02から脱出") && !rr02_ghosts[1].IsActive)
 		{
-			rr02_hiar.IsActive = false;
+			rr02_hair.IsActive = false;
 			SaveDataUtility.SetBool("個室02から脱出");
 			StartCoroutine(IClockAppEvent());
 		}
@@ -1469,10 +1469,10 @@ public class RestRoom : BaseGameManager
 		// Left adds 0 and right adds 1. The sequence is judged only once six presses are
 		// collected, and a wrong one is cleared so the player starts over. The expected order is
 		// left/right codes 1,1,1,0,1,0.
-		rro02_lockinputs.Add(index);
-		if(rro02_lockinputs.Count == rro02_lockanswers.Count)
+		rr02_lockinputs.Add(index);
+		if(rr02_lockinputs.Count == rr02_lockanswers.Count)
 		{
-			if(rro02_lockinputs.ListEqual(rro02_lockanswers))
+			if(rr02_lockinputs.ListEqual(rr02_lockanswers))
 			{
 				//se
 				if(AudioController.Instance != null)
@@ -1486,7 +1486,7 @@ public class RestRoom : BaseGameManager
 			}
 			else
 			{
-				rro02_lockinputs.Clear();
+				rr02_lockinputs.Clear();
 				TextWindowShow("共通","ロック解除失敗");
 			}
 		}

@@ -218,8 +218,8 @@ public class ScienceRoom : BaseGameManager
 		UpObj Chair = GetUpScreen.GetUpObj("椅子");
 		Chair.AddShowEvent(() => { TextWindowShow("理科室", "椅子アップ"); });
 
-		UpObj upshekf_a = GetUpScreen.GetUpObj("棚A");
-		upshekf_a.AddShowEvent(() =>
+		UpObj upshelf_a = GetUpScreen.GetUpObj("棚A");
+		upshelf_a.AddShowEvent(() =>
 		{
 			string serif = q01.upshelf_a_lock.IsAnswer ? "瓶のある棚アップ（開）" : "瓶のある棚アップ（閉）";
 
@@ -235,16 +235,16 @@ public class ScienceRoom : BaseGameManager
 		UpObj Beaker = GetUpScreen.GetUpObj("ビーカー");
 		Beaker.AddShowEvent(() => { TextWindowShow("理科室", "ビーカーアップ"); });
 
-		UpObj upshekf_b = GetUpScreen.GetUpObj("棚B");
-		upshekf_b.AddShowEvent(() =>
+		UpObj upshelf_b = GetUpScreen.GetUpObj("棚B");
+		upshelf_b.AddShowEvent(() =>
 		{
 			string serif = q03.upshelf_b_lock.IsAnswer ? "ダンボール棚アップ（開）" : "ダンボール棚アップ（閉）";
 
 			TextWindowShow("理科室", serif);
 		});
 
-		UpObj upshekf_c = GetUpScreen.GetUpObj("棚C");
-		upshekf_c.AddShowEvent(() =>
+		UpObj upshelf_c = GetUpScreen.GetUpObj("棚C");
+		upshelf_c.AddShowEvent(() =>
 		{
 			string serif = q02.upshelf_c_lock.IsAnswer ? "心臓棚アップ（開）" : "心臓棚アップ（閉）";
 

@@ -17,11 +17,11 @@ public class ScienceRoom_Q01 : BaseQuestion<ScienceRoom>
 	/// <summary>
 	/// Shelf A code; key presses must match it in full and in this order.
 	/// </summary>
-	List<int> upshelf_a_lockanswes = new List<int>() { 8, 5, 3 };
+	List<int> upshelf_a_lockanswers = new List<int>() { 8, 5, 3 };
 
 
 	SaveDataToObj item_modelshelfkey;
-	IObjEvent shlef_a_lockcoll;
+	IObjEvent shelf_a_lockcoll;
 	List<IObjEvent> upmodelshelf_doors = new List<IObjEvent>();
 
 
@@ -40,9 +40,9 @@ public class ScienceRoom_Q01 : BaseQuestion<ScienceRoom>
 
 		item_modelshelfkey = GetUpScreen.GetUpObjEvent("棚A", "人体模型の棚の鍵").GetSaveData;
 
-		shlef_a_lockcoll = GetUpScreen.GetUpObjEvent("棚A", "鍵");
+		shelf_a_lockcoll = GetUpScreen.GetUpObjEvent("棚A", "鍵");
 		// The lock object is shown only while the lock is unsolved.
-		shlef_a_lockcoll.IsActive = !upshelf_a_lock.IsAnswer;
+		shelf_a_lockcoll.IsActive = !upshelf_a_lock.IsAnswer;
 
 		upmodelshelf_doors.Add(GetUpScreen.GetUpObjEvent("人体模型の棚", "扉(閉)"));
 		upmodelshelf_doors.Add(GetUpScreen.GetUpObjEvent("人体模型の棚", "扉(開)"));
@@ -149,14 +149,14 @@ public class ScienceRoom_Q01 : BaseQuestion<ScienceRoom>
   /// </summary>
   void UpShelf_A_LockCheck(List<int> pushkeys)
 	{
-		if (pushkeys.ListEqual(upshelf_a_lockanswes))
+		if (pushkeys.ListEqual(upshelf_a_lockanswers))
 		{
 			if (AudioController.Instance != null)
 			{
 				AudioController.Play("key");
 			}
 
-			shlef_a_lockcoll.IsActive = false;
+			shelf_a_lockcoll.IsActive = false;
 			upshelf_a_lock.IsAnswer = true;
 			SaveDataUtility.SetBool("棚A開けた", true);
 			manager.TextWindowShow("共通", "ロック解除");

@@ -22,9 +22,9 @@ public class ScienceRoom_Q02 : BaseQuestion<ScienceRoom>
     /// <summary>
     /// Shelf C opens only when the pushed keys equal 1, 3, 8 in this order, compared by ListEqual.
     /// </summary>
-    List<int> upshelf_c_lockanswes = new List<int>() { 1, 3, 8 };
+    List<int> upshelf_c_lockanswers = new List<int>() { 1, 3, 8 };
     SaveDataToObj item_heart;
-    SaveDataToObj shlef_c_lockcoll;
+    SaveDataToObj shelf_c_lockcoll;
     SaveDataToObj desk_b_sciencedish;
     SaveDataToObj item_testpaper;
     public UpShelfNumberLock upshelf_c_lock { get; private set; }
@@ -48,7 +48,7 @@ public class ScienceRoom_Q02 : BaseQuestion<ScienceRoom>
         upshelf_c_lock = GetUpScreen.GetUpObjComponent<UpShelfNumberLock>("棚Cの鍵");
         upshelf_c_lock.IsAnswer = SaveDataUtility.GetBool("棚C開けた", false);
         upshelf_c_lock.Init(UpShelf_C_LockCheck);
-        shlef_c_lockcoll = GetUpScreen.GetUpObjEvent("棚C", "棚Cの鍵").GetSaveData;
+        shelf_c_lockcoll = GetUpScreen.GetUpObjEvent("棚C", "棚Cの鍵").GetSaveData;
         item_heart = GetUpScreen.GetUpObjEvent("棚C", "棚Cの心臓").GetSaveData;
 
         desk_b_sciencedish = GetUpScreen.GetUpObjEvent("机B", "机Bのシャーレ").GetSaveData;
@@ -74,8 +74,8 @@ public class ScienceRoom_Q02 : BaseQuestion<ScienceRoom>
             manager.TextWindowShow("理科室", "シャーレアップ");
         });
 
-        var science_tesuPaper = GetUpScreen.GetUpObj("試験紙(アイテム)");
-        science_tesuPaper.AddShowEvent(() =>
+        var science_testpaper = GetUpScreen.GetUpObj("試験紙(アイテム)");
+        science_testpaper.AddShowEvent(() =>
         {
             manager.TextWindowShow("理科室", "試験紙アップ");
         });
@@ -244,12 +244,12 @@ public class ScienceRoom_Q02 : BaseQuestion<ScienceRoom>
         {
             return;
         }
-        if (pushkeys.ListEqual(upshelf_c_lockanswes))
+        if (pushkeys.ListEqual(upshelf_c_lockanswers))
         {
             if(AudioController.Instance!=null)
             AudioController.Play("key");
-            shlef_c_lockcoll.IsActive = false;
-            shlef_c_lockcoll.Save();
+            shelf_c_lockcoll.IsActive = false;
+            shelf_c_lockcoll.Save();
             upshelf_c_lock.IsAnswer = true;
             SaveDataUtility.SetBool("棚C開けた", true);
             manager.TextWindowShow("共通", "ロック解除");

@@ -21,8 +21,8 @@ public class ScienceRoom_Q03 : BaseQuestion<ScienceRoom>
     /// <summary>
     /// Each value is the colour index shown on that button, matched in button order.
     /// </summary>
-    List<int> upshelf_b_lockanswes = new List<int>() { 2,4,3 };
-    SaveDataToObj shlef_b_lockcoll;
+    List<int> upshelf_b_lockanswers = new List<int>() { 2,4,3 };
+    SaveDataToObj shelf_b_lockcoll;
     Animation modelanima;
     TweenPosition shelf_b_box;
     SaveDataToObj item_modeleye;
@@ -58,9 +58,9 @@ public class ScienceRoom_Q03 : BaseQuestion<ScienceRoom>
         upshelf_b_lock = GetUpScreen.GetUpObjComponent<UpShelfColorLock>("棚Bの鍵");
         upshelf_b_lock.IsAnswer = SaveDataUtility.GetBool("棚B開けた", false);
         upshelf_b_lock.Init(UpShelf_B_LockCheck);
-        shlef_b_lockcoll = GetUpScreen.GetUpObjEvent("棚B", "棚Bの鍵").GetSaveData;
+        shelf_b_lockcoll = GetUpScreen.GetUpObjEvent("棚B", "棚Bの鍵").GetSaveData;
         // The shelf B lock collider stays off once the lock has been solved.
-        shlef_b_lockcoll.IsColl2D = !upshelf_b_lock.IsAnswer;
+        shelf_b_lockcoll.IsColl2D = !upshelf_b_lock.IsAnswer;
 
         shelf_b_box = GetUpScreen.GetUpObjComponent<TweenPosition>("棚B", "箱");
         // Fixed duration of the box slide when OnBoxMove plays it.
@@ -401,12 +401,12 @@ public class ScienceRoom_Q03 : BaseQuestion<ScienceRoom>
         {
             return;
         }
-        if (pushkeys.ListEqual(upshelf_b_lockanswes))
+        if (pushkeys.ListEqual(upshelf_b_lockanswers))
         {
             if(AudioController.Instance!=null)
             AudioController.Play("key");
             upshelf_b_lock.IsAnswer = true;
-            shlef_b_lockcoll.IsColl2D = false;
+            shelf_b_lockcoll.IsColl2D = false;
             SaveDataUtility.SetBool("棚B開けた", true);
             manager.TextWindowShow("共通", "ロック解除");
         }

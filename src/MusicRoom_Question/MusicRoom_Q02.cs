@@ -66,17 +66,17 @@ namespace MusicRoom_Question
 		/// <summary>
 		/// 黒板の音符
 		/// </summary>
-		List<SaveDataToObj> blackborad_parts = new List<SaveDataToObj>();
+		List<SaveDataToObj> blackboard_parts = new List<SaveDataToObj>();
 		
 		/// <summary>
 		/// 黒板の黒板消し
 		/// </summary>
-		IObjEvent upboraderaser;
+		IObjEvent upboarderaser;
 		
 		/// <summary>
 		/// 音符のコライダー
 		/// </summary>
-		Collider2D upboradpart_coll;
+		Collider2D upboardpart_coll;
 
 		
 		/// <summary>
@@ -146,12 +146,12 @@ namespace MusicRoom_Question
 			
 			itemeraser_dirt = GetUpScreen.GetUpObjEvent("黒板消し(アイテム)", "黒板消し汚れ").GetSaveData;
 			
-			blackborad_parts.Add(GetBgObj.GetBgObjEvent("音楽室A", "音符(背景)").GetSaveData);
-			blackborad_parts.Add(GetUpScreen.GetUpObjEvent("黒板", "音符(アップ)").GetSaveData);
-			upboraderaser = GetUpScreen.GetUpObjEvent("黒板", "黒板消し");
+			blackboard_parts.Add(GetBgObj.GetBgObjEvent("音楽室A", "音符(背景)").GetSaveData);
+			blackboard_parts.Add(GetUpScreen.GetUpObjEvent("黒板", "音符(アップ)").GetSaveData);
+			upboarderaser = GetUpScreen.GetUpObjEvent("黒板", "黒板消し");
 			// Index 1 is the close-up notes. Its collider is the area the board eraser must be
 			// dragged over, and its alpha drives the wiping.
-			upboradpart_coll = blackborad_parts[1].GetComponent<Collider2D>();
+			upboardpart_coll = blackboard_parts[1].GetComponent<Collider2D>();
 
 			shelflock_coll = GetUpScreen.GetUpObjEvent("棚", "棚の鍵");
 			// Once the shelf has been opened, the lock hit area stays off and the lock counts as
@@ -457,7 +457,7 @@ namespace MusicRoom_Question
 				return;
 			}
 			
-			upboraderaser.IsActive = true;
+			upboarderaser.IsActive = true;
 		}
 		
 		/// <summary>
@@ -465,12 +465,12 @@ namespace MusicRoom_Question
 		/// </summary>
 		public void OnBlackBordRelease()
 		{
-			if (!upboraderaser.IsActive)
+			if (!upboarderaser.IsActive)
 			{
 				return;
 			}
 			
-			upboraderaser.IsActive = false;
+			upboarderaser.IsActive = false;
 		}
 		
 		/// <summary>
@@ -478,16 +478,16 @@ namespace MusicRoom_Question
 		/// </summary>
 		void BlackBordPartUpdate()
 		{
-			if (!upboraderaser.IsActive)
+			if (!upboarderaser.IsActive)
 			{
 				return;
 			}
 			
 			var pos = InputEventTrigger.UpTapPoint;
-			pos.z = upboraderaser.GetTransform.position.z;
-			upboraderaser.GetTransform.position = pos;
+			pos.z = upboarderaser.GetTransform.position.z;
+			upboarderaser.GetTransform.position = pos;
 			
-			if (upboradpart_coll.bounds.Point2DContains(pos))
+			if (upboardpart_coll.bounds.Point2DContains(pos))
 			{
 				if (!partoneshot)
 				{
@@ -497,27 +497,27 @@ namespace MusicRoom_Question
 					}
 
 					partoneshot = true;
-					var color = blackborad_parts[1].SpriteColor;
+					var color = blackboard_parts[1].SpriteColor;
 					// Each entry into the notes area removes one sixth of the alpha. From 1 it
 					// takes six passes, and every copy of the notes gets the same color so the
 					// background and close-up match.
 					color.a -= 1f / 6f;
 					
-					for (int i = 0; i < blackborad_parts.Count; i ++) 
+					for (int i = 0; i < blackboard_parts.Count; i ++) 
 					{
-						blackborad_parts[i].SpriteColor = color;
+						blackboard_parts[i].SpriteColor = color;
 					}
 					
 					if (color.a <= 0f) 
 					{
-						upboraderaser.IsActive = false;
+						upboarderaser.IsActive = false;
 						
-						for (int i = 0; i < blackborad_parts.Count; i ++) 
+						for (int i = 0; i < blackboard_parts.Count; i ++) 
 						{
 							// When the notes are gone they are deactivated and saved, so they stay
 							// erased after reload.
-							blackborad_parts[i].IsActive = false;
-							blackborad_parts[i].Save();
+							blackboard_parts[i].IsActive = false;
+							blackboard_parts[i].Save();
 						}
 
 						manager.TextWindowShow("音楽室", "黒板消し使用");
@@ -566,7 +566,7 @@ namespace MusicRoom_Question
 				// A correct code is refused while the close-up notes are still fully opaque,
 				// meaning the board has not been wiped. The entry is cleared so the player must
 				// re-enter the code.
-				if (blackborad_parts[1].SpriteColor.a >= 1f) 
+				if (blackboard_parts[1].SpriteColor.a >= 1f) 
 				{
 					manager.TextWindowShow("共通", "ロック解除_未フラグ");
 					shelflock.PushkeyInit();
