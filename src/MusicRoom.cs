@@ -16,9 +16,11 @@ public class MusicRoom : BaseGameManager
     /// Both curtain lists are indexed 0 = left, 1 = right; CurtainMove relies on that order, so add
     /// new curtains in the same positions in both lists.
     /// </summary>
-    private List<TweenPosition> upwindowcurtains;
-    private List<bool> iscurtainopens;
-    private List<IObjEvent> uptextbooks;
+    private List<TweenPosition> upwindowcurtains = new List<TweenPosition>();
+    // Starts with two false entries so CurtainMove can index 0 and 1 before the window
+    // close-up is first opened.
+    private List<bool> iscurtainopens = new List<bool>() { false, false };
+    private List<IObjEvent> uptextbooks = new List<IObjEvent>();
     
     /// <summary>
     /// 肖像画の並び替え
@@ -31,15 +33,6 @@ public class MusicRoom : BaseGameManager
     public MusicRoom_Q03 q03 { get; private set; }
     
  
-    public MusicRoom()
-    {
-        upwindowcurtains = new List<TweenPosition>();
-        // Starts with two false entries so CurtainMove can index 0 and 1 before the window
-        // close-up is first opened.
-        iscurtainopens = new List<bool>() { false, false };
-        uptextbooks = new List<IObjEvent>();
-    }
-
     protected override IEnumerator IInit()
     {
         // The base setup must finish before any GetUpScreen or GetBgObj lookup below is made.

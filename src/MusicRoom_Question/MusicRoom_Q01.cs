@@ -53,20 +53,15 @@ namespace MusicRoom_Question {
 
 
         /// <summary>正しき肖像画の並び順</summary>
-        private List<int> answers;
+        // The correct portrait order, compared with the order UpPortaiture reports to
+        // PortraitureCheck.
+        private List<int> answers = new List<int> { 1, 3, 2, 0 };
         
         /// <summary>ベートーヴェン目アニメ</summary>
         private Animation beethoven_eye;
         #endregion
 
 
-
-        public MusicRoom_Q01()
-        {
-            // The correct portrait order, compared with the order UpPortaiture reports to
-            // PortraitureCheck.
-            answers = new List<int> { 1, 3, 2, 0 };
-        }
 
         public override void Init(MusicRoom _manager)
         {
