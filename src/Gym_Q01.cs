@@ -22,7 +22,7 @@ public class Gym_Q01 : BaseQuestion<Gym>
 
 		item_ball = GetUpScreen.GetUpObjEvent ("ゴミ箱", "バスケットボール").GetSaveData;
 
-		basketgoal_anima = GetUpScreen.GetUpObjComponent<Animation> ("バスケットゴール", string.Empty);
+		basketgoal_anima = GetUpScreen.GetUpObjComponent<Animation> ("バスケットゴール");
 		basketgoal_anima.GetComponent<AddEventSystem> ().AddEvent (BasketGoalAnimaFinish);
 
 		balls.Add (GetBgObj.GetBgObjEvent ("体育館B", "窓"));
@@ -139,7 +139,7 @@ public class Gym_Q01 : BaseQuestion<Gym>
 		{
 			isbasket_firstevent = true;
 
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 			{
 				AudioController.Play ("basket");
 			}

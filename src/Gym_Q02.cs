@@ -61,7 +61,7 @@ public class Gym_Q02 : BaseQuestion<Gym>
 		
 		item_shoes = GetUpScreen.GetUpObjEvent ("靴箱1", "シューズ").GetSaveData;
 		
-		upshoesbox1_lock = GetUpScreen.GetUpObjComponent<UpShelfNumberLock> ("靴箱1の鍵", string.Empty);
+		upshoesbox1_lock = GetUpScreen.GetUpObjComponent<UpShelfNumberLock> ("靴箱1の鍵");
 		// IsAnswer is restored before Init so a locker opened earlier stays unlocked.
 		upshoesbox1_lock.IsAnswer = SaveDataUtility.GetBool ("靴箱1開けた", false);
 		upshoesbox1_lock.Init (UpShoesBox1_LockChek);
@@ -172,7 +172,7 @@ public class Gym_Q02 : BaseQuestion<Gym>
 
 	public void OnShoesBox2Door ()
 	{
-		if (SingletonMonoBehaviour<AudioController>.Instance != null)
+		if (AudioController.Instance != null)
 		{
 			AudioController.Play ("door");
 		}
@@ -302,7 +302,7 @@ public class Gym_Q02 : BaseQuestion<Gym>
 	{
 		if (upshoesbox1_lock.IsAnswer)
 		{
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 			{
 				AudioController.Play ("door");
 			}
@@ -325,7 +325,7 @@ public class Gym_Q02 : BaseQuestion<Gym>
 	{
 		// A wrong code does nothing; the right code opens the locker only after the amulet step is
 		// cleared, and before that it only shows a message.
-		if (MyExtention.ListEqual (pushkeys, upshoesbox1_lockanswes))
+		if (pushkeys.ListEqual(upshoesbox1_lockanswes))
 		{
 			if (!SaveDataUtility.GetBool ("必勝お守りを手に入れる_クリア", false))
 			{
@@ -333,7 +333,7 @@ public class Gym_Q02 : BaseQuestion<Gym>
 			}
 			else
 			{
-				if (SingletonMonoBehaviour<AudioController>.Instance != null)
+				if (AudioController.Instance != null)
 				{
 					AudioController.Play ("key");
 				}

@@ -15,19 +15,14 @@ public class Gym_Q03 : BaseQuestion<Gym> {
 	private Animator lastanima;
 	public bool IsClear { get; private set; }
 
-	private List<SaveDataToObj> schoolsongs;
+	private List<SaveDataToObj> schoolsongs = new List<SaveDataToObj>();
 	private IEnumerator schoolsong_event;
 	private bool isschoolsongup;
 	private float starttime, diff, interval;
-	private List<int> upwarehouse_lockanswes;
+	// Lock answer in key order; WarehouseLockCheck compares the pushed keys against this list
+	// with ListEqual.
+	private List<int> upwarehouse_lockanswes = new List<int>() { 3, 5, 0, 7 };
 	private int animacount;
-
-	public Gym_Q03() {
-		schoolsongs = new List<SaveDataToObj>();
-		// Lock answer in key order; WarehouseLockCheck compares the pushed keys against this list
-		// with ListEqual.
-		upwarehouse_lockanswes = new List<int>() { 3, 5, 0, 7 };
-	}
 
 	public override void Init( Gym _manager ) {
 		base.Init( _manager );
@@ -37,7 +32,7 @@ public class Gym_Q03 : BaseQuestion<Gym> {
 		schoolsongs.Add( GetUpScreen.GetUpObjEvent( "校歌", "消える部分" ).GetSaveData );
 		schoolsongs.Add( GetUpScreen.GetUpObjEvent( "校歌拡大", "消える部分(拡大)" ).GetSaveData );
 
-		upwarehouse_lock = GetUpScreen.GetUpObjComponent<UpShelfNumberLock>( "倉庫の鍵", string.Empty );
+		upwarehouse_lock = GetUpScreen.GetUpObjComponent<UpShelfNumberLock>( "倉庫の鍵");
 		upwarehouse_lock.Init( WarehouseLockCheck );
 
 		interval = 5f;
@@ -153,7 +148,7 @@ public class Gym_Q03 : BaseQuestion<Gym> {
 		manager.GetTextWindow.OnClose();
 		manager.EventLock( ToolBarType.All, true );
 		var audio = default(AudioObject);
-		if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+		if (AudioController.Instance != null) {
 			audio = AudioController.Play( "key" );
 		}
 		// Falls back to a fixed 0.5 s wait when no audio controller exists, so the sequence still
@@ -165,7 +160,7 @@ public class Gym_Q03 : BaseQuestion<Gym> {
 		manager.EventLock( ToolBarType.All, true );
 		yield return manager.TextWindowEventShow( "体育館", "ロック正解" );
 		manager.EventLock( ToolBarType.All, true );
-		if (Singleton<AdManager>.Instance != null) Singleton<AdManager>.Instance.BannerHide( string.Empty );
+		if (AdManager.Instance != null) AdManager.Instance.BannerHide();
 		CameraFade.IsLoadingTextShow = false;
 		yield return CameraFade.Trans( 0.25f, 0.1f, () => {
 			var pos = manager.GetCameraCon.GetBgCamera.LocalPosition;
@@ -191,7 +186,7 @@ public class Gym_Q03 : BaseQuestion<Gym> {
 			StartCoroutine( ILastAnimaFinish() );
 			return;
 		}
-		if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+		if (AudioController.Instance != null) {
 			AudioController.Play( "dm" );
 		}
 	}

@@ -44,20 +44,20 @@ public class HeartEffect : MonoBehaviour {
 	}
 
 	private void OnSound() {
-		if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+		if (AudioController.Instance != null) {
 			AudioController.Play( "heart" );
 		}
 	}
 
 	public void AnimaStart() {
-		if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+		if (AudioController.Instance != null) {
 			AudioController.Play( "hitahita" );
 		}
 		self.Play( "アニメーション1" );
 	}
 
 	public void AnimaStop() {
-		if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+		if (AudioController.Instance != null) {
 			AudioController.Stop( "hitahita", 0.5f );
 		}
 		IsEnable = false;
@@ -72,14 +72,14 @@ public class HeartEffect : MonoBehaviour {
 		if (IsEnable) {
 			var diff = Time.realtimeSinceStartup - starttime;
 			if (diff >= timers[0] && !isstates[0]) {
-				if (SingletonMonoBehaviour<AudioController>.Instance != null && AudioController.IsPlaying( "heart" )) {
+				if (AudioController.Instance != null && AudioController.IsPlaying( "heart" )) {
 					AudioController.Stop( "heart" );
 				}
 				isstates[0] = true;
 				self.Play( "アニメーション2" );
 				starttime = Time.realtimeSinceStartup;
 			} else if (diff >= timers[1] && isstates[0] && !isstates[1]) {
-				if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+				if (AudioController.Instance != null) {
 					if (AudioController.IsPlaying( "heart" )) {
 						AudioController.Stop( "heart" );
 					}

@@ -32,7 +32,7 @@ public class Infirmary : BaseGameManager {
 				isfirstghostapp;  //悪霊出現を有効にするかどうか
 	private float ghostapp_starttime;  //悪霊出現判定の開始時間
 
-	protected override System.Collections.IEnumerator IInit() {
+	protected override IEnumerator IInit() {
 		yield return StartCoroutine( base.IInit() );
 		GetBgObj.ActiveStage( "保健室", "保健室A" );
 		GetUIManager.ToolBar.MovedLocation( "保健室" );
@@ -57,7 +57,7 @@ public class Infirmary : BaseGameManager {
 	/// would fail.
 	/// </summary>
 	protected T QuestionInit<T>() where T : BaseQuestion<Infirmary> {
-		var q = this.gameObject.GetComponent<T>();
+		var q = gameObject.GetComponent<T>();
 		if (q == null) return null; //存在しない場合はなし
 		q.Init( this );
 		return q;
@@ -281,7 +281,7 @@ public class Infirmary : BaseGameManager {
 	/// </summary>
 	private IEnumerator IGhostFlashFinish() {
 		var audio = default(AudioObject);
-		if (SingletonMonoBehaviour<AudioController>.Instance != null) {
+		if (AudioController.Instance != null) {
 			audio = AudioController.Play( "scream" );
 		}
 		yield return CoroutineCommon.Wait( audio != null ? audio.clipLength : 1f );

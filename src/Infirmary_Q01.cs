@@ -223,7 +223,7 @@ public class Infirmary_Q01 : BaseQuestion<Infirmary>
         if (Session.GetBoolean("棚の鍵(アイテム)") != true) return;
 
         //鍵を使用したSEを再生
-        if (SingletonMonoBehaviour<AudioController>.Instance != null)
+        if (AudioController.Instance != null)
         {
             AudioController.Play("key");
         }
@@ -260,7 +260,7 @@ public class Infirmary_Q01 : BaseQuestion<Infirmary>
     void ShelfDoorMove(int index)
     {
         //扉の開閉SEを再生
-        if (SingletonMonoBehaviour<AudioController>.Instance != null && !isupshelf_doors[index])
+        if (AudioController.Instance != null && !isupshelf_doors[index])
         {
             AudioController.Play("slide");
         }
@@ -316,7 +316,7 @@ public class Infirmary_Q01 : BaseQuestion<Infirmary>
         // direction test are unaffected.
         pos.z = dollback.comb.Position.z;
         prevpoint.z = pos.z;
-        this.dollback.comb.Position = pos;
+        dollback.comb.Position = pos;
 
         // Direction runs from the current tap point back to the previous one, so a positive y
         // means the finger moved downward since the last frame; only downward strokes count as

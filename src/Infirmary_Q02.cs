@@ -66,7 +66,7 @@ public class Infirmary_Q02 : BaseQuestion<Infirmary>
         getyarn_coll = GetUpScreen.GetUpObjComponent<Collider2D>("包帯(アイテム)", "ゲット判定");
 
         // An already-solved lock is restored from the save before Init, so it starts open.
-        uplocker_lock = GetUpScreen.GetUpObjComponent<Labellock>("ロッカーの鍵", string.Empty);
+        uplocker_lock = GetUpScreen.GetUpObjComponent<Labellock>("ロッカーの鍵");
         uplocker_lock.IsAnswer = SaveDataUtility.GetBool("ロッカー開いた");
         uplocker_lock.Init(UpLockerLockCheck);
         uplocker_doors.Add(GetUpScreen.GetUpObjEvent("ロッカー", "閉"));
@@ -225,7 +225,7 @@ public class Infirmary_Q02 : BaseQuestion<Infirmary>
     public void OnMemo()
     {
         //紙めくりSE
-        if (SingletonMonoBehaviour<AudioController>.Instance != null)
+        if (AudioController.Instance != null)
         {
             AudioController.Play("paper");
         }
@@ -349,7 +349,7 @@ public class Infirmary_Q02 : BaseQuestion<Infirmary>
             else
             {
                 //扉の開閉SEを再生
-                if (SingletonMonoBehaviour<AudioController>.Instance != null)
+                if (AudioController.Instance != null)
                 {
                     AudioController.Play("door");
                 }
@@ -398,9 +398,9 @@ public class Infirmary_Q02 : BaseQuestion<Infirmary>
         if (SaveDataUtility.GetBool("人形を手に入れる_クリア") != true) return;
 
         // Entered digits must match 1, 6, 9 in order.
-        if (MyExtention.ListEqual(pushkeys, uplocker_answer))
+        if (pushkeys.ListEqual(uplocker_answer))
         {
-            if (SingletonMonoBehaviour<AudioController>.Instance != null)
+            if (AudioController.Instance != null)
             {
                 AudioController.Play("key");
             }
@@ -470,7 +470,7 @@ public class Infirmary_Q02 : BaseQuestion<Infirmary>
         else if (animaeventcount == 3)
         {
             //ガンSEを再生
-            if (SingletonMonoBehaviour<AudioController>.Instance != null)
+            if (AudioController.Instance != null)
             {
                 AudioController.Play("gan");
             }

@@ -116,8 +116,8 @@ public class Infirmary_Q03 : StageExtension.BaseQuestion<Infirmary>
 		manager.EventLock(UI.ToolBarType.All, true);
 
 		//広告をここで消す（動画再生がある場合ダメ）
-		if (Singleton<AdManager>.Instance != null)
-			Singleton<AdManager>.Instance.BannerHide(string.Empty);
+		if (AdManager.Instance != null)
+			AdManager.Instance.BannerHide();
 
 		//カメラロード系なら文字を出さない
 		CameraFade.IsLoadingTextShow = false;
@@ -135,7 +135,7 @@ public class Infirmary_Q03 : StageExtension.BaseQuestion<Infirmary>
 		// leads to AnimaFinish. Only silent mode reaches the stage clear.
 		if (!manager.GetSilentMode.IsEnable)
         {
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
             {
 				AudioController.Play("ringtone");
             }
@@ -484,7 +484,7 @@ public class LastRoom : BaseGameManager
 			yield return CoroutineCommon.Wait(1f);
 
 			AudioObject audio = null;
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 			{
 				audio = AudioController.Play("ringtone");
 			}
@@ -708,7 +708,7 @@ public class LastRoom : BaseGameManager
 			// nothing.
 			if (!windowdoors[0].activeSelf) return;
 
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 				AudioController.Play("slide");
 
 			windowdoors[0].SetActive(!windowdoors[0].activeSelf);
@@ -1180,8 +1180,8 @@ public class LastRoom : BaseGameManager
 		EscapeSystem.SaveDataUtility.SetBool("Stage", "最後の教室_クリア", true);
 
 		//広告をここで消す（動画再生がある場合ダメ）
-		if (Singleton<AdManager>.Instance != null)
-			Singleton<AdManager>.Instance.BannerHide(string.Empty);
+		if (AdManager.Instance != null)
+			AdManager.Instance.BannerHide();
 
 		CameraFade.IsLoadingTextShow = false;
 		yield return CameraFade.Trans(1f, "ED", GetUpScreen.IDestroy());
