@@ -26,7 +26,7 @@ public class Gym_Q02 : BaseQuestion<Gym>
 	/// <summary>
 	/// Code for locker 1, compared in order with the keys pressed.
 	/// </summary>
-	private List<int> upshoesbox1_lockanswes = new List<int> (){0,8,9,6};
+	private List<int> upshoesbox1_lockanswers = new List<int> (){0,8,9,6};
 	private SaveDataToObj item_shoes;
 	
 	public override void Init (Gym _manager)
@@ -325,7 +325,7 @@ public class Gym_Q02 : BaseQuestion<Gym>
 	{
 		// A wrong code does nothing; the right code opens the locker only after the amulet step is
 		// cleared, and before that it only shows a message.
-		if (pushkeys.ListEqual(upshoesbox1_lockanswes))
+		if (pushkeys.ListEqual(upshoesbox1_lockanswers))
 		{
 			if (!SaveDataUtility.GetBool ("必勝お守りを手に入れる_クリア", false))
 			{

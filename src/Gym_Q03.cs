@@ -21,7 +21,7 @@ public class Gym_Q03 : BaseQuestion<Gym> {
 	private float starttime, diff, interval;
 	// Lock answer in key order; WarehouseLockCheck compares the pushed keys against this list
 	// with ListEqual.
-	private List<int> upwarehouse_lockanswes = new List<int>() { 3, 5, 0, 7 };
+	private List<int> upwarehouse_lockanswers = new List<int>() { 3, 5, 0, 7 };
 	private int animacount;
 
 	public override void Init( Gym _manager ) {
@@ -131,7 +131,7 @@ public class Gym_Q03 : BaseQuestion<Gym> {
 	}
 
 	private void WarehouseLockCheck( List<int> pushkeys ) {
-		if (pushkeys.ListEqual( upwarehouse_lockanswes )) {
+		if (pushkeys.ListEqual( upwarehouse_lockanswers )) {
 			// The right code alone is not enough; without the shoes flag a hint is shown and the
 			// lock stays closed.
 			if (!SaveDataUtility.GetBool( "シューズを手に入れる_クリア", false )) {

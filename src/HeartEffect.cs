@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Heartbeat countdown in three timed stages; the manager reads the result each frame through
-/// UpDete.
+/// UpDate.
 /// </summary>
 public class HeartEffect : MonoBehaviour {
 
@@ -68,7 +68,7 @@ public class HeartEffect : MonoBehaviour {
 	/// アニメーションの更新
 	/// </summary>
 	/// <returns> 1...ゲームオーバー,2..ハイド成功 </returns>
-	public int UpDete() {
+	public int UpDate() {
 		if (IsEnable) {
 			var diff = Time.realtimeSinceStartup - starttime;
 			if (diff >= timers[0] && !isstates[0]) {

@@ -28,7 +28,7 @@ public class Infirmary : BaseGameManager {
 
 	private int hideindex;
 
-	private bool isgshostapp,  //悪霊出現中フラグ
+	private bool isghostapp,  //悪霊出現中フラグ
 				isfirstghostapp;  //悪霊出現を有効にするかどうか
 	private float ghostapp_starttime;  //悪霊出現判定の開始時間
 
@@ -105,8 +105,8 @@ public class Infirmary : BaseGameManager {
 		} );
 
 		//棚
-		var upshelf_dore = GetUpScreen.GetUpObj( "棚" );
-		upshelf_dore.AddShowEvent( () => {
+		var upshelf_door = GetUpScreen.GetUpObj( "棚" );
+		upshelf_door.AddShowEvent( () => {
 			var serif = (!q01.upshelf_lock.IsActive) ? "棚（開）" : "棚（閉）";
 			TextWindowShow( "保健室", serif );
 		} );
@@ -160,7 +160,7 @@ public class Infirmary : BaseGameManager {
 		q02.UpDate();
 		GhostApp();
 		// 1 means the countdown ended without hiding and 2 means it ended while hidden.
-		var state = heartanima.UpDete();
+		var state = heartanima.UpDate();
 		if (state == 1) {
 			GameOver();
 		}
@@ -293,7 +293,7 @@ public class Infirmary : BaseGameManager {
 	/// </summary>
 	/// <param name="index">有効化した場所のインデックス</param>
 	public void HidePoint( int index ) {
-		// Turning the heartbeat off first stops UpDete from reporting game over during the hide
+		// Turning the heartbeat off first stops UpDate from reporting game over during the hide
 		// fade.
 		heartanima.IsEnable = false;
 		IsHide = true;
@@ -356,7 +356,7 @@ public class Infirmary : BaseGameManager {
 		// The 30 s ghost timer restarts only after hiding ends, so a new ghost cannot appear
 		// mid-sequence.
 		ghostapp_starttime = Time.realtimeSinceStartup;
-		isgshostapp = false;
+		isghostapp = false;
 	}
 
 	/// <summary>
@@ -366,10 +366,10 @@ public class Infirmary : BaseGameManager {
 		var diff = Time.realtimeSinceStartup - ghostapp_starttime;
 		// Every 30 s of real time without menu or locker event, there is a 15% chance; on a miss
 		// the timer restarts, so the next check is 30 s later.
-		if (!isgshostapp && isfirstghostapp && diff >= 30f && !q02.IsEvent && !GetUIManager.GetMenu.IsActive) {
+		if (!isghostapp && isfirstghostapp && diff >= 30f && !q02.IsEvent && !GetUIManager.GetMenu.IsActive) {
 			var rand = Random.Range( 0, 100 );
 			if (rand < 15) {
-				isgshostapp = true;
+				isghostapp = true;
 				StartCoroutine( IGhostApp() );
 			} else {
 				ghostapp_starttime = Time.realtimeSinceStartup;
@@ -396,7 +396,7 @@ public class Infirmary : BaseGameManager {
 			heartanima.IsEnable = true;
 		} else {
 			ghostapp_starttime = Time.realtimeSinceStartup;
-			isgshostapp = false;
+			isghostapp = false;
 		}
 	}
 }

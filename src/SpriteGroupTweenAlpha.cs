@@ -34,14 +34,14 @@ public class SpriteGroupTweenAlpha : MonoBehaviour {
     }
 
 
-    public Coroutine Play(float interval, float startfrom, float tartget){
-        return StartCoroutine(IPlay(interval, startfrom, tartget));
+    public Coroutine Play(float interval, float startfrom, float target){
+        return StartCoroutine(IPlay(interval, startfrom, target));
     }
 
     /// <summary>
     /// Uses real time, so the fade still advances while Time.timeScale is 0.
     /// </summary>
-    private IEnumerator IPlay(float interval, float startfrom, float tartget) {
+    private IEnumerator IPlay(float interval, float startfrom, float target) {
 
         //ここはRealTime
         var starttime = Time.realtimeSinceStartup;
@@ -61,7 +61,7 @@ public class SpriteGroupTweenAlpha : MonoBehaviour {
             for (int i = 0; i < tween_groups.Count; i ++) {
                 // With interval 0.5 and 0.25 s elapsed, t is 0.5 and alpha is halfway. Lerp clamps
                 // t, so an overshoot on the last frame stays at the target.
-                var alpha = Mathf.Lerp(startfrom, tartget, diff / interval);
+                var alpha = Mathf.Lerp(startfrom, target, diff / interval);
                 tween_groups[i].SetColor(alpha);
             }
 
@@ -73,8 +73,8 @@ public class SpriteGroupTweenAlpha : MonoBehaviour {
         // Sets the exact target, because the last loop sample can fall short of it. A target of 0
         // or below also hides each sprite.
         for (int i = 0; i < tween_groups.Count; i++) {
-            tween_groups[i].SetColor(tartget);
-            if (tartget <= 0f) {
+            tween_groups[i].SetColor(target);
+            if (target <= 0f) {
                 tween_groups[i].SetActive(false);
             }
         }
