@@ -40,6 +40,6 @@ namespace UI
         /// <summary>
         /// Returns a copy, so callers cannot add or remove targets in the serialized list.
         /// </summary>
-        public UIMemoTarget[] GetTagets { get { return tagets.ToArray(); } }
+        public UIMemoTarget[] GetTargets { get { return tagets.ToArray(); } }
     }
 }

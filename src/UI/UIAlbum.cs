@@ -60,7 +60,7 @@ namespace UI
         private int sscount;
         private bool isinit;
         private BaseGameManager manager;
-        private int photscroll_count;
+        private int photoscroll_count;
         private UISSThumbnaill ssthumbna;
 
         public bool IsActive
@@ -85,9 +85,9 @@ namespace UI
         public void Init(BaseGameManager _manager)
         {
             manager = _manager;
-            folders = MyExtention.GetAllChildren<UISprite>(folderobj, true);
-            thumbnails = MyExtention.GetAllChildren<Transform>(thumbnail_parent, true);
-            photos = MyExtention.GetAllChildren<UIScrollView>(photo_parent, true);
+            folders = folderobj.GetAllChildren<UISprite>(true);
+            thumbnails = thumbnail_parent.GetAllChildren<Transform>(true);
+            photos = photo_parent.GetAllChildren<UIScrollView>(true);
             // Every photo scroll view moves the page dots.
             if (photos != null)
             {
@@ -377,7 +377,7 @@ namespace UI
             {
                 AdInterstitial.IsExclusion = true;
             }
-            if (SingletonMonoBehaviour<AudioController>.Instance != null && !manager.GetSilentMode.IsEnable)
+            if (AudioController.Instance != null && !manager.GetSilentMode.IsEnable)
             {
                 var audio = AudioController.Play("menu_ok");
                 // Waits for the click sound to finish, or 0.05 s if none played, before the share

@@ -66,7 +66,7 @@ namespace UI
             yield return StartCoroutine(ScreenShot.ITakeScreenShot(newfilename, 480));
             manager.GetSPLight.SPLightRange -= 2;
             manager.GetSPLight.SPLightSpot -= 50;
-            if (SingletonMonoBehaviour<AudioController>.Instance != null && !manager.GetSilentMode.IsEnable)
+            if (AudioController.Instance != null && !manager.GetSilentMode.IsEnable)
             {
                 AudioController.Play("camera");
             }
@@ -93,7 +93,7 @@ namespace UI
 
         public void OnAlbum()
         {
-            if (SingletonMonoBehaviour<AudioController>.Instance != null && !manager.GetSilentMode.IsEnable)
+            if (AudioController.Instance != null && !manager.GetSilentMode.IsEnable)
             {
                 AudioController.Play("menu_back");
             }

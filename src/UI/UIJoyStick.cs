@@ -94,7 +94,7 @@ namespace UI
             // knob at (35, 0) with radius 70 gives (0.5, 0).
             axis.x = axis.x / maxradius;
             axis.y = axis.y / maxradius;
-            Axis = (Vector2)axis;
+            Axis = axis;
             // Listeners are called every frame while touched, not only when the value changes.
             if (JoyStickEvent != null) { JoyStickEvent.Invoke(Axis); }
         }
@@ -110,8 +110,7 @@ namespace UI
             // from the positive x axis.
             float dx = to.x - from.x;
             float dy = to.y - from.y;
-            float rad = Mathf.Atan2(dy, dx);
-            return (rad);
+            return Mathf.Atan2(dy, dx);
         }
 
     }

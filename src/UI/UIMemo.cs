@@ -52,10 +52,10 @@ namespace UI
         {
             // Scene IDs start at 1 while memo pages start at 0, so scene 3 uses page 2.
             stageindex = SceneMerge.GetActiveSceneID() - 1;
-            memos = MyExtention.GetAllChildren<UIMemoContent>(transform, true);
-            tabcolls = MyExtention.GetAllChildren<Collider2D>(tabsparent, true);
-            tabsprites = MyExtention.GetAllChildren<UISprite>(tabsparent, true);
-            tabanchors = MyExtention.GetAllChildren<UIAnchor>(tabsparent, true);
+            memos = transform.GetAllChildren<UIMemoContent>(true);
+            tabcolls = tabsparent.GetAllChildren<Collider2D>(true);
+            tabsprites = tabsparent.GetAllChildren<UISprite>(true);
+            tabanchors = tabsparent.GetAllChildren<UIAnchor>(true);
             newmemo = GetComponentInChildren<UIMemoContentNew>(true);
             newmemo.Init();
             frametweener.AddOnFinished(FrameTweenFinished);
@@ -106,9 +106,9 @@ namespace UI
                 }
                 // On page 6 the data text is ignored: the first goal gets a fixed text in scene 7,
                 // otherwise the goals are blanked.
-                for (int j = 0; j < memos[i].GetTagets.Length && j < content.text.Count; j++)
+                for (int j = 0; j < memos[i].GetTargets.Length && j < content.text.Count; j++)
                 {
-                    var targetdata = memos[i].GetTagets[j];
+                    var targetdata = memos[i].GetTargets[j];
                     if(i == 6)
                     {
                         if( j == 0 && SceneMerge.GetActiveSceneID() == 7 ){
@@ -155,7 +155,7 @@ namespace UI
                 "一字ずつ記す" +
                 "[-]";
             // Sets the goal text only; the check state is not reloaded for the new key.
-            memos[6].GetTagets[0].Text = "こっくりさんを封印する";
+            memos[6].GetTargets[0].Text = "こっくりさんを封印する";
         }
 
         /// <summary>
@@ -200,12 +200,12 @@ namespace UI
         public void SmallTargetClear(int index)
         {
             // Uses the current stage's page; an index past its goal count only logs a warning.
-            if (memos[stageindex].GetTagets.Length <= index)
+            if (memos[stageindex].GetTargets.Length <= index)
             {
                 Debug.LogWarning("メモ 小目標エラー");
                 return;
             }
-            var target = memos[stageindex].GetTagets[index];
+            var target = memos[stageindex].GetTargets[index];
             target.IsCheck = true;
             // Saved under the active scene name, which must match the "StageNN" name ContentInit
             // reads for the check to persist.

@@ -57,7 +57,7 @@ namespace UI
         private GameObject hintclose;
         private BaseGameManager manager;
         public Button GetButton { get { return (button); } }
-        public bool IsAnswewr { get; private set; }
+        public bool IsAnswer { get; private set; }
         private bool istap;
         private string hinttag;
         private string answertag;
@@ -66,7 +66,7 @@ namespace UI
         [SerializeField]
         private Animator hand;
         private GameAd gamead;
-        private bool ishandanuima;
+        private bool ishandanima;
 
         public void Init(BaseGameManager _manager)
         {
@@ -74,10 +74,10 @@ namespace UI
             // The menu body always starts closed.
             if (IsActive) { IsActive = false; }
             stagenumber_label.text = manager.GetUIManager.ToolBar.Topbar.StageNumberLabel;
-            IsAnswewr = false;
+            IsAnswer = false;
             stageid = SceneMerge.GetActiveSceneID();
-            hinttag = PublicMethod.StringBuild(new object[] { "hint" });
-            answertag = PublicMethod.StringBuild(new object[] { "answer" });
+            hinttag = PublicMethod.StringBuild("hint");
+            answertag = PublicMethod.StringBuild("answer");
         }
         
         public void TextUpDate()
@@ -90,7 +90,7 @@ namespace UI
             // With the upper screen down, the menu appears only after the hand animation ends and
             // calls MenuAnimaFinish; with it up the menu shows at once.
             if (!manager.GetUpScreen.IsUp) {
-                ishandanuima = true;
+                ishandanima = true;
                 hand.gameObject.SetActive(true);
                 hand.Play("開始");
             }
@@ -109,11 +109,11 @@ namespace UI
             if (Singleton<AdManager >.Instance != null) {
                 if (gamead == null)
                 {
-                    gamead = Singleton<AdManager>.Instance.GetComponent<GameAd>();
+                    gamead = AdManager.Instance.GetComponent<GameAd>();
                 }
                 if (gamead != null) { gamead.MenuAd(); }
                 // Banners are hidden while the menu is open and shown again in MenuClose.
-                Singleton<AdManager>.Instance.BannerHide(string.Empty);
+                AdManager.Instance.BannerHide();
             }
             if (showfinish != null) { showfinish(); }
         }
@@ -122,10 +122,10 @@ namespace UI
         {
             // The same animation callback serves both the opening and closing hand animations; the
             // flag tells them apart.
-            if (ishandanuima)
+            if (ishandanima)
             {
                 MenuShow();
-                ishandanuima = false;
+                ishandanima = false;
             }
             else {
                 hand.gameObject.SetActive(false);
@@ -154,7 +154,7 @@ namespace UI
                 hintwebview.Hide();
                 // Leaving the answer view returns to the hint text rather than closing the hint
                 // view.
-                if (!IsAnswewr) {
+                if (!IsAnswer) {
                     hintview.IsActive = false;
                     button.home.SetActive(false, true);
                     button.stageselect.SetActive(false, true);
@@ -162,7 +162,7 @@ namespace UI
                 }
                 else
                 {
-                    IsAnswewr = false;
+                    IsAnswer = false;
                     hintview.InfoLabel = "ヒント";
                     hintview.TextUpdate(hinttag);
                     button.answer.SetActive(false, true);
@@ -180,10 +180,10 @@ namespace UI
             // Closing the menu also fires the back event, which shows the bottom bar again.
             if (button.back != null) { button.back.EventExecute(); }
             if(istextwindow) { istextwindow = false; }
-            if (Singleton<AdManager>.Instance != null)
+            if (AdManager.Instance != null)
             {
-                Singleton<AdManager>.Instance.BannerShow("上段バナー");
-                Singleton<AdManager>.Instance.BannerShow("下段バナー");
+                AdManager.Instance.BannerShow("上段バナー");
+                AdManager.Instance.BannerShow("下段バナー");
             }
         }
 
@@ -233,7 +233,7 @@ namespace UI
             if (CameraFade.IsActive) { return; }
             // The answer flag is set before the event, so OnBack knows it must return to the hint
             // view.
-            IsAnswewr = true;
+            IsAnswer = true;
             if (button.answer != null) { button.answer.EventExecute(); }
         }
 
@@ -277,7 +277,7 @@ namespace UI
         public void MenuBackSound() { MenuSound("menu_back"); }
         private void MenuSound(string soundname)
         {
-            if (SingletonMonoBehaviour<AudioController>.Instance != null)
+            if (AudioController.Instance != null)
             {
                 // Sounds play only when the audio controller exists and silent mode is off.
                 if (!manager.GetSilentMode.IsEnable) { AudioController.Play(soundname); }

@@ -10,19 +10,18 @@ namespace UI {
             // The stage number is formatted to two digits, so stage 7 becomes "07"; three-digit
             // numbers use only the first two characters.
             string stage = SceneMerge.GetActiveSceneID().ToString("d2");
-            int input1 = 0;
-            int input2 = 0;
-            char get = stage[1];
-            int.TryParse(get.ToString(), out input1);
-            int.TryParse(stage[0].ToString(), out input2);
+            int ones = 0;
+            int tens = 0;
+            int.TryParse(stage[1].ToString(), out ones);
+            int.TryParse(stage[0].ToString(), out tens);
             // The first sprite shows the ones digit and the second the tens digit; for 12 that is
             // "menu_number_02" then "menu_number_01".
-            stageids[0].spriteName = SpriteName(input1.ToString("d2"));
-            stageids[1].spriteName = SpriteName(input2.ToString("d2"));
+            stageids[0].spriteName = SpriteName(ones.ToString("d2"));
+            stageids[1].spriteName = SpriteName(tens.ToString("d2"));
         }
 
         private string SpriteName(string spritename) {
-            return PublicMethod.StringBuild(new object[] { "menu_number_", spritename });
+            return PublicMethod.StringBuild("menu_number_", spritename);
         }
     }
 }

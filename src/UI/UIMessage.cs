@@ -281,7 +281,7 @@ namespace UI
 			// icon plays then.
 			if(!newmessage.gameObject.activeSelf && !manager.GetSilentMode.IsEnable)
 			{
-				if(SingletonMonoBehaviour<AudioController>.Instance != null)
+				if(AudioController.Instance != null)
 				{ AudioController.Play("ringtone"); }
 
 				newmessage.SetActive(true);

@@ -115,8 +115,8 @@ namespace UI
 			}
 
 			//すでに下部バナーが表示されていたら消す
-			if(Singleton<AdManager>.Instance != null)
-			{ Singleton<AdManager>.Instance.BannerHide(string.Empty); }
+			if(AdManager.Instance != null)
+			{ AdManager.Instance.BannerHide(); }
 
 			if(OnClose != null)
 			{ OnClose = null; }
@@ -145,8 +145,8 @@ namespace UI
 			{
 				loading.SetActive(false);
 
-				if(Singleton<AdManager>.Instance != null)
-				{ Singleton<AdManager>.Instance.RectangleShow(string.Empty); }
+				if(AdManager.Instance != null)
+				{ AdManager.Instance.RectangleShow(string.Empty); }
 
 				//反射して0.2秒待ってからクローズボタン有効にする
 				CoroutineCommon.Wait(0.2f, () => { close.enabled = true; });
@@ -162,10 +162,10 @@ namespace UI
 			IsActive = false;
 			close.enabled = false;
 
-			if(Singleton<AdManager>.Instance != null)
+			if(AdManager.Instance != null)
 			{
-				Singleton<AdManager>.Instance.BannerShow(string.Empty);
-				Singleton<AdManager>.Instance.RectangleHide(string.Empty);
+				AdManager.Instance.BannerShow(string.Empty);
+				AdManager.Instance.RectangleHide();
 			}
 
 			if(OnClose != null)

@@ -49,7 +49,7 @@ namespace UI
 				{
 					if(i < thumbnas.Count)
 					{
-						newssthumbnaill.Init(this.grid, thumbnas[i], callback);
+						newssthumbnaill.Init(grid, thumbnas[i], callback);
 					}
 				}
 			}

@@ -58,7 +58,7 @@ namespace UI
 		public void Delete()
 		{
 			//gridの子供登録してるリストのから削除
-			parent.RemoveChild(this.transform);
+			parent.RemoveChild(transform);
 			// Removed from the grid first so the grid does not keep a reference to a destroyed
 			// transform.
 			Destroy(gameObject);

@@ -72,7 +72,7 @@ namespace UI
 				return;
 			}
 
-			if(SingletonMonoBehaviour<AudioController>.Instance != null)
+			if(AudioController.Instance != null)
 			{
 				AudioController.Play("waterphone");
 			}

@@ -37,11 +37,11 @@ namespace UI
 		{
 			for (int i = 0; i < categorys.Count; i++)
 			{
-				var	tempCategory	= categorys[i];
+				var	category	= categorys[i];
 
 				// Each pass overwrites Value, so the last category's saved level wins; 1 is the
 				// default when no key exists yet.
-				Value = PlayerPrefs.GetFloat(string.Format("{0}音量",tempCategory), 1);
+				Value = PlayerPrefs.GetFloat(string.Format("{0}音量",category), 1);
 			}
 		}
 
@@ -52,11 +52,11 @@ namespace UI
 		{
 			for (int i = 0; i < categorys.Count; i++)
 			{
-				var	tempCategory	= categorys[i];
+				var	category	= categorys[i];
 
-				if (SingletonMonoBehaviour<AudioController>.Instance != null && !string.IsNullOrEmpty(tempCategory))
+				if (AudioController.Instance != null && !string.IsNullOrEmpty(category))
 				{
-					AudioController.SetCategoryVolume(tempCategory, Value);
+					AudioController.SetCategoryVolume(category, Value);
 				}
 			}
 		}
@@ -102,10 +102,10 @@ namespace UI
 		{
 			for (int i = 0; i < categorys.Count; i++)
 			{
-				var	tempCategory	= categorys[i];
+				var	category	= categorys[i];
 								
 				// Every category is written with the same single slider value.
-				PlayerPrefs.SetFloat(string.Format("{0}音量",tempCategory),Value);
+				PlayerPrefs.SetFloat(string.Format("{0}音量",category),Value);
 			}
 		}
 	}

@@ -211,7 +211,7 @@ namespace UI
         public void EventStart()
         {
 
-            if (SingletonMonoBehaviour<AudioController>.Instance != null)
+            if (AudioController.Instance != null)
             {
                 // The clear sound is skipped while "el" is playing, so the two do not overlap.
                 if (!AudioController.IsPlaying("el"))

@@ -207,7 +207,7 @@ namespace UI
             {
                 return;
             }
-            if (SingletonMonoBehaviour<AudioController>.Instance != null)
+            if (AudioController.Instance != null)
             {
                 AudioController.Play("UI_Btn");
             }

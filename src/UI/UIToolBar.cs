@@ -244,7 +244,7 @@ namespace UI
 
         public void OnUpClose()
         {
-            if (SingletonMonoBehaviour<AudioController>.Instance != null)
+            if (AudioController.Instance != null)
             {
                 AudioController.Play("back");
             }
@@ -338,7 +338,7 @@ namespace UI
 
         public void OnBgUpClose()
         {
-            if (SingletonMonoBehaviour<AudioController>.Instance != null)
+            if (AudioController.Instance != null)
             {
                 AudioController.Play("back");
             }

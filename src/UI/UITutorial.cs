@@ -60,7 +60,7 @@ namespace UI
 
 		public void OnMenu()
 		{
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 			{
 				AudioController.Play("ok");
 			}
@@ -75,7 +75,7 @@ namespace UI
 		private int	tapcount	= 0;
 		public void OnTutorialTap()
 		{
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 			{
 				AudioController.Play("ok");
 			}
@@ -141,7 +141,7 @@ namespace UI
 		/// </summary>
 		public void ItemTutorialStart()
 		{
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 			{
 				AudioController.Play("ok");
 			}
@@ -156,7 +156,7 @@ namespace UI
 		}
 		private void EyeMoveTutorialStart()
 		{
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 			{
 				AudioController.Play("ok");
 			}
@@ -171,7 +171,7 @@ namespace UI
 		}
 		private void BgMoveTutorialStart()
 		{
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 			{
 				AudioController.Play("ok");
 			}
@@ -208,7 +208,7 @@ namespace UI
 
 		private void MenuContentTap(int index)
 		{
-			if (SingletonMonoBehaviour<AudioController>.Instance != null)
+			if (AudioController.Instance != null)
 			{
 				AudioController.Play("ok");
 			}

@@ -38,15 +38,11 @@ namespace UI.StageSelect
 
 		public void Init()
 		{
-			var	temp_key	= PublicMethod.StringBuild(sttag, "_解放");
+			key	= gameObject.GetComponent<UIBasicSprite>();
 
-			key	= this.gameObject.GetComponent<UIBasicSprite>();
+			key.SetActive(SaveDataUtility.GetBool("Stage", PublicMethod.StringBuild(sttag, "_解放"), false));
 
-			key.SetActive(SaveDataUtility.GetBool("Stage", temp_key, false));
-
-			var	temp_clear	= PublicMethod.StringBuild(sttag, "_クリア");
-
-			cleared.SetActive(SaveDataUtility.GetBool("Stage", temp_clear, false));
+			cleared.SetActive(SaveDataUtility.GetBool("Stage", PublicMethod.StringBuild(sttag, "_クリア"), false));
 
 			// key is on this same GameObject, so the collider comes from this object too.
 			coll2d	= key.gameObject.GetComponent<Collider2D>();
