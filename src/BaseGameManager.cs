@@ -832,7 +832,7 @@ public class BaseGameManager : Singleton<BaseGameManager>
         if (AdManager.Instance != null)
         {
             // An empty name is passed to BannerHide here.
-            AdManager.Instance.BannerHide(string.Empty);
+            AdManager.Instance.BannerHide();
         }
     }
 

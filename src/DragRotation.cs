@@ -239,7 +239,7 @@ public class DragRotation : MonoBehaviour
                 CollObj element = colls[i];
                 Bounds bounds = element.GetBounds;
                 // Marks at most one collider per drag frame, and only one not yet hit this lap.
-                if (BoundsExtention.Point2DContains(bounds, tap_coord)
+                if (bounds.Point2DContains(tap_coord)
                     && element.IsHit == false)
                 {
                     element.IsHit = true;
@@ -255,7 +255,7 @@ public class DragRotation : MonoBehaviour
             // Only after leaving the exit area tied to the last collider hit are the colliders
             // turned back on for the next lap, so one lap cannot be counted twice. exitcolls needs
             // an entry for each index in colls.
-            if (!BoundsExtention.Point2DContains(bounds, tap_coord))
+            if (!bounds.Point2DContains(tap_coord))
             {
                 collcheck = false;
                 for (int i = 0; i < colls.Count; i++)

@@ -39,7 +39,7 @@ public class Ending : MonoBehaviour
 	[SerializeField]
 	private EnqueteObj enquete;
 
-	private bool istureanima;
+	private bool istrueanima;
 
 	private int animaindex;
 
@@ -51,42 +51,42 @@ public class Ending : MonoBehaviour
 	/// </summary>
 	private IEnumerator Start()
 	{
-		this.enquete.body.Init();
-		this.enquete.CollActive(false);
-		this.toolbar.Init();
-        this.textwindow.Init(null);
+		enquete.body.Init();
+		enquete.CollActive(false);
+		toolbar.Init();
+        textwindow.Init(null);
 		if (PlayerPrefs.GetInt("EDタイプ") == 1)
 		{
-			this.baded.uiresult.Init();
+			baded.uiresult.Init();
 			// In the Bad ending, the hint tween follows automatically when the result panel's
 			// position tween ends.
-			this.baded.uiresult.SetFinishEvent(TweenObjExtention.TweenerType.Position, new EventDelegate.Callback(this.baded.hint.PlayForward));
-			this.baded.body.SetActive(true);
+			baded.uiresult.SetFinishEvent(TweenObjExtention.TweenerType.Position, new EventDelegate.Callback(baded.hint.PlayForward));
+			baded.body.SetActive(true);
 		}
 		else if (PlayerPrefs.GetInt("EDタイプ") == 2)
 		{
-			this.normaled.uiresult.Init();
-			this.normaled.body.SetActive(true);
+			normaled.uiresult.Init();
+			normaled.body.SetActive(true);
 		}
 		else
 		{
-			this.trueed.uiresult.Init();
+			trueed.uiresult.Init();
 			// Caches the True background's starting colour as HSV before anything changes it.
-			this.trueed.bghsv = new HSV(this.trueed.bg.color);
-			this.trueed.body.SetActive(true);
+			trueed.bghsv = new HSV(trueed.bg.color);
+			trueed.body.SetActive(true);
 		}
-		yield return StartCoroutine(this.IFadeEnd());
+		yield return StartCoroutine(IFadeEnd());
 		if (PlayerPrefs.GetInt("EDタイプ") == 1)
 		{
-			this.Bad();
+			Bad();
 		}
 		else if (PlayerPrefs.GetInt("EDタイプ") == 2)
 		{
-			this.Normal();
+			Normal();
 		}
 		else
 		{
-			this.True();
+			True();
 		}
 	}
 
@@ -101,22 +101,22 @@ public class Ending : MonoBehaviour
 
 	private IEnumerator IFlash(float interval)
 	{
-		yield return this.IFlash(interval, 0f, Color.white, null, null);
+		yield return IFlash(interval, 0f, Color.white, null, null);
 	}
 
 	private IEnumerator IFlash(float interval, float wait)
 	{
-		yield return this.IFlash(interval, wait, Color.white, null, null);
+		yield return IFlash(interval, wait, Color.white, null, null);
 	}
 
 	private IEnumerator IFlash(float interval, float wait, Action callback)
 	{
-		yield return this.IFlash(interval, wait, Color.white, callback);
+		yield return IFlash(interval, wait, Color.white, callback);
 	}
 
 	private IEnumerator IFlash(float interval, float wait, Color color, Action callback)
 	{
-		yield return this.IFlash(interval, wait, color, callback, null);
+		yield return IFlash(interval, wait, color, callback, null);
 	}
 
 	/// <summary>
@@ -126,7 +126,7 @@ public class Ending : MonoBehaviour
 	/// </summary>
 	private IEnumerator IFlash(float interval, float wait, Color color, Action callback, Action finish)
 	{
-		this.textwindow.IsSendButtonColl = false;
+		textwindow.IsSendButtonColl = false;
 		CameraFade.IsLoadingTextShow = false;
 		yield return CameraFade.Trans(interval, wait, color, delegate
 		{
@@ -139,12 +139,12 @@ public class Ending : MonoBehaviour
 		{
 			finish();
 		}
-		this.textwindow.IsSendButtonColl = true;
+		textwindow.IsSendButtonColl = true;
 	}
 
 	private void Bad()
 	{
-		base.StartCoroutine(this.IBadStart());
+		StartCoroutine(IBadStart());
 	}
 
 	private IEnumerator IBadStart()
@@ -152,71 +152,70 @@ public class Ending : MonoBehaviour
 		// The hooks are attached to fixed entry indices of this text data before it is shown, so
 		// they must match the asset's entries. An index past the end throws. Each IFlash call
 		// builds its enumerator here, ahead of time, and that enumerator can only be run once.
-		TextDataAsset.TextData data = this.textwindow.GetData.GetTextData("Bad", "バッドエンド");
-		data.dataobjs[2].start.ienumerator = this.IFlash(0.1f, 0f, delegate
+		TextDataAsset.TextData data = textwindow.GetData.GetTextData("Bad", "バッドエンド");
+		data.dataobjs[2].start.ienumerator = IFlash(0.1f, 0f, delegate
 		{
-			this.blood.enabled = true;
+			blood.enabled = true;
 		});
-		data.dataobjs[4].start.action = new Action(this.CommonSpriteDisable);
+		data.dataobjs[4].start.action = new Action(CommonSpriteDisable);
 		data.dataobjs[20].start.action = delegate
 		{
-			this.baded.kaho.SetActive(true);
+			baded.kaho.SetActive(true);
 		};
 		data.dataobjs[21].start.action = delegate
 		{
-			this.baded.eyes[0].enabled = false;
-			this.baded.eyes[1].enabled = true;
+			baded.eyes[0].enabled = false;
+			baded.eyes[1].enabled = true;
 		};
-		yield return this.textwindow.OnGameOutShow("Bad", "バッドエンド");
+		yield return textwindow.OnGameOutShow("Bad", "バッドエンド");
 		// After the dialogue, a 2 second pause, then a 1s fade. The kaho sprite is swapped for the
 		// result while the screen is covered, and the UI background tween then starts.
 		yield return CoroutineCommon.Wait(2f);
 		CameraFade.IsLoadingTextShow = false;
 		yield return CameraFade.Trans(1f, 1f, delegate
 		{
-			this.baded.kaho.SetActive(false);
-			this.baded.result.SetActive(true);
+			baded.kaho.SetActive(false);
+			baded.result.SetActive(true);
 		});
-		this.uicommonbg.PlayForward();
+		uicommonbg.PlayForward();
 	}
 
 	private void Normal()
 	{
-		base.StartCoroutine(this.INormalStart());
+		StartCoroutine(INormalStart());
 	}
 
 	private IEnumerator INormalStart()
 	{
-		TextDataAsset.TextData data = this.textwindow.GetData.GetTextData("Normal", "ノーマルエンド");
-		data.dataobjs[3].start.ienumerator = this.IFlash(0.1f, 0f, delegate
+		TextDataAsset.TextData data = textwindow.GetData.GetTextData("Normal", "ノーマルエンド");
+		data.dataobjs[3].start.ienumerator = IFlash(0.1f, 0f, delegate
 		{
-			this.blood.enabled = true;
+			blood.enabled = true;
 		});
-		data.dataobjs[4].start.action = new Action(this.CommonSpriteDisable);
+		data.dataobjs[4].start.action = new Action(CommonSpriteDisable);
 		data.dataobjs[7].start.action = delegate
 		{
-			this.normaled.riko.enabled = true;
+			normaled.riko.enabled = true;
 		};
-		data.dataobjs[12].start.ienumerator = this.IFlash(0.1f, 1f, delegate
+		data.dataobjs[12].start.ienumerator = IFlash(0.1f, 1f, delegate
 		{
-			this.normaled.riko.enabled = false;
-			this.normaled.rei.enabled = true;
+			normaled.riko.enabled = false;
+			normaled.rei.enabled = true;
 		});
 		// Entry 12's end hook hides the window before the following black fade, so the window does
 		// not show through it.
 		data.dataobjs[12].end.action = delegate
 		{
-			this.textwindow.IsWindow = false;
+			textwindow.IsWindow = false;
 		};
-		data.dataobjs[13].end.ienumerator = this.IFlash(1f, 1f, Color.black, delegate
+		data.dataobjs[13].end.ienumerator = IFlash(1f, 1f, Color.black, delegate
 		{
-			this.normaled.rei.enabled = false;
-			this.normaled.result.SetActive(true);
-			this.textwindow.IsWindow = false;
+			normaled.rei.enabled = false;
+			normaled.result.SetActive(true);
+			textwindow.IsWindow = false;
 		});
-		yield return this.textwindow.OnGameOutShow("Normal", "ノーマルエンド");
-		this.uicommonbg.PlayForward();
-		yield break;
+		yield return textwindow.OnGameOutShow("Normal", "ノーマルエンド");
+		uicommonbg.PlayForward();
 	}
 
 	/// <summary>
@@ -237,12 +236,11 @@ public class Ending : MonoBehaviour
 		}
 		sprite.SetColor(0f);
 		sprite.enabled = false;
-		yield break;
 	}
 
 	private void True()
 	{
-		base.StartCoroutine(this.ITrueStart());
+		StartCoroutine(ITrueStart());
 	}
 
 	/// <summary>
@@ -251,49 +249,48 @@ public class Ending : MonoBehaviour
 	/// </summary>
 	private IEnumerator ITrueStart()
 	{
-		TextDataAsset.TextData data = this.textwindow.GetData.GetTextData("True", "トゥルーエンド1");
-		data.dataobjs[3].start.ienumerator = this.IFlash(0.1f, 0f, delegate
+		TextDataAsset.TextData data = textwindow.GetData.GetTextData("True", "トゥルーエンド1");
+		data.dataobjs[3].start.ienumerator = IFlash(0.1f, 0f, delegate
 		{
-			this.blood.enabled = true;
+			blood.enabled = true;
 		});
 		data.dataobjs[4].start.action = delegate
 		{
-			this.CommonSpriteDisable();
-			this.trueed.riko.enabled = true;
+			CommonSpriteDisable();
+			trueed.riko.enabled = true;
 		};
 		data.dataobjs[6].end.action = delegate
 		{
-			this.trueed.riko.enabled = false;
-			this.trueed.rei.enabled = true;
+			trueed.riko.enabled = false;
+			trueed.rei.enabled = true;
 		};
-		data.dataobjs[7].end.ienumerator = this.IFlash(1f, 1f, Color.white, delegate
+		data.dataobjs[7].end.ienumerator = IFlash(1f, 1f, Color.white, delegate
 		{
-			this.textwindow.IsWindow = false;
+			textwindow.IsWindow = false;
 		});
-		yield return this.textwindow.OnGameOutShow("True", "トゥルーエンド1");
-		data = this.textwindow.GetData.GetTextData("True", "トゥルーエンド2");
+		yield return textwindow.OnGameOutShow("True", "トゥルーエンド1");
+		data = textwindow.GetData.GetTextData("True", "トゥルーエンド2");
 		// Each ITruePlay blocks the dialogue until the animation reports it has finished through
 		// TrueAnimaFinish.
-		data.dataobjs[1].end.ienumerator = this.ITruePlay(0, delegate
+		data.dataobjs[1].end.ienumerator = ITruePlay(0, delegate
 		{
-			this.trueed.rei.enabled = false;
+			trueed.rei.enabled = false;
 		});
-		data.dataobjs[9].end.ienumerator = this.ITruePlay(1, new Action(this.TrueAnimaDisable));
-		yield return this.textwindow.OnGameOutShow("True", "トゥルーエンド2");
-		data = this.textwindow.GetData.GetTextData("True", "トゥルーエンド3");
-		data.dataobjs[3].end.ienumerator = this.ITruePlay(2, new Action(this.TrueAnimaDisable));
-		yield return this.textwindow.OnGameOutShow("True", "トゥルーエンド3");
+		data.dataobjs[9].end.ienumerator = ITruePlay(1, new Action(TrueAnimaDisable));
+		yield return textwindow.OnGameOutShow("True", "トゥルーエンド2");
+		data = textwindow.GetData.GetTextData("True", "トゥルーエンド3");
+		data.dataobjs[3].end.ienumerator = ITruePlay(2, new Action(TrueAnimaDisable));
+		yield return textwindow.OnGameOutShow("True", "トゥルーエンド3");
 		yield return CoroutineCommon.Wait(2f);
 		CameraFade.IsLoadingTextShow = false;
 		yield return CameraFade.Trans(1f, 0.25f, Color.white, delegate
 		{
-			this.TrueAnimaDisable();
-			this.trueed.result.SetActive(true);
+			TrueAnimaDisable();
+			trueed.result.SetActive(true);
 		});
-		yield return this.textwindow.OnGameOutShow("True", "トゥルーエンド4");
+		yield return textwindow.OnGameOutShow("True", "トゥルーエンド4");
 		yield return CoroutineCommon.Wait(1f);
-		this.uicommonbg.PlayForward();
-		yield break;
+		uicommonbg.PlayForward();
 	}
 
 	/// <summary>
@@ -302,16 +299,16 @@ public class Ending : MonoBehaviour
 	/// </summary>
 	private void TrueAnima(int index, string animaname)
 	{
-		this.animaindex = index;
-		this.istureanima = true;
-		this.trueed.animas[this.animaindex].gameObject.SetActive(true);
+		animaindex = index;
+		istrueanima = true;
+		trueed.animas[animaindex].gameObject.SetActive(true);
 		if (string.IsNullOrEmpty(animaname))
 		{
-			this.trueed.animas[this.animaindex].Play();
+			trueed.animas[animaindex].Play();
 		}
 		else
 		{
-			this.trueed.animas[this.animaindex].Play(animaname);
+			trueed.animas[animaindex].Play(animaname);
 		}
 	}
 
@@ -321,30 +318,27 @@ public class Ending : MonoBehaviour
 	/// </summary>
 	public void TrueAnimaFinish()
 	{
-		this.istureanima = false;
+		istrueanima = false;
 	}
 
 	private void TrueAnimaDisable()
 	{
-		this.trueed.animas[this.animaindex].gameObject.SetActive(false);
+		trueed.animas[animaindex].gameObject.SetActive(false);
 	}
 
 	private IEnumerator ITruePlay(int index)
 	{
-		yield return this.ITruePlay(index, null, null);
-		yield break;
+		yield return ITruePlay(index, null, null);
 	}
 
 	private IEnumerator ITruePlay(int index, Action start)
 	{
-		yield return this.ITruePlay(index, null, start);
-		yield break;
+		yield return ITruePlay(index, null, start);
 	}
 
 	private IEnumerator ITruePlay(int index, string animaname)
 	{
-		yield return this.ITruePlay(index, animaname, null);
-		yield break;
+		yield return ITruePlay(index, animaname, null);
 	}
 
 	private IEnumerator ITruePlay(int index, string animaname, Action start)
@@ -353,15 +347,14 @@ public class Ending : MonoBehaviour
 		{
 			start();
 		}
-		this.TrueAnima(index, animaname);
-		yield return new WaitWhile(() => this.istureanima);
-		yield break;
+		TrueAnima(index, animaname);
+		yield return new WaitWhile(() => istrueanima);
 	}
 
 	private void CommonSpriteDisable()
 	{
-		this.paper.enabled = false;
-		this.blood.enabled = false;
+		paper.enabled = false;
+		blood.enabled = false;
 	}
 
 	/// <summary>
@@ -372,21 +365,21 @@ public class Ending : MonoBehaviour
 	{
 		if (PlayerPrefs.GetInt("EDタイプ") == 1)
 		{
-			this.baded.uiresult.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
+			baded.uiresult.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
 		}
 		else if (PlayerPrefs.GetInt("EDタイプ") == 2)
 		{
-			this.normaled.effect.Play();
+			normaled.effect.Play();
 		}
 		else
 		{
-			this.trueed.effect.Play();
+			trueed.effect.Play();
 		}
 	}
 
 	public void TypewriterFinish()
 	{
-		base.StartCoroutine(this.ITypewriterFinish());
+		StartCoroutine(ITypewriterFinish());
 	}
 
 	/// <summary>
@@ -398,29 +391,28 @@ public class Ending : MonoBehaviour
 		yield return CoroutineCommon.Wait(2f);
 		if (PlayerPrefs.GetInt("EDタイプ") == 2)
 		{
-			yield return this.normaled.effect.IFadeout(0.5f);
+			yield return normaled.effect.IFadeout(0.5f);
 			if (PlayerPrefs.GetInt("アンケート", 0) == 1)
 			{
-				this.normaled.uiresult.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
+				normaled.uiresult.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
 			}
 			else
 			{
-				this.enquete.body.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
+				enquete.body.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
 			}
 		}
 		else
 		{
-			yield return this.trueed.effect.IFadeout(0.5f);
+			yield return trueed.effect.IFadeout(0.5f);
 			if (PlayerPrefs.GetInt("アンケート", 0) == 1)
 			{
-				this.trueed.uiresult.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
+				trueed.uiresult.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
 			}
 			else
 			{
-				this.enquete.body.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
+				enquete.body.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
 			}
 		}
-		yield break;
 	}
 
 	/// <summary>
@@ -433,7 +425,7 @@ public class Ending : MonoBehaviour
 		{
 			return;
 		}
-		base.StartCoroutine(this.IOnButton("Home", null));
+		StartCoroutine(IOnButton("Home", null));
 	}
 
 	private IEnumerator IOnButton(string scenename, IEnumerator ienumerator = null)
@@ -444,7 +436,6 @@ public class Ending : MonoBehaviour
 		yield return new WaitForSeconds((!(audio != null)) ? 0.2f : audio.clipLength);
 		CameraFade.IsFadeLock = true;
 		yield return CameraFade.Trans(0.25f, scenename);
-		yield break;
 	}
 
 	/// <summary>
@@ -452,27 +443,27 @@ public class Ending : MonoBehaviour
 	/// </summary>
 	public void DialogTweenFinish()
 	{
-		this.enquete.CollActive(true);
+		enquete.CollActive(true);
 	}
 
 	public void OnFirstYes()
 	{
-		if (SingletonMonoBehaviour<AudioController>.Instance != null)
+		if (AudioController.Instance != null)
 		{
 			AudioController.Play("btn");
 		}
-		this.enquete.contents[0].SetActive(false);
-		this.enquete.contents[1].SetActive(true);
+		enquete.contents[0].SetActive(false);
+		enquete.contents[1].SetActive(true);
 	}
 
 	public void OnFirstNo()
 	{
-		if (SingletonMonoBehaviour<AudioController>.Instance != null)
+		if (AudioController.Instance != null)
 		{
 			AudioController.Play("btn");
 		}
-		this.enquete.contents[0].SetActive(false);
-		this.enquete.contents[2].SetActive(true);
+		enquete.contents[0].SetActive(false);
+		enquete.contents[2].SetActive(true);
 	}
 
 	/// <summary>
@@ -481,27 +472,27 @@ public class Ending : MonoBehaviour
 	/// </summary>
 	public void OnReviewYes()
 	{
-		if (SingletonMonoBehaviour<AudioController>.Instance != null)
+		if (AudioController.Instance != null)
 		{
 			AudioController.Play("btn");
 		}
 		Application.OpenURL(PlayerPrefs.GetString("reviewurl"));
-		this.OnReviewNo();
+		OnReviewNo();
 	}
 
 	public void OnReviewNo()
 	{
-		if (SingletonMonoBehaviour<AudioController>.Instance != null)
+		if (AudioController.Instance != null)
 		{
 			AudioController.Play("btn");
 		}
-		this.enquete.contents[1].SetActive(false);
-		this.enquete.contents[3].SetActive(true);
+		enquete.contents[1].SetActive(false);
+		enquete.contents[3].SetActive(true);
 	}
 
 	public void OnMailYes()
 	{
-		if (SingletonMonoBehaviour<AudioController>.Instance != null)
+		if (AudioController.Instance != null)
 		{
 			AudioController.Play("btn");
 		}
@@ -512,17 +503,17 @@ public class Ending : MonoBehaviour
 		SubjectName = PublicMethod.StringBuild(PublicMethod.MyEscapeURL(SubjectName)); 
 		string mailto = PublicMethod.StringBuild("mailto:", MailaddressName, "?subject=",SubjectName);
 		Application.OpenURL(mailto);
-		this.OnMailNo();
+		OnMailNo();
 	}
 
 	public void OnMailNo()
 	{
-		if (SingletonMonoBehaviour<AudioController>.Instance != null)
+		if (AudioController.Instance != null)
 		{
 			AudioController.Play("btn");
 		}
-		this.enquete.contents[2].SetActive(false);
-		this.enquete.contents[3].SetActive(true);
+		enquete.contents[2].SetActive(false);
+		enquete.contents[3].SetActive(true);
 	}
 
 	/// <summary>
@@ -531,20 +522,20 @@ public class Ending : MonoBehaviour
 	/// </summary>
 	public void OnDialogClose()
 	{
-		if (SingletonMonoBehaviour<AudioController>.Instance != null)
+		if (AudioController.Instance != null)
 		{
 			AudioController.Play("btn");
 		}
 		PlayerPrefs.SetInt("アンケート", 1);
-		this.enquete.contents[3].SetActive(false);
-		this.enquete.body.IsActive = false;
+		enquete.contents[3].SetActive(false);
+		enquete.body.IsActive = false;
 		if (PlayerPrefs.GetInt("EDタイプ") == 2)
 		{
-			this.normaled.uiresult.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
+			normaled.uiresult.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
 		}
 		else if (PlayerPrefs.GetInt("EDタイプ") == 3)
 		{
-			this.trueed.uiresult.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
+			trueed.uiresult.Play(TweenObjExtention.TweenerType.Position | TweenObjExtention.TweenerType.Alpha, true);
 		}
 	}
 
@@ -616,9 +607,9 @@ public class Ending : MonoBehaviour
 		/// </summary>
 		public void CollActive(bool isenable)
 		{
-			for (int i = 0; i < this.buttons.Count; i++)
+			for (int i = 0; i < buttons.Count; i++)
 			{
-				this.buttons[i].enabled = isenable;
+				buttons[i].enabled = isenable;
 			}
 		}
 	}

@@ -29,7 +29,7 @@ public class Home : MonoBehaviour
     /// </summary>
     IEnumerator Start()
     {
-        if (SingletonMonoBehaviour<AudioController>.Instance != null)
+        if (AudioController.Instance != null)
         {
             AudioController.PlayMusic("title");
         }
@@ -68,10 +68,10 @@ public class Home : MonoBehaviour
         {
             actpackage.LoadUniWebView();
         }
-        else if (Singleton<AdManager>.Instance != null)
+        else if (AdManager.Instance != null)
         {
-            Singleton<AdManager>.Instance.BannerShow("上段バナー");
-            Singleton<AdManager>.Instance.BannerShow("下段バナー");
+            AdManager.Instance.BannerShow("上段バナー");
+            AdManager.Instance.BannerShow("下段バナー");
         }
     }
 
@@ -118,7 +118,7 @@ public class Home : MonoBehaviour
     }
     public void OnNo()
     {
-        if (SingletonMonoBehaviour<AudioController>.Instance != null)
+        if (AudioController.Instance != null)
         {
             AudioController.Play("back");
         }
@@ -169,7 +169,7 @@ public class Home : MonoBehaviour
     /// </summary>
     IEnumerator IOnButton(string scenename, IEnumerator ienumerator = null)
     {
-        if (Singleton<AdManager>.Instance != null)
+        if (AdManager.Instance != null)
         {
             if (AdManager.IsAd)
             {
@@ -177,11 +177,11 @@ public class Home : MonoBehaviour
             }
             else
             {
-                Singleton<AdManager>.Instance.BannerHide(string.Empty);
+                AdManager.Instance.BannerHide();
             }
         }
 
-        if (SingletonMonoBehaviour<AudioController>.Instance != null)
+        if (AudioController.Instance != null)
         {
             AudioController.StopMusic(0.1f);
         }

@@ -43,9 +43,9 @@ public class InputEventTrigger : MonoBehaviour
 
     public void Init(BaseGameManager _manager)
     {
-        this.manager = _manager;
-        this.istapdown = false;
-        this.istapup = false;
+        manager = _manager;
+        istapdown = false;
+        istapup = false;
         bgcamera = manager.GetCameraCon.GetBgCamera;
         upcamera = manager.GetCameraCon.GetUpCamera;
         ui_camera = manager.GetUIManager.GetUICamera.cachedCamera;
@@ -332,7 +332,7 @@ public class InputEventTrigger : MonoBehaviour
             {
                 if (_event.type == ObjType.MAX)
                 {
-                    this.istapdown = true;
+                    istapdown = true;
                 }
                 _event.ButtonDown();
             }
@@ -345,7 +345,7 @@ public class InputEventTrigger : MonoBehaviour
     IEnumerator IDownDetection()
     {
         yield return null;
-        this.istapdown = false;
+        istapdown = false;
     }
     void ButtonUp(Transform other, Vector3 touchpos)
     {
@@ -355,7 +355,7 @@ public class InputEventTrigger : MonoBehaviour
 
         // Release forgets both the drag and down targets, so later stay or moved events go nowhere
         // until a new press.
-        this.isdrag = false;
+        isdrag = false;
         pre_dragevent = null;
         pre_downevent = null;
         var _event = other.gameObject.GetComponent<IObjEvent>();
@@ -365,7 +365,7 @@ public class InputEventTrigger : MonoBehaviour
             {
                 if (_event.type == ObjType.MAX)
                 {
-                    this.istapup = true;
+                    istapup = true;
                 }
                 _event.ButtonUp();
             }
@@ -378,7 +378,7 @@ public class InputEventTrigger : MonoBehaviour
     IEnumerator IUpDetection()
     {
         yield return null;
-        this.istapup = false;
+        istapup = false;
     }
 
     /// <summary>
@@ -399,15 +399,15 @@ public class InputEventTrigger : MonoBehaviour
                 pre_dragevent.ButtonMoved();
                 pre_dragevent = _event;
             }
-            this.isdrag = true;
+            isdrag = true;
             _event.ButtonMove();
         }
     }
     void ButtonMoved()
     {
-        if (this.isdrag && pre_dragevent != null)
+        if (isdrag && pre_dragevent != null)
         {
-            this.isdrag = false;
+            isdrag = false;
             pre_dragevent.ButtonMoved();
             pre_dragevent = null;
             pre_downevent = null;
@@ -418,7 +418,7 @@ public class InputEventTrigger : MonoBehaviour
     /// </summary>
     void ButtonStay()
     {
-        if (this.isdrag == false)
+        if (isdrag == false)
         {
             if (pre_downevent != null)
             {

@@ -46,25 +46,23 @@ public class Opening : MonoBehaviour
 
 	private bool isfilter;
 
-	private bool istureanima;
+	private bool istrueanima;
 
 	private int animaindex;
 
 	private IEnumerator Start()
 	{
-		this.toolbar.Init();
-        this.textwindow.Init(null);
-		this.flushlight.Init();
-		yield return StartCoroutine(this.IFadeEnd());
-		this.filter.PlayForward();
-		yield break;
+		toolbar.Init();
+        textwindow.Init(null);
+		flushlight.Init();
+		yield return StartCoroutine(IFadeEnd());
+		filter.PlayForward();
 	}
 
 	protected virtual IEnumerator IFadeEnd()
 	{
 		CameraFade.IsFadeLock = false;
 		yield return new WaitWhile(() => CameraFade.IsActive);
-		yield break;
 	}
 
 	/// <summary>
@@ -73,14 +71,14 @@ public class Opening : MonoBehaviour
 	/// </summary>
 	public void FilterTweenFinish()
 	{
-		if (!this.isfilter)
+		if (!isfilter)
 		{
-			this.isfilter = true;
-			this.typewriter.Play();
+			isfilter = true;
+			typewriter.Play();
 		}
 		else
 		{
-			base.StartCoroutine(this.IOPStart());
+			StartCoroutine(IOPStart());
 		}
 	}
 
@@ -89,48 +87,47 @@ public class Opening : MonoBehaviour
 		CameraFade.IsLoadingTextShow = false;
 		yield return CameraFade.Trans(1f, 1f, delegate
 		{
-			this.paper.SetActive(false);
-			this.bg.enabled = true;
+			paper.SetActive(false);
+			bg.enabled = true;
 		});
 		yield return CoroutineCommon.Wait(1f);
 		// Hooks are attached by entry index before the text is shown, so these indices must match
 		// the "op" text asset's entries.
-		TextDataAsset.TextData data = this.textwindow.GetData.GetTextData("OP", "op");
+		TextDataAsset.TextData data = textwindow.GetData.GetTextData("OP", "op");
 		data.dataobjs[6].start.action = delegate
 		{
-			this.paper.SetActive(true);
-			this.coinanima.Play();
+			paper.SetActive(true);
+			coinanima.Play();
 		};
 		data.dataobjs[7].start.action = delegate
 		{
-			this.paper.SetActive(false);
-			this.coinanima.Stop();
+			paper.SetActive(false);
+			coinanima.Stop();
 		};
 		data.dataobjs[22].start.action = delegate
 		{
-			this.amulet.SetActive(true);
+			amulet.SetActive(true);
 		};
 		data.dataobjs[25].start.action = delegate
 		{
-			this.bells[0].enabled = false;
-			this.bells[1].enabled = true;
+			bells[0].enabled = false;
+			bells[1].enabled = true;
 		};
 		data.dataobjs[28].start.action = delegate
 		{
-			this.light.enabled = false;
-			this.flushlight.Play();
-			this.amulet.SetActive(false);
+			light.enabled = false;
+			flushlight.Play();
+			amulet.SetActive(false);
 		};
-		yield return this.textwindow.OnGameOutShow("OP", "op");
+		yield return textwindow.OnGameOutShow("OP", "op");
 		// The fade lock keeps the screen covered through the scene load.
 		CameraFade.IsFadeLock = true;
 		yield return CameraFade.Trans(1f, "Stage01");
-		yield break;
 	}
 
 	private void TrueAnima(Animation anima, string animaname)
 	{
-		this.istureanima = true;
+		istrueanima = true;
 		anima.gameObject.SetActive(true);
 		if (string.IsNullOrEmpty(animaname))
 		{
@@ -147,19 +144,17 @@ public class Opening : MonoBehaviour
 	/// </summary>
 	public void TrueAnimaFinish()
 	{
-		this.istureanima = false;
+		istrueanima = false;
 	}
 
 	private IEnumerator ITruePlay(Animation anima)
 	{
-		yield return this.IAnimaPlay(anima, null, null);
-		yield break;
+		yield return IAnimaPlay(anima, null, null);
 	}
 
 	private IEnumerator ITruePlay(Animation anima, Action start)
 	{
-		yield return this.IAnimaPlay(anima, null, start);
-		yield break;
+		yield return IAnimaPlay(anima, null, start);
 	}
 
 	private IEnumerator IAnimaPlay(Animation anima, string animaname, Action start)
@@ -168,8 +163,7 @@ public class Opening : MonoBehaviour
 		{
 			start();
 		}
-		this.TrueAnima(anima, animaname);
-		yield return new WaitWhile(() => this.istureanima);
-		yield break;
+		TrueAnima(anima, animaname);
+		yield return new WaitWhile(() => istrueanima);
 	}
 }

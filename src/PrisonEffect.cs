@@ -21,8 +21,7 @@ public class PrisonEffect : MonoBehaviour
         int first = 0, second = 0;
         // The ones digit goes to stageid[0] and the tens digit to stageid[1]; for "07", first is 7
         // and second is 0.
-        var idf = id[1];
-        int.TryParse(idf.ToString(), out first);
+        int.TryParse(id[1].ToString(), out first);
         int.TryParse(id[0].ToString(), out second);
 
         stageid[0].sprite = numbers[first];
@@ -32,7 +31,7 @@ public class PrisonEffect : MonoBehaviour
     public Coroutine AnimaEffect()
     {
         chains.gameObject.SetActive(true);
-        return base.StartCoroutine(IAnimaEffect());
+        return StartCoroutine(IAnimaEffect());
     }
     public void ChainAnimaFinish()
     {

@@ -41,27 +41,27 @@ public class UIEnding : MonoBehaviour
 	{
 		get
 		{
-			return this.body.activeSelf;
+			return body.activeSelf;
 		}
 		set
 		{
-			this.body.SetActive(value);
+			body.SetActive(value);
 		}
 	}
 
 	public void EventStart()
 	{
-		this.buttons.ForEach(delegate(Collider2D button)
+		buttons.ForEach(delegate(Collider2D button)
 		{
 			button.enabled = false;
 		});
-		this.question.SetOnFinished(new EventDelegate.Callback(this.QuestionTweenFinish));
-		for (int i = 0; i < this.pages.Count; i++)
+		question.SetOnFinished(new EventDelegate.Callback(QuestionTweenFinish));
+		for (int i = 0; i < pages.Count; i++)
 		{
-			this.pages[i].SetOnFinished(new EventDelegate.Callback(this.PageTweenFinish));
+			pages[i].SetOnFinished(new EventDelegate.Callback(PageTweenFinish));
 		}
-		this.isforward = true;
-		this.pages[this.pagecount].PlayForward();
+		isforward = true;
+		pages[pagecount].PlayForward();
 	}
 
 	/// <summary>
@@ -71,22 +71,22 @@ public class UIEnding : MonoBehaviour
 	/// </summary>
 	public void PageTweenFinish()
 	{
-		if (this.pagecount > this.pages.Count - 1)
+		if (pagecount > pages.Count - 1)
 		{
 			CoroutineCommon.Wait(1f, delegate
 			{
-				this.bg.PlayForward();
+				bg.PlayForward();
 			});
 		}
-		else if (!this.isforward)
+		else if (!isforward)
 		{
-			this.pages[this.pagecount - 1].SetActive(false);
-			this.isforward = true;
-			this.pages[this.pagecount].PlayForward();
+			pages[pagecount - 1].SetActive(false);
+			isforward = true;
+			pages[pagecount].PlayForward();
 		}
 		else
 		{
-			this.nextbutton.SetActive(true);
+			nextbutton.SetActive(true);
 		}
 	}
 
@@ -97,17 +97,17 @@ public class UIEnding : MonoBehaviour
 	/// </summary>
 	public void OnNext()
 	{
-		this.nextbutton.SetActive(false);
-		this.isforward = false;
-		this.pages[this.pagecount].PlayReverse();
-		this.pagecount++;
+		nextbutton.SetActive(false);
+		isforward = false;
+		pages[pagecount].PlayReverse();
+		pagecount++;
 	}
 
 	public void BgTweenFinish()
 	{
 		CoroutineCommon.Wait(3f, delegate
 		{
-			this.question.PlayForward();
+			question.PlayForward();
 		});
 	}
 
@@ -117,15 +117,15 @@ public class UIEnding : MonoBehaviour
 	/// </summary>
 	private void QuestionTweenFinish()
 	{
-		if (this.isclose)
+		if (isclose)
 		{
-			this.question.SetActive(false);
-			this.result.PlayForward();
+			question.SetActive(false);
+			result.PlayForward();
 		}
 		else
 		{
-			this.isclose = true;
-			base.StartCoroutine(this.IButtonCollActive());
+			isclose = true;
+			StartCoroutine(IButtonCollActive());
 		}
 	}
 
@@ -136,48 +136,47 @@ public class UIEnding : MonoBehaviour
 	private IEnumerator IButtonCollActive()
 	{
 		yield return null;
-		this.buttons.ForEach(delegate(Collider2D button)
+		buttons.ForEach(delegate(Collider2D button)
 		{
 			button.enabled = true;
 		});
-		yield break;
 	}
 
 	public void OnReview()
 	{
-		this.buttons.ForEach(delegate(Collider2D button)
+		buttons.ForEach(delegate(Collider2D button)
 		{
 			button.enabled = false;
 		});
 		Application.OpenURL(PlayerPrefs.GetString("reviewurl"));
-		this.Question2No();
+		Question2No();
 	}
 
 	public void OnMail()
 	{
-		this.Question2No();
+		Question2No();
 	}
 
 	public void OnQuestion1Yes()
 	{
-		this.buttons.ForEach(delegate(Collider2D button)
+		buttons.ForEach(delegate(Collider2D button)
 		{
 			button.enabled = false;
 		});
-		this.questions[0].SetActive(false);
-		this.questions[1].SetActive(true);
-		base.StartCoroutine(this.IButtonCollActive());
+		questions[0].SetActive(false);
+		questions[1].SetActive(true);
+		StartCoroutine(IButtonCollActive());
 	}
 
 	public void OnQuestion1No()
 	{
-		this.buttons.ForEach(delegate(Collider2D button)
+		buttons.ForEach(delegate(Collider2D button)
 		{
 			button.enabled = false;
 		});
-		this.questions[0].SetActive(false);
-		this.questions[2].SetActive(true);
-		base.StartCoroutine(this.IButtonCollActive());
+		questions[0].SetActive(false);
+		questions[2].SetActive(true);
+		StartCoroutine(IButtonCollActive());
 	}
 
 	/// <summary>
@@ -186,25 +185,25 @@ public class UIEnding : MonoBehaviour
 	/// </summary>
 	public void Question2No()
 	{
-		this.buttons.ForEach(delegate(Collider2D button)
+		buttons.ForEach(delegate(Collider2D button)
 		{
 			button.enabled = false;
 		});
-		this.questions[1].SetActive(false);
-		this.questions[2].SetActive(false);
-		this.questions[3].SetActive(true);
-		base.StartCoroutine(this.IButtonCollActive());
+		questions[1].SetActive(false);
+		questions[2].SetActive(false);
+		questions[3].SetActive(true);
+		StartCoroutine(IButtonCollActive());
 	}
 
 	public void QuestionClose()
 	{
 		AudioController.Play("UI_Btn");
-		this.question.PlayReverse();
+		question.PlayReverse();
 	}
 
 	public void OnTitle()
 	{
-		this.buttons.ForEach(delegate(Collider2D button)
+		buttons.ForEach(delegate(Collider2D button)
 		{
 			button.enabled = false;
 		});

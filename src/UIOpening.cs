@@ -28,11 +28,11 @@ public class UIOpening : MonoBehaviour
 	{
 		get
 		{
-			return this.body.activeSelf;
+			return body.activeSelf;
 		}
 		set
 		{
-			this.body.SetActive(value);
+			body.SetActive(value);
 		}
 	}
 
@@ -40,21 +40,20 @@ public class UIOpening : MonoBehaviour
 	{
 		if (PlayerPrefs.GetInt("オープニング見た", 0) == 1)
 		{
-			base.StartCoroutine(this.ISkipButton());
+			StartCoroutine(ISkipButton());
 		}
-		for (int i = 0; i < this.pages.Count; i++)
+		for (int i = 0; i < pages.Count; i++)
 		{
-			this.pages[i].SetOnFinished(new EventDelegate.Callback(this.PageTweenFinish));
+			pages[i].SetOnFinished(new EventDelegate.Callback(PageTweenFinish));
 		}
-		this.isforward = true;
-		this.pages[this.pagecount].PlayForward();
+		isforward = true;
+		pages[pagecount].PlayForward();
 	}
 
 	private IEnumerator ISkipButton()
 	{
 		yield return new WaitForSeconds(2f);
-		this.skipbutton.SetActive(true);
-		yield break;
+		skipbutton.SetActive(true);
 	}
 
 	/// <summary>
@@ -63,29 +62,29 @@ public class UIOpening : MonoBehaviour
 	/// </summary>
 	public void PageTweenFinish()
 	{
-		if (this.pagecount > this.pages.Count - 1)
+		if (pagecount > pages.Count - 1)
 		{
 			PlayerPrefs.SetInt("オープニング見た", 1);
-			base.StartCoroutine(this.IGameMove());
+			StartCoroutine(IGameMove());
 		}
-		else if (!this.isforward)
+		else if (!isforward)
 		{
-			this.pages[this.pagecount - 1].SetActive(false);
-			this.isforward = true;
-			this.pages[this.pagecount].PlayForward();
+			pages[pagecount - 1].SetActive(false);
+			isforward = true;
+			pages[pagecount].PlayForward();
 		}
 		else
 		{
-			this.nextbutton.SetActive(true);
+			nextbutton.SetActive(true);
 		}
 	}
 
 	public void OnNext()
 	{
-		this.nextbutton.SetActive(false);
-		this.isforward = false;
-		this.pages[this.pagecount].PlayReverse();
-		this.pagecount++;
+		nextbutton.SetActive(false);
+		isforward = false;
+		pages[pagecount].PlayReverse();
+		pagecount++;
 	}
 
 	/// <summary>
@@ -93,11 +92,11 @@ public class UIOpening : MonoBehaviour
 	/// </summary>
 	public void OnSkip()
 	{
-		this.nextbutton.SetActive(false);
-		this.skipbutton.SetActive(false);
+		nextbutton.SetActive(false);
+		skipbutton.SetActive(false);
 		// A page tween still running stops, so it cannot step the pages on.
-		this.pages.ForEach(page => page.enabled = false);
-		base.StartCoroutine(this.IGameMove());
+		pages.ForEach(page => page.enabled = false);
+		StartCoroutine(IGameMove());
 	}
 
 	/// <summary>
@@ -107,6 +106,5 @@ public class UIOpening : MonoBehaviour
 	{
 		CameraFade.IsFadeLock = true;
 		yield return CameraFade.Trans(1f, "Stage01", 0.1f);
-		yield break;
 	}
 }

@@ -34,9 +34,9 @@ namespace Tenkey.Texture2D
         {
             base.Init(pushedevent);
             var renderers = displayobj.GetAllChildren<SpriteRenderer>(true);
-            renderers.ForEach((SpriteRenderer temp) =>
+            renderers.ForEach(renderer =>
             {
-                displays.Add(temp);
+                displays.Add(renderer);
             });
             tapcount = 0;
         }
@@ -49,7 +49,7 @@ namespace Tenkey.Texture2D
         {
             // Input stops once the entered count reaches displaycount or the answer is already
             // accepted.
-            if (pushedkeys.Count >= displaycount || this.IsAnswer)
+            if (pushedkeys.Count >= displaycount || IsAnswer)
             {
                 return;
             }
@@ -72,17 +72,17 @@ namespace Tenkey.Texture2D
         {
             // Starting from the top keeps each sprite from being overwritten before it is copied
             // on.
-            for (int i = this.tapcount; i > 0; i--)
+            for (int i = tapcount; i > 0; i--)
             {
                 if (i - 1 >= 0)
                 {
-                    this.displays[i].sprite = this.displays[i - 1].sprite;
+                    displays[i].sprite = displays[i - 1].sprite;
                 }
                 else break;
             }
             // index is used directly as the sprite list index, so sprites must be ordered by key
             // number.
-            this.displays[0].sprite = this.sprites[index];
+            displays[0].sprite = sprites[index];
             tapcount += 1;
         }
 
@@ -133,17 +133,17 @@ namespace Tenkey.Texture2D
             if (pushedkeys.Count >= 1)
             {
                 pushedkeys.RemoveAt(pushedkeys.Count - 1);
-                for (int i = 0; i < this.tapcount; i++)
+                for (int i = 0; i < tapcount; i++)
                 {
-                    if (i + 1 <= this.displays.Count - 1)
+                    if (i + 1 <= displays.Count - 1)
                     {
-                        this.displays[i].sprite = this.displays[i + 1].sprite;
+                        displays[i].sprite = displays[i + 1].sprite;
                     }
                     else break;
                 }
                 // Writes to slot tapcount - 1, so tapcount is at least 1 whenever pushedkeys is
                 // not empty.
-                this.displays[this.tapcount - 1].sprite = this.initsprite;
+                displays[tapcount - 1].sprite = initsprite;
                 tapcount -= 1;
             }
             else
@@ -160,9 +160,9 @@ namespace Tenkey.Texture2D
         public void Reset()
         {
             //決定キーを隠す
-            if (this.tenkeysysteminfo != null && this.tenkeysysteminfo.Count > 0)
+            if (tenkeysysteminfo != null && tenkeysysteminfo.Count > 0)
             {
-                for (int i = 0; i < this.tenkeysysteminfo.Count; i++)
+                for (int i = 0; i < tenkeysysteminfo.Count; i++)
                 {
                     tenkeysysteminfo[i].SetActive(false);
                 }
@@ -170,20 +170,20 @@ namespace Tenkey.Texture2D
             // Puts the counter, every slot sprite and the key list back to empty together so they
             // stay in step.
             tapcount = 0;
-            for (int i = 0; i < this.displays.Count; i++)
+            for (int i = 0; i < displays.Count; i++)
             {
-                this.displays[i].sprite = this.initsprite;
+                displays[i].sprite = initsprite;
             }
-            this.pushedkeys.Clear();
+            pushedkeys.Clear();
         }
 
         public void DisplayShow()
         {
-            this.displayobj.SetActive(true);
+            displayobj.SetActive(true);
         }
         public void DisplayHide()
         {
-            this.displayobj.SetActive(false);
+            displayobj.SetActive(false);
         }
     }
 }
