@@ -155,7 +155,7 @@ public class InputEventTrigger : MonoBehaviour
     #endregion
     #region エディタ用
 
-    void MouseTap2D(Vector2 point, LayerMask hitedlayer)
+    void MouseTap2D(Vector2 point, LayerMask hitlayers)
     {
         var collider = Physics2D.OverlapPoint(point);
         if (collider != null)
@@ -168,7 +168,7 @@ public class InputEventTrigger : MonoBehaviour
             // Turns the object's layer into a mask bit so it can be checked against the allowed
             // layers.
             var val = 1 << obj.layer;
-            if (hitedlayer.value.HasFlag(val))
+            if (hitlayers.value.HasFlag(val))
             {
                 if (Input.GetMouseButtonDown(0))
                 {
@@ -234,7 +234,7 @@ public class InputEventTrigger : MonoBehaviour
     #endregion
     #region 端末用
 
-    void DeviceTap2D(Vector3 point, Touch touch, LayerMask hitedlayer)
+    void DeviceTap2D(Vector3 point, Touch touch, LayerMask hitlayers)
     {
         //ボタンに触れているか
         var collider = Physics2D.OverlapPoint(point);
@@ -244,7 +244,7 @@ public class InputEventTrigger : MonoBehaviour
             hit = Physics2D.Raycast(point, -Vector2.up);
             var obj = hit.collider.gameObject;
             var val = 1 << obj.layer;
-            if (hitedlayer.value.HasFlag(val))
+            if (hitlayers.value.HasFlag(val))
             {
                 if (touch.phase == TouchPhase.Began)
                 {
