@@ -218,7 +218,7 @@ public class RestRoom : BaseGameManager
 				rr02_hair.Reset(TweenType.Alpha);
 				if(!SaveDataUtility.GetBool("個室02鍵開いた"))
 				{
-					GetUpScreen.NoEventShow("トイレ個室02",(Action)null);
+					GetUpScreen.NoEventShow("トイレ個室02",null);
 					uprestroom_playflags[1] = 1;
 					// Matches playflag 1: the stall body sits 4.4 down, the offset a finished
 					// look-up tween leaves.
@@ -228,8 +228,8 @@ public class RestRoom : BaseGameManager
 				else
 				{
 					rr02_arrows.ForEach(element => element.IsActive = false);
-					GetUpScreen.NoEventShow("トイレ個室02",(Action)null);
-					GetUpScreen.NoEventShow("個室02の鍵",(Action)null);
+					GetUpScreen.NoEventShow("トイレ個室02",null);
+					GetUpScreen.NoEventShow("個室02の鍵",null);
 					uprestroom_playflags[1] = 0;
 					UpRestRoomPosInit(1,Vector3.zero,Vector3.down*4.4f);
 					// The toggle pair keeps exactly one of the wall side and door side active.
