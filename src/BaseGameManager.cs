@@ -263,7 +263,7 @@ public class BaseGameManager : Singleton<BaseGameManager>
         {
             GetUIManager.Init(Singleton<BaseGameManager>.Instance);
             // Registered here, but the handler is empty in this class; subclasses override it.
-            GetUIManager.ToolBar.SetBgMoveDelegate(new UIToolBar.BgMoveDelegate(BgMovedEvent));
+            GetUIManager.ToolBar.SetBgMoveDelegate(BgMovedEvent);
             GetUIManager.ToolBar.OnBgMove = OnBgMove;
         }
 

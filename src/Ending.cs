@@ -60,7 +60,7 @@ public class Ending : MonoBehaviour
 			baded.uiresult.Init();
 			// In the Bad ending, the hint tween follows automatically when the result panel's
 			// position tween ends.
-			baded.uiresult.SetFinishEvent(TweenObjExtention.TweenerType.Position, new EventDelegate.Callback(baded.hint.PlayForward));
+			baded.uiresult.SetFinishEvent(TweenObjExtention.TweenerType.Position, baded.hint.PlayForward);
 			baded.body.SetActive(true);
 		}
 		else if (PlayerPrefs.GetInt("EDタイプ") == 2)
@@ -157,7 +157,7 @@ public class Ending : MonoBehaviour
 		{
 			blood.enabled = true;
 		});
-		data.dataobjs[4].start.action = new Action(CommonSpriteDisable);
+		data.dataobjs[4].start.action = CommonSpriteDisable;
 		data.dataobjs[20].start.action = delegate
 		{
 			baded.kaho.SetActive(true);
@@ -192,7 +192,7 @@ public class Ending : MonoBehaviour
 		{
 			blood.enabled = true;
 		});
-		data.dataobjs[4].start.action = new Action(CommonSpriteDisable);
+		data.dataobjs[4].start.action = CommonSpriteDisable;
 		data.dataobjs[7].start.action = delegate
 		{
 			normaled.riko.enabled = true;
@@ -276,10 +276,10 @@ public class Ending : MonoBehaviour
 		{
 			trueed.rei.enabled = false;
 		});
-		data.dataobjs[9].end.ienumerator = ITruePlay(1, new Action(TrueAnimaDisable));
+		data.dataobjs[9].end.ienumerator = ITruePlay(1, TrueAnimaDisable);
 		yield return textwindow.OnGameOutShow("True", "トゥルーエンド2");
 		data = textwindow.GetData.GetTextData("True", "トゥルーエンド3");
-		data.dataobjs[3].end.ienumerator = ITruePlay(2, new Action(TrueAnimaDisable));
+		data.dataobjs[3].end.ienumerator = ITruePlay(2, TrueAnimaDisable);
 		yield return textwindow.OnGameOutShow("True", "トゥルーエンド3");
 		yield return CoroutineCommon.Wait(2f);
 		CameraFade.IsLoadingTextShow = false;

@@ -55,10 +55,10 @@ public class UIEnding : MonoBehaviour
 		{
 			button.enabled = false;
 		});
-		question.SetOnFinished(new EventDelegate.Callback(QuestionTweenFinish));
+		question.SetOnFinished(QuestionTweenFinish);
 		for (int i = 0; i < pages.Count; i++)
 		{
-			pages[i].SetOnFinished(new EventDelegate.Callback(PageTweenFinish));
+			pages[i].SetOnFinished(PageTweenFinish);
 		}
 		isforward = true;
 		pages[pagecount].PlayForward();

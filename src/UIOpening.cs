@@ -44,7 +44,7 @@ public class UIOpening : MonoBehaviour
 		}
 		for (int i = 0; i < pages.Count; i++)
 		{
-			pages[i].SetOnFinished(new EventDelegate.Callback(PageTweenFinish));
+			pages[i].SetOnFinished(PageTweenFinish);
 		}
 		isforward = true;
 		pages[pagecount].PlayForward();
