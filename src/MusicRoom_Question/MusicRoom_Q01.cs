@@ -359,7 +359,7 @@ namespace MusicRoom_Question {
         /// </summary>
         private void BeethovenAnimaFinish()
         {
-            base.StartCoroutine(IBeethovenAnimaFinish());
+            StartCoroutine(IBeethovenAnimaFinish());
         }
 
         /// <summary>
