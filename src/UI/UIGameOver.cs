@@ -48,11 +48,11 @@ namespace UI
 		public void EffectStart()
 		{
 			body.SetActive(true);
-			StartCoroutine(IEfftctStart());
+			StartCoroutine(IEffectStart());
 		}
 
 		//円形エフェクトを拡大させて画面いっぱいにする
-		IEnumerator IEfftctStart()
+		IEnumerator IEffectStart()
 		{
 			// Uses real time rather than scaled time, so the wipe still runs if the game's time
 			// scale is paused at game over.

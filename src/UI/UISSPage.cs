@@ -25,7 +25,7 @@ namespace UI
 		/// <param name="thumbnas"></param>
 		/// <param name="callback"></param>
 		/// <returns></returns>
-		public IEnumerator Init(int index, List<Sprite> thumbnas, UISSThumbnaill.ThumbbaillTap callback)
+		public IEnumerator Init(int index, List<Sprite> thumbnas, UISSThumbnaill.ThumbnaillTap callback)
 		{
 			//とりあえず数は生成
 			for(int i = 0; i < index; i++)

@@ -13,8 +13,8 @@ namespace UI
 		UI2DSprite thmubnaill;
 
 		//タップ処理
-		public delegate void ThumbbaillTap(UISSThumbnaill ssthumbna);
-		ThumbbaillTap OnThumbbaill;
+		public delegate void ThumbnaillTap(UISSThumbnaill ssthumbna);
+		ThumbnaillTap thumbnailltap;
 
 		//このサムネイルが入っているページのグリッドオブジェクト
 		UIGrid parent;
@@ -33,11 +33,11 @@ namespace UI
 		/// <param name="_parent"></param>
 		/// <param name="sprite"></param>
 		/// <param name="callback"></param>
-		public void Init(UIGrid _parent, Sprite sprite, ThumbbaillTap callback)
+		public void Init(UIGrid _parent, Sprite sprite, ThumbnaillTap callback)
 		{
 			parent = _parent;
 			// Replaces any earlier callback; a null sprite keeps whatever sprite the prefab had.
-			OnThumbbaill = callback;
+			thumbnailltap = callback;
 
 			if(sprite != null)
 			{
@@ -50,8 +50,8 @@ namespace UI
 		/// </summary>
 		public void OnThumbnaill()
 		{
-			if(OnThumbbaill != null)
-			{ OnThumbbaill(this); }
+			if(thumbnailltap != null)
+			{ thumbnailltap(this); }
 		}
 
 		//消す時に呼んでね
