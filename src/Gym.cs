@@ -177,7 +177,7 @@ public class Gym : BaseGameManager
 		{
 			// A drag left open when the app went to the background is dropped on resume, because
 			// its release event may never arrive.
-			q02.AppliBackGroundRetrun ();
+			q02.AppliBackGroundReturn ();
 		}
 	}
 

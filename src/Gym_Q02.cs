@@ -64,13 +64,13 @@ public class Gym_Q02 : BaseQuestion<Gym>
 		upshoesbox1_lock = GetUpScreen.GetUpObjComponent<UpShelfNumberLock> ("靴箱1の鍵");
 		// IsAnswer is restored before Init so a locker opened earlier stays unlocked.
 		upshoesbox1_lock.IsAnswer = SaveDataUtility.GetBool ("靴箱1開けた", false);
-		upshoesbox1_lock.Init (UpShoesBox1_LockChek);
+		upshoesbox1_lock.Init (UpShoesBox1_LockCheck);
 
 		SetItem ();
 		SetSerif ();
 	}
 
-	public void AppliBackGroundRetrun ()
+	public void AppliBackGroundReturn ()
 	{
 		if (isphotetap)
 		{
@@ -321,7 +321,7 @@ public class Gym_Q02 : BaseQuestion<Gym>
 		}
 	}
 
-	private void UpShoesBox1_LockChek (List<int> pushkeys)
+	private void UpShoesBox1_LockCheck (List<int> pushkeys)
 	{
 		// A wrong code does nothing; the right code opens the locker only after the amulet step is
 		// cleared, and before that it only shows a message.

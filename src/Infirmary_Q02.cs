@@ -475,11 +475,11 @@ public class Infirmary_Q02 : BaseQuestion<Infirmary>
                 AudioController.Play("gan");
             }
 
-            StartCoroutine(IAnimaEventFinsh());
+            StartCoroutine(IAnimaEventFinish());
         }
     }
 
-    IEnumerator IAnimaEventFinsh()
+    IEnumerator IAnimaEventFinish()
     {
         yield return CoroutineCommon.Wait(0.5f);
 

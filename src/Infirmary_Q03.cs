@@ -905,7 +905,7 @@ public class LastRoom : BaseGameManager
 			// character sprite.
 			if (uiinputs[index].value.MultipleConsistent(answers[i]))
 			{
-				PaperInputChek(index, endindex);
+				PaperInputCheck(index, endindex);
 				return;
 			}
 		}
@@ -941,12 +941,12 @@ public class LastRoom : BaseGameManager
 			if (uiinputs[0].value.MultipleConsistent("封"))
 			{
 				PaperClear(0);
-				PaperInputChek(0, 1);
+				PaperInputCheck(0, 1);
 			}
 			else if (uiinputs[0].value.MultipleConsistent("消"))
 			{
 				PaperClear(0);
-				PaperInputChek(0, 2);
+				PaperInputCheck(0, 2);
 			}
 			else
 			{
@@ -982,12 +982,12 @@ public class LastRoom : BaseGameManager
 			if (uiinputs[1].value.MultipleConsistent("悲"))
 			{
 				PaperClear(1);
-				PaperInputChek(1, 1);
+				PaperInputCheck(1, 1);
 			}
 			else if (uiinputs[1].value.MultipleConsistent("霊"))
 			{
 				PaperClear(1);
-				PaperInputChek(1, 2);
+				PaperInputCheck(1, 2);
 			}
 			else
 			{
@@ -1023,12 +1023,12 @@ public class LastRoom : BaseGameManager
 			if (uiinputs[2].value.MultipleConsistent("泉"))
 			{
 				PaperClear(2);
-				PaperInputChek(2, 1);
+				PaperInputCheck(2, 1);
 			}
 			else if (uiinputs[2].value.MultipleConsistent("永"))
 			{
 				PaperClear(2);
-				PaperInputChek(2, 2);
+				PaperInputCheck(2, 2);
 			}
 			else
 			{
@@ -1064,12 +1064,12 @@ public class LastRoom : BaseGameManager
 			if (uiinputs[3].value.MultipleConsistent("縛"))
 			{
 				PaperClear(3);
-				PaperInputChek(3, 1);
+				PaperInputCheck(3, 1);
 			}
 			else if (uiinputs[3].value.MultipleConsistent("放"))
 			{
 				PaperClear(3);
-				PaperInputChek(3, 2);
+				PaperInputCheck(3, 2);
 			}
 			else
 			{
@@ -1084,7 +1084,7 @@ public class LastRoom : BaseGameManager
 	/// </summary>
 	/// <param name="index"></param>
 	/// <param name="edindex"></param>
-	void PaperInputChek(int index, int edindex, params string[] answers)
+	void PaperInputCheck(int index, int edindex, params string[] answers)
     {
 
 		bool istrue = false;
@@ -1110,7 +1110,7 @@ public class LastRoom : BaseGameManager
 	/// Activates the character for ending edindex, then checks whether all 4 slots of one ending
 	/// are complete.
 	/// </summary>
-	void PaperInputChek(int index, int edindex)
+	void PaperInputCheck(int index, int edindex)
 	{
 		answersprites[edindex][index].IsActive = true;
 		TextWindowShow("ラスト", "こっくりさん紙文字成功");
