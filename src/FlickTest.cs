@@ -44,9 +44,9 @@ public class FlickTest : MonoBehaviour
             && isrelease)
         {
             isrelease = false;
-            // EvnetStart runs while isflick is still false, so the coroutine's guard lets this
+            // EventStart runs while isflick is still false, so the coroutine's guard lets this
             // first move go through. isflick then stays true, so later flicks do nothing.
-            EvnetStart();
+            EventStart();
             isflick = true;
         }
     }
@@ -94,7 +94,7 @@ public class FlickTest : MonoBehaviour
         }
     }
 
-    private void EvnetStart()
+    private void EventStart()
     {
         StartCoroutine(IEventStart());
     }
