@@ -52,9 +52,9 @@ namespace MusicRoom_Question {
         #region 肖像画並び替え
 
 
-        /// <summary>正しき肖像画の並び順</summary>
         // The correct portrait order, compared with the order UpPortaiture reports to
         // PortraitureCheck.
+        /// <summary>正しき肖像画の並び順</summary>
         private List<int> answers = new List<int> { 1, 3, 2, 0 };
         
         /// <summary>ベートーヴェン目アニメ</summary>
